@@ -1,0 +1,41 @@
+internal class Math
+{
+	public static long abs(long a)
+	{
+		long b;
+		if (a < 0L)
+		{
+			b = -a;
+		}
+		else
+		{
+			b = a;
+		}
+		return b;
+	}
+	public static int atan2(int a, int b)
+	{
+		int c = (int)(Module1.atan2f(a, b) * 2048.0 / 3.14159265);
+		if (c < 0)
+		{
+			c = c + 4096;
+		}
+		int d = c;
+		return d;
+	}
+	public static float sqrt(float x)
+	{
+		float a = Module1.sqrt(x);
+		return a;
+	}
+	public static int sqrt(long x)
+	{
+		int a = (int)(Module1.sqrt((float)x) + 0.5);
+		return a;
+	}
+	public static int sqrt(int x)
+	{
+		int a = (int)(Module1.sqrt((float)x) + 0.5);
+		return a;
+	}
+}

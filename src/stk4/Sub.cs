@@ -1,0 +1,505 @@
+internal class Sub{
+
+	// ---------- ---------- ---------- ---------- ---------- --------
+	// mβüÅŹ
+	// ---------- ---------- ---------- ---------- ---------- --------
+	public static int m_iMY;
+	public static int m_iMX;
+
+	// ---------- ---------- ---------- ---------- ---------- --------
+	// ♣·‗µþ▄
+	// ---------- ---------- ---------- ---------- ---------- --------
+	public static void init(
+		int my
+		,int mx
+	){
+		m_iMY = my;
+		m_iMX = mx;
+	}
+
+	// ---------- ---------- ---------- ---------- ---------- --------
+	// mβÅØ¢ûó╩┼{
+	// ---------- ---------- ---------- ---------- ---------- --------
+
+	public static int[] getAllMesh_RYX(
+		int y
+		,int x
+	){
+		int i;
+		int[] a = null;
+	
+		a = new int[2*4];
+		i = 0;
+
+		{
+			var my = y/100;
+			var mx = x/100;
+
+			/////////////////////////////////////
+			if(y%100==0 && x%100==0){
+				if(my>0 && mx>0){
+					a[i] = my-1;
+					i = i+1;
+					a[i] = mx-1;
+					i = i+1;
+				}
+		
+				if(my<m_iMY && mx>0){
+					a[i] = my;
+					i = i+1;
+					a[i] = mx-1;
+					i = i+1;
+				}
+		
+				if(my>0 && mx<m_iMX){
+					a[i] = my-1;
+					i = i+1;
+					a[i] = mx;
+					i = i+1;
+				}
+		
+				if(my<m_iMY && mx<m_iMX){
+					a[i] = my;
+					i = i+1;
+					a[i] = mx;
+					i = i+1;
+				}
+			}else if(y%100==0){	// 8gÆ¢â¸¼½
+				if(my>0){
+					a[i] = my-1;
+					i = i+1;
+					a[i] = mx;
+					i = i+1;
+				}
+		
+				if(my<m_iMY){
+					a[i] = my;
+					i = i+1;
+					a[i] = mx;
+					i = i+1;
+				}
+			}else{	//8gèì╠®
+				if(mx>0){
+					a[i] = my;
+					i = i+1;
+					a[i] = mx-1;
+					i = i+1;
+				}
+		
+				if(mx<m_iMX){
+					a[i] = my;
+					i = i+1;
+					a[i] = mx;
+					i = i+1;
+				}
+			}
+		}
+
+		{
+			var a2 = QUABEREXLib.arrayresize(
+				a
+				,i
+			);
+
+			return(a2);
+		}
+	}
+
+	// ---------- ---------- ---------- ---------- ---------- --------
+
+	public static int[] extendMesh9(
+		int my
+		,int mx
+	){
+		int[] a = null;
+
+		a = null;
+		a = QUABEREXLib.arrayadd(
+			a
+			,my
+			,mx
+		);
+
+		if(my>0 && mx>0){
+			a = QUABEREXLib.arrayadd(
+				a
+				,my-1
+				,mx-1
+			);
+		}
+
+		if(my>0){
+			a = QUABEREXLib.arrayadd(
+				a
+				,my-1
+				,mx
+			);
+		}
+
+		if(my>0 && mx<m_iMX-1){
+			a = QUABEREXLib.arrayadd(
+				a
+				,my-1
+				,mx+1
+			);
+		}
+
+		if(mx>0){
+			a = QUABEREXLib.arrayadd(
+				a
+				,my
+				,mx-1
+			);
+		}
+
+		if(mx<m_iMX-1){
+			a = QUABEREXLib.arrayadd(
+				a
+				,my
+				,mx+1
+			);
+		}
+
+		if(my<m_iMY-1 && mx>0){
+			a = QUABEREXLib.arrayadd(
+				a
+				,my+1
+				,mx-1
+			);
+		}
+
+		if(my<m_iMY-1){
+			a = QUABEREXLib.arrayadd(
+				a
+				,my+1
+				,mx
+			);
+		}
+
+		if(my<m_iMY-1 && mx<m_iMX-1){
+			a = QUABEREXLib.arrayadd(
+				a
+				,my+1
+				,mx+1
+			);
+		}
+
+		return(a);
+	}
+
+	// ---------- ---------- ---------- ---------- ---------- --------
+
+	public static int[] extendMesh9(
+		int[] a
+	){
+		int i;
+		int[] a2 = null;
+	
+		a2 = null;
+
+		for(i=0;i<a.Length;i=i+2){
+			a2 = QUABEREXLib.arrayadd(
+				a2
+				,extendMesh9(
+					a[i]
+					,a[i+1]
+				)
+			);
+		}
+
+		{
+			var a3 = QUABEREXLib.eraseRepeat2(
+				a2
+			);
+
+			return(a3);
+		}
+	}
+
+	// ---------- ---------- ---------- ---------- ---------- --------
+	// ùωÜ═mβÅØ¢ûó╩┼{
+	// ---------- ---------- ---------- ---------- ---------- --------
+	// ---------- ---------- ---------- ---------- ---------- --------
+	public static int[] getUseMeshRail(
+		int fy
+		,int fx
+		,int ty
+		,int tx
+	){
+		int[] a = null;
+	
+		a = new int[0];
+
+		{
+			int d;
+			int f;
+			int g;
+			int h;
+			int i;
+			int l;
+			var ty2 = ty-fy;
+			var tx2 = tx-fx;
+
+			///////////////////////////////////////
+			// ÅÂGéÃ¢µ═
+
+			if(QUABEREXLib.abs(ty2)<QUABEREXLib.abs(tx2)){
+				if(tx2<0){
+					{
+						var n = ty;
+						ty = fy;
+						fy = n;
+					}
+			
+					{
+						var n = tx;
+						tx = fx;
+						fx = n;
+					}
+				}
+			}else{
+				if(ty2<0){
+					{
+						var n = ty;
+						ty = fy;
+						fy = n;
+					}
+			
+					{
+						var n = tx;
+						tx = fx;
+						fx = n;
+					}
+				}
+			}
+
+			/////////////////////////
+
+			var fm_my = fy/100;
+			var fm_mx = fx/100;
+			var to_my = ty/100;
+			var to_mx = tx/100;
+
+			var ys = to_my-fm_my;
+			var xs = to_mx-fm_mx;
+			var gcd = QUABEREXLib.getGCD(ys,xs);
+
+			var xg = ys/gcd;
+			var xd = xs/gcd;
+
+			var x2 = fm_my;
+			var y2 = fm_mx;
+
+			/////////////////////////
+
+			for(;;){
+				////////
+				// ÃÄÖÀ⌐þ
+
+				a = getUseMeshRail_add(
+					a
+					,x2-1
+					,y2-1
+				);
+
+				a = getUseMeshRail_add(
+					a
+					,x2-1
+					,y2
+				);
+
+				a = getUseMeshRail_add(
+					a
+					,x2
+					,y2-1
+				);
+
+				a = getUseMeshRail_add(
+					a
+					,x2
+					,y2
+				);
+
+				////////////////////////
+				// ìxÆ¢úÿ¡¿è⌐é▐
+
+				if(x2==to_my && y2==to_mx){
+					break;
+				}
+
+				if(QUABEREXLib.abs(xg)<QUABEREXLib.abs(xd)){
+					f = 1;
+					h = y2;
+					i = x2;
+
+					for(;;){
+						if(!(h!=y2+xd)) break;
+						a = getUseMeshRail_add(
+							a
+							,i
+							,h
+						);
+
+						i = (int)(x2+(float)f*xg/xd);
+			
+						a = getUseMeshRail_add(
+							a
+							,i
+							,h
+						);
+			
+						if(xg==0){
+							a = getUseMeshRail_add(
+								a
+								,x2+f*xg/QUABEREXLib.abs(xd)-1
+								,h
+							);
+						}
+
+						f = f+1;
+						h = h+1;
+					}
+
+				}else{
+					d = 1;
+					g = x2;
+					l = y2;
+
+					for(;;){
+						if(!(g!=x2+xg)) break;
+						a = getUseMeshRail_add(
+							a
+							,g
+							,l
+						);
+
+						l = (int)(y2+(float)d*xd/xg);
+			
+						a = getUseMeshRail_add(
+							a
+							,g
+							,l
+						);
+			
+						if(xd==0){
+							a = getUseMeshRail_add(
+								a
+								,g
+								,y2+d*xd/QUABEREXLib.abs(xg)-1
+							);
+						}
+
+						d = d+1;
+						g = g+1;
+					}
+				}
+
+				x2 = x2+xg;
+				y2 = y2+xd;
+			}
+		}
+
+		return(a);
+	}
+
+	// ---------- ---------- ---------- ---------- ---------- --------
+
+	public static int[] getUseMeshRail_add(
+		int[] ra
+		,int my
+		,int mx
+	){
+		int i;
+		int[] ra2;
+	
+		/////////////////////////////
+		// ãÇê¯
+
+		if(my<0 || mx<0){
+			ra2 = ra;
+
+		}else if(my>=m_iMY || mx>=m_iMX){
+			ra2 = ra;
+
+		}else{
+			var a = null as int[];
+			var found = false;
+
+			for(i=0;i<ra.Length;i=i+2){
+				if(ra[i]==my && ra[i+1]==mx){
+					found = true;
+					break;
+				}
+			}
+
+			if(found){
+				ra2 = ra;
+
+			}else{
+				a = new int[2];
+
+				a[0] = my;
+				a[1] = mx;
+
+				ra2 = QUABEREXLib.arrayadd(
+					ra
+					,a
+				);
+			}
+		}
+
+		{
+			var ra3 = ra2;
+
+			return(ra3);
+		}
+	}
+
+	// ---------- ---------- ---------- ---------- ---------- --------
+
+	public static int[] RtoM(
+		int y
+		,int x
+	){
+		int[] a = null;
+
+		a = new int[0];
+
+		{
+			var my = y/100;
+			var mx = x/100;
+
+			a = QUABEREXLib.arrayadd(
+				a
+				,my
+				,mx
+			);
+
+			if(my*100==y && my>0){
+				a = QUABEREXLib.arrayadd(
+					a
+					,my-1
+					,mx
+				);
+			}
+
+			if(mx*100==x && mx>0){
+				a = QUABEREXLib.arrayadd(
+					a
+					,my
+					,mx-1
+				);
+			}
+		}
+
+		if(a.Length==6){
+			a = QUABEREXLib.arrayadd(
+				a
+				,y/100-1
+				,x/100-1
+			);
+		}
+
+		return(a);
+	}
+}
