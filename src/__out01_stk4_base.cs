@@ -875,7 +875,7 @@ internal class Canvas
     }
 }
 
-internal class Calendar
+internal partial class Calendar
 {
     public static int YEAR;
 
@@ -924,9 +924,9 @@ internal class Calendar
     }
 }
 
-internal class Exception : IDisposable
+internal class Exception : System.Exception, IDisposable
 {
-    private Exception()
+    public Exception()
     {
     }
 
@@ -949,7 +949,7 @@ internal class Exception : IDisposable
     }
 }
 
-internal class EOFException
+internal class EOFException : Exception
 {
     public EOFException()
     {
@@ -981,7 +981,7 @@ internal class IOException : System.Exception, IDisposable
     }
 }
 
-internal class InputStream
+internal partial class InputStream
 {
     public IntPtr m_h;
     public sbyte[] m_ca;
@@ -1023,7 +1023,7 @@ internal partial class OutputStream
     }
 }
 
-internal class DataInputStream : InputStream
+internal partial class DataInputStream : InputStream
 {
     public DataInputStream(DataInputStream obj)
     {
@@ -1262,7 +1262,7 @@ internal class TUGrph
         J_String s = default;
         if (v == 0 || sb.Length * this.m_f.getHeight() / 2 <= v)
         {
-            this.m_g.wx(str, x, y);
+            this.m_g.drawString(str, x, y);
         }
         else
         {

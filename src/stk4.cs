@@ -1,9 +1,4 @@
 using System;
-using Nokia3D.GL;
-using Nokia3D.GLG3D;
-using Nokia3D.JBridge;
-using Nokia3D.Microedition.IO;
-using Nokia3D.Microedition.Lcdui;
 
 internal partial class MainCanvas : Canvas
 {
@@ -587,7 +582,7 @@ internal partial class MainCanvas : Canvas
         int num5 = 0;
         while (num4 < ms)
         {
-            if (num4 > 0 && Module1.timeGetTime() - this.m_dwLastRefresh >= 500)
+            if (num4 > 0 && GraphicsNative.timeGetTime() - this.m_dwLastRefresh >= 500)
             {
                 this.m_bRepaint = 1;
                 break;
@@ -695,7 +690,7 @@ internal partial class MainCanvas : Canvas
                 }
             }
         }
-        if (Module1.timeGetTime() - this.m_dwLastRefresh >= 16)
+        if (GraphicsNative.timeGetTime() - this.m_dwLastRefresh >= 16)
         {
             this.m_bRepaint = 1;
         }
@@ -4016,10 +4011,10 @@ internal partial class MainCanvas : Canvas
             g.fillRect(0, 0, this.getWidth(), this.getHeight());
             if (this.m_bPutSketch == 1)
             {
-                HDC__* hDC__ = Module1.CreateCompatibleDC(this.m_g.m_hDC);
-                Module1.SelectObject(hDC__, (void*)this.m_hBMP);
-                Module1.StretchBlt(this.m_g.m_hDC, 0, 0, this.getWidth(), this.getHeight(), hDC__, this.getBXfromSX(0), this.getBYfromPY(0), this.getBWfromSW(this.getWidth()), this.getBHfromSH(this.getHeight()), 13369376u);
-                Module1.DeleteDC(hDC__);
+                IntPtr hDC__ = GraphicsNative.CreateCompatibleDC(this.m_g.m_hDC);
+                GraphicsNative.SelectObject(hDC__, (void*)this.m_hBMP);
+                GraphicsNative.StretchBlt(this.m_g.m_hDC, 0, 0, this.getWidth(), this.getHeight(), hDC__, this.getBXfromSX(0), this.getBYfromPY(0), this.getBWfromSW(this.getWidth()), this.getBHfromSH(this.getHeight()), 13369376u);
+                GraphicsNative.DeleteDC(hDC__);
             }
             for (int i = 0; i < (int)this.m_swa[0]; i++)
             {
@@ -4296,7 +4291,7 @@ internal partial class MainCanvas : Canvas
                                 {
                                     continue;
                                 }
-                                this.m_tug.wy(this.getStationName(s, t), sXfromMX1, height1 - num6, 65535, 65535, 13141, 31321855);
+                                this.m_tug.drawStringEx(this.getStationName(s, t), sXfromMX1, height1 - num6, 65535, 65535, 13141, 31321855);
                             }
                             else
                             {
@@ -5751,7 +5746,7 @@ internal partial class MainCanvas : Canvas
     public unsafe void toTV()
     {
         m_sba[5] = 1;
-        Module1.wglMakeCurrent(m_gl.m_hDC, Module1.g_hRC);
+        GraphicsNative.wglMakeCurrent(m_gl.m_hDC, (IntPtr)Module1.g_hRC);
     }
 
     public unsafe void toQV()
@@ -5759,7 +5754,7 @@ internal partial class MainCanvas : Canvas
         m_sba[5] = 2;
         m_sdwa[12] = m_swa[4] * 100 * 10 + 500;
         m_sdwa[13] = m_swa[5] * 100 * 10 + 500;
-        Module1.wglMakeCurrent(m_gl.m_hDC, Module1.g_hRC);
+        GraphicsNative.wglMakeCurrent(m_gl.m_hDC, (IntPtr)Module1.g_hRC);
     }
 
     public unsafe void to3D()
@@ -5767,7 +5762,7 @@ internal partial class MainCanvas : Canvas
         m_sba[5] = 3;
         m_sdwa[12] = m_swa[4] * 100 * 10 + 500;
         m_sdwa[13] = m_swa[5] * 100 * 10 + 500;
-        Module1.wglMakeCurrent(m_gl.m_hDC, Module1.g_hRC);
+        GraphicsNative.wglMakeCurrent(m_gl.m_hDC, (IntPtr)Module1.g_hRC);
     }
 
     public void change3D()

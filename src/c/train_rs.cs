@@ -1,6 +1,4 @@
-using QUABEREX.Lib;
 
-namespace QUABEREX {
 	/// <summary>
 	/// 線路と列車共通（RS）
 	/// </summary>
@@ -771,4 +769,3 @@ namespace QUABEREX {
 		/// <returns>配列の要素数</returns>
 		static public int size() { return m_ac.Length / 2; }
 	}
-}

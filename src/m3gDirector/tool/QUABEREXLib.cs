@@ -167,9 +167,9 @@ class QUABEREXLib {
 
         if (src != null) {
           if (length < src.Length) {
-            JSystem.wu(src, 0, dst, 0, length);
+            JSystem.arraycopy(src, 0, dst, 0, length);
           } else {
-            JSystem.wu(src, 0, dst, 0, src.Length);
+            JSystem.arraycopy(src, 0, dst, 0, src.Length);
           }
         }
         return dst;

@@ -28,7 +28,7 @@ internal class DJFont : System.IDisposable
 			m_iSize = m_iScr / 20 * 2;
 			break;
 		}
-		m_hf = Module1.CreateFontA(m_iSize, 0, 0, 0, 0, 0u, 0u, 0u, 128u, 0u, 0u, 0u, 1u, null);
+		m_hf = GraphicsNative.CreateFontA(m_iSize, 0, 0, 0, 0, 0u, 0u, 0u, 128u, 0u, 0u, 0u, 1u, null);
 	}
 	public DJFont()
 	{
@@ -37,7 +37,7 @@ internal class DJFont : System.IDisposable
 	{
 		if (m_hf != null)
 		{
-			Module1.DeleteObject((void*)m_hf);
+			GraphicsNative.DeleteObject((void*)m_hf);
 			m_hf = null;
 		}
 	}
@@ -45,7 +45,7 @@ internal class DJFont : System.IDisposable
 	{
 		if (m_hf != null)
 		{
-			Module1.DeleteObject((void*)m_hf);
+			GraphicsNative.DeleteObject((void*)m_hf);
 			m_hf = null;
 		}
 	}

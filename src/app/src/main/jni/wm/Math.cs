@@ -38,4 +38,24 @@ internal class Math
 		int a = (int)(Module1.sqrt((float)x) + 0.5);
 		return a;
 	}
+	public static double Sqrt(double x)
+	{
+		return System.Math.Sqrt(x);
+	}
+	public static int Abs(int a)
+	{
+		return System.Math.Abs(a);
+	}
+	public static int Max(int a, int b)
+	{
+		return System.Math.Max(a, b);
+	}
+	public static long Max(long a, long b)
+	{
+		return System.Math.Max(a, b);
+	}
+	public static int Min(int a, int b)
+	{
+		return System.Math.Min(a, b);
+	}
 }
