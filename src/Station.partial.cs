@@ -21,7 +21,7 @@ partial class Station
 		m_PDO[i] = 0;
 		m_PLM[i] = 0;
 		m_PTM[i] = 0;
-		setName(i, new J_String((sbyte[])(System.Array)System.Text.Encoding.ASCII.GetBytes("Station " + (i + 1))));
+		setName(i, MainCanvas.toJ("Station " + (i + 1)));
 		return i;
 	}
 

@@ -1,0 +1,544 @@
+using System;
+
+// The command menu and the key handler of the mode in force (lost with WndProc's loop).
+internal partial class MainCanvas
+{
+    public static J_String toJ(string s)
+    {
+        byte[] b = System.Text.Encoding.ASCII.GetBytes(s);
+        sbyte[] a = new sbyte[b.Length];
+        Buffer.BlockCopy(b, 0, a, 0, b.Length);
+        return new J_String(a);
+    }
+
+    // a menu window at (y, x) in twelfths of the font height, one row per entry
+    public int addCmdWnd(int y, int x, string s)
+    {
+        string[] sa = s.Split(',');
+        int v = 0;
+        for (int i = 0; i < sa.Length; i++)
+        {
+            v = Math.Max(v, sa[i].Length);
+        }
+
+        int n = TUWnd2.add(0x2000 | y, 0x2000 | x, 0x2000 | (sa.Length * 12 + 4), 0x2000 | (v * 6 + 4), 3355494);
+        for (int i = 0; i < sa.Length; i++)
+        {
+            TUWnd2.addText(n, 0x2000 | (i * 12 + 2), 0x2000 | 2, 16777215, 3355494, toJ(sa[i]));
+        }
+
+        TUWnd2.swapTextColor(n);
+        return n;
+    }
+
+    public void initCmdWnd()
+    {
+        this.m_iWndCmd = this.addCmdWnd(24, 6, "Rail,Station,Train,Signal,Land,Function");
+        this.m_iWndCRail = this.addCmdWnd(36, 60, "Lay rail,Elevated rail up,Elevated rail level,Elevated rail down,Remove rail,Remove elevated rail");
+        this.m_iWndCStation = this.addCmdWnd(48, 60, "Build platform,Remove platform,Build station,Remove station");
+        this.m_iWndCTrain = this.addCmdWnd(60, 60, "Buy train,Place train,Train list");
+        this.m_iWndCSignal = this.addCmdWnd(72, 60, "Set signal,Erase signal");
+        this.m_iWndCTochi = this.addCmdWnd(84, 60, "Buy land,Sell land");
+        this.m_iWndCFunc = this.addCmdWnd(96, 60, "View,Display,Balance,Font,Other");
+        this.m_iWndCFCPut = this.addCmdWnd(108, 120, "Station names,Grid,Occupancy");
+        this.m_iWndCFCFont = this.addCmdWnd(132, 120, "Large,Medium,Small");
+        this.m_iWndCFCEtc = this.addCmdWnd(144, 120, "Save,Load,Auto-save on/off,Login,Send");
+        this.m_iWndStationCmd = this.addCmdWnd(60, 6, "Rename,Close");
+    }
+
+    // the sub-windows of m_iWndCmd, by entry
+    public int getCmdSubWnd(int i)
+    {
+        int[] a = { this.m_iWndCRail, this.m_iWndCStation, this.m_iWndCTrain, this.m_iWndCSignal, this.m_iWndCTochi, this.m_iWndCFunc };
+        return a[i];
+    }
+
+    // command codes: entry + 1 of a sub-window, times 10 per sub-window
+    public void startCmd(int c)
+    {
+        this.m_iCmdNow = c;
+        this.m_iFY = -1;
+        this.m_iaRailList = null;
+        this.m_bCursorR = 0;
+        this.m_bCursorM = 1;
+        this.m_iCmdPrm = 32767;
+        switch (c)
+        {
+            case 11:
+                this.m_iFT = 0;
+                this.m_bCursorR = 1;
+                break;
+            case 12:
+            case 13:
+            case 14:
+                this.m_iFT = 10;
+                this.m_iCmdPrm = (13 - c) * -4;
+                this.m_bCursorR = 1;
+                break;
+            case 21:
+                this.m_iFT = 300;
+                this.m_bCursorR = 1;
+                break;
+            case 22:
+                this.m_iFT = 301;
+                this.m_bCursorR = 1;
+                break;
+            case 41:
+            case 42:
+                this.m_bCursorR = 1;
+                break;
+            case 51:
+                this.m_iFT = 100;
+                break;
+            case 52:
+                this.m_iFT = 101;
+                break;
+        }
+
+        if (this.m_bCursorR != 0)
+        {
+            this.m_bCursorM = 0;
+            this.setRYXfromAYX();
+        }
+    }
+
+    public void endCmd()
+    {
+        this.m_iCmdNow = 0;
+        this.m_iFY = -1;
+        this.m_iFT = -1;
+        this.m_iaRailList = null;
+        this.m_bCursorR = 0;
+        this.m_bCursorM = 1;
+    }
+
+    public byte isTwoPointCmd()
+    {
+        return (byte)(this.m_iCmdNow <= 22 || this.m_iCmdNow == 51 || this.m_iCmdNow == 52 ? 1 : 0);
+    }
+
+    // the preview's cost of the command in force
+    public void renewCost()
+    {
+        int c = this.m_iCmdNow;
+        if (c == 21)
+        {
+            this.renewCostForm();
+        }
+        else if (c == 22)
+        {
+            this.renewCostRForm();
+        }
+        else if (c == 15 || c == 16)
+        {
+            this.m_iaRailList = this.getRailListM(c == 16 ? 1 : 0, c == 16 ? 32767 : 0, (byte)(this.m_iFY == -1 ? 0 : 1));
+            this.m_sqwCost = 20;
+        }
+        else if (c == 23)
+        {
+            this.m_sqwCost = 15000 + (this.getMapTyp(this.m_swa[4], this.m_swa[5]) != 0 ? this.getLandValue(this.m_swa[4], this.m_swa[5]) : 0);
+        }
+        else if (c == 24 || c == 41)
+        {
+            this.m_sqwCost = 1000;
+        }
+        else if (c == 42)
+        {
+            this.m_sqwCost = 0;
+        }
+    }
+
+    public void runCmd()
+    {
+        switch (this.m_iCmdNow)
+        {
+            case 11:
+            case 12:
+            case 13:
+            case 14:
+                this.constructRail();
+                return;
+            case 15:
+            case 16:
+                this.removeRail((byte)(this.m_iCmdNow - 15), (byte)1);
+                break;
+            case 21:
+                this.constructFoBuild();
+                this.saveAuto();
+                break;
+            case 22:
+                this.removeFoBuild();
+                this.saveAuto();
+                break;
+            case 23:
+                this.constructStation();
+                this.saveAuto();
+                break;
+            case 24:
+                this.removeStBuild();
+                this.saveAuto();
+                break;
+            case 41:
+                this.setSignal(this.m_sdwa[14], this.m_sdwa[15], this.m_sdwa[16]);
+                break;
+            case 42:
+                this.eraseSignal(this.m_sdwa[14], this.m_sdwa[15], this.m_sdwa[16]);
+                break;
+            case 51:
+                this.buyTochi();
+                this.saveAuto();
+                break;
+            case 52:
+                this.sellTochi();
+                this.saveAuto();
+                break;
+        }
+
+        this.m_iFY = -1;
+        this.m_iaRailList = null;
+    }
+
+    // Enter with a command in force: the first point, or the Yes/No window
+    public void enterCmd()
+    {
+        if (this.isTwoPointCmd() != 0 && this.m_iFY == -1)
+        {
+            if (this.m_bCursorR != 0)
+            {
+                int[] a = Rail.getAll_RYX(this.m_sdwa[15], this.m_sdwa[16]);
+                this.m_iFZ = (a != null && a.Length > 0 && this.m_iFT == 10) ? Rail.getZ(a[0], this.m_sdwa[15], this.m_sdwa[16]) : 0;
+                this.m_iFY = this.m_sdwa[15];
+                this.m_iFX = this.m_sdwa[16];
+            }
+            else
+            {
+                this.m_iFY = this.m_swa[4];
+                this.m_iFX = this.m_swa[5];
+            }
+
+            return;
+        }
+
+        if (this.m_iCmdNow == 41 || this.m_iCmdNow == 42)
+        {
+            int[] a = Rail.getAll_RYX(this.m_sdwa[15], this.m_sdwa[16]);
+            this.m_sdwa[14] = (a != null && a.Length > 0) ? Rail.getZ(a[0], this.m_sdwa[15], this.m_sdwa[16]) : 0;
+        }
+
+        this.renewCost();
+        if (this.m_sqwCost < 0)
+        {
+            this.putMsg(toJ("Cannot build here"), 2000);
+            return;
+        }
+
+        TUWnd.setString(this.m_iWndCost, 0, toJ("Cost " + this.m_sqwCost));
+        this.startWndYesNo();
+    }
+
+    public void checkKey(int ms)
+    {
+        int r;
+        if (this.m_iMsgWait > 0)
+        {
+            this.m_iMsgWait = Math.Max(0, this.m_iMsgWait - ms);
+        }
+
+        if (m_b2IME != 0)
+        {
+            this.takeIME();
+            return;
+        }
+
+        if (this.m_bYesNo != 0)
+        {
+            r = this.checkYesNoKey(0, 0);
+            if (r == 1)
+            {
+                this.runCmd();
+            }
+
+            if (r != 0)
+            {
+                this.m_bYesNo = 0;
+                this.repaint();
+            }
+
+            return;
+        }
+
+        if (this.m_bStation != 0)
+        {
+            r = this.checkWndKey(this.m_iWndStationCmd);
+            if (r == 1)
+            {
+                this.m_bPrompt = 1;
+            }
+            else if (r != 0)
+            {
+                this.m_bStation = 0;
+                this.repaint();
+            }
+
+            return;
+        }
+
+        if (this.m_bCFCPut != 0 || this.m_bCFCFont != 0 || this.m_bCFCEtc != 0 || this.m_bCFCBalance != 0)
+        {
+            this.checkFuncKey();
+            return;
+        }
+
+        if (this.m_bCmd != 0)
+        {
+            this.checkCmdKey();
+            return;
+        }
+
+        if (this.m_iCmdNow != 0)
+        {
+            if (this.m_bCursorR != 0)
+            {
+                r = this.checkCursorKeyR(ms);
+            }
+            else
+            {
+                r = this.checkCursorKeyM(ms);
+            }
+
+            if (r == 1)
+            {
+                this.enterCmd();
+            }
+            else if (r == -1)
+            {
+                if (this.m_iFY != -1)
+                {
+                    this.m_iFY = -1;
+                    this.m_iaRailList = null;
+                }
+                else
+                {
+                    this.endCmd();
+                }
+            }
+            else if (this.m_iCmdNow == 15 || this.m_iCmdNow == 16)
+            {
+                this.renewCost();
+            }
+
+            this.repaint();
+            return;
+        }
+
+        r = this.checkCursorKeyM(ms);
+        if (r == 1)
+        {
+            if (Station.searchIndex_myx(this.m_swa[4], this.m_swa[5]) >= 0 || StBuild.searchIndex(this.m_swa[4], this.m_swa[5]) >= 0)
+            {
+                this.m_bStation = 1;
+                this.putStation();
+            }
+            else
+            {
+                this.m_bCmd = 1;
+            }
+
+            this.repaint();
+        }
+    }
+
+    public void checkCmdKey()
+    {
+        int r;
+        int iWnd = this.m_iWndCmd;
+        int s = this.m_iSubCmdPos;
+        if (s > 0)
+        {
+            iWnd = this.getCmdSubWnd(s - 1);
+        }
+
+        r = this.checkWndKey(iWnd);
+        if (r > 0 && s == 0)
+        {
+            this.m_iSubCmdPos = r;
+        }
+        else if (r > 0 && s == 6)
+        {
+            this.m_bCmd = 0;
+            this.m_iSubCmdPos = 0;
+            this.startFunc(r);
+        }
+        else if (r > 0)
+        {
+            this.m_bCmd = 0;
+            this.m_iSubCmdPos = 0;
+            this.startCmd(s * 10 + r);
+        }
+        else if (r < 0 && s > 0)
+        {
+            this.m_iSubCmdPos = 0;
+        }
+        else if (r < 0)
+        {
+            this.m_bCmd = 0;
+        }
+
+        if (r != 0)
+        {
+            this.repaint();
+        }
+    }
+
+    public void startFunc(int r)
+    {
+        switch (r)
+        {
+            case 1:
+                this.change3D();
+                break;
+            case 2:
+                this.m_bCFCPut = 1;
+                break;
+            case 3:
+                this.m_bCFCBalance = 1;
+                break;
+            case 4:
+                this.m_bCFCFont = 1;
+                break;
+            case 5:
+                this.m_bCFCEtc = 1;
+                break;
+        }
+    }
+
+    public void checkFuncKey()
+    {
+        int r;
+        if (this.m_bCFCBalance != 0)
+        {
+            r = (m_sbaKey[4] == 1 || m_sbaKey[5] == 1 || this.isMouseClickL() != 0) ? -1 : 0;
+        }
+        else
+        {
+            r = this.checkWndKey(this.m_bCFCPut != 0 ? this.m_iWndCFCPut : this.m_bCFCFont != 0 ? this.m_iWndCFCFont : this.m_iWndCFCEtc);
+        }
+
+        if (r > 0 && this.m_bCFCPut != 0)
+        {
+            int[] a = { 9, 11, 12 };
+            this.m_sba[a[r - 1]] = (sbyte)(1 - this.m_sba[a[r - 1]]);
+        }
+        else if (r > 0 && this.m_bCFCFont != 0)
+        {
+            this.m_sba[15] = (sbyte)(r - 1);
+            this.m_tug.setFont(this.getDJFont());
+            TUWnd2._wm_size(this.getHeight(), this.getWidth(), this.getFontSize());
+            this.renewBlockSize(0);
+        }
+        else if (r > 0)
+        {
+            this.runEtc(r);
+        }
+
+        if (r != 0)
+        {
+            this.m_bCFCPut = 0;
+            this.m_bCFCFont = 0;
+            this.m_bCFCEtc = 0;
+            this.m_bCFCBalance = 0;
+            this.repaint();
+        }
+    }
+
+    public void runEtc(int r)
+    {
+        if (r == 3)
+        {
+            this.m_sba[6] = (sbyte)(1 - this.m_sba[6]);
+            this.putMsg(toJ(this.m_sba[6] != 0 ? "Auto-save on" : "Auto-save off"), 2000);
+        }
+    }
+
+    // the text that the host prompt handed to processIMEEvent
+    public void takeIME()
+    {
+        m_b2IME = 0;
+        if (this.m_bStation != 0)
+        {
+            Station.setName(this.searchStationIndex(), m_sIME);
+            this.putStation();
+        }
+
+        this.repaint();
+    }
+
+    // what the mode in force draws over the map
+    public void putMode(Graphics g)
+    {
+        if (this.m_bCursorR != 0)
+        {
+            this.putCursorR(g);
+            TUWnd2.put(this.m_iWndCoordinateR);
+        }
+        else if (this.m_sba[5] == 0)
+        {
+            if (this.m_iFY != -1 && (this.m_iFT == 100 || this.m_iFT == 101))
+            {
+                this.putCursorR(g);
+            }
+
+            this.m_tug.setColor(16777215);
+            g.drawRect(this.getSXfromMX(this.m_swa[5]), this.getPYfromMY(this.m_swa[4]) - this.m_iBlockSize, this.m_iBlockSize, this.m_iBlockSize);
+        }
+
+        if (this.m_iCmdNow == 0 && this.m_bCmd == 0)
+        {
+            TUWnd2.put(this.m_iWndCoordinateM);
+        }
+
+        if (this.m_bCmd != 0)
+        {
+            TUWnd2.put(this.m_iWndCmd);
+            if (this.m_iSubCmdPos > 0)
+            {
+                TUWnd2.put(this.getCmdSubWnd(this.m_iSubCmdPos - 1));
+            }
+        }
+
+        if (this.m_bCFCPut != 0)
+        {
+            TUWnd2.put(this.m_iWndCFCPut);
+        }
+
+        if (this.m_bCFCFont != 0)
+        {
+            TUWnd2.put(this.m_iWndCFCFont);
+        }
+
+        if (this.m_bCFCEtc != 0)
+        {
+            TUWnd2.put(this.m_iWndCFCEtc);
+        }
+
+        if (this.m_bCFCBalance != 0)
+        {
+            this.putBalance();
+        }
+
+        if (this.m_bStation != 0)
+        {
+            this.putStation();
+        }
+
+        if (this.m_bYesNo != 0)
+        {
+            TUWnd2.put(this.m_iWndCost);
+            TUWnd2.put(this.m_iWndYesNo);
+        }
+    }
+
+    public void putBalance()
+    {
+    }
+}
