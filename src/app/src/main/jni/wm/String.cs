@@ -38,7 +38,7 @@ internal class J_String
 	}
 	public unsafe J_String(sbyte* s)
 	{
-		m_ca = new sbyte[Module1.lstrlenA(s)];
+		m_ca = new sbyte[GraphicsNative.lstrlenA(s)];
 		for (int a = 0; s[a] != 0; a = a + 1)
 		{
 			m_ca[a] = s[a];
@@ -50,7 +50,7 @@ internal class J_String
 	}
 	public unsafe void op_Assign(sbyte* s)
 	{
-		m_ca = new sbyte[Module1.lstrlenA(s)];
+		m_ca = new sbyte[GraphicsNative.lstrlenA(s)];
 		for (int a = 0; s[a] != 0; a = a + 1)
 		{
 			m_ca[a] = s[a];
@@ -96,12 +96,12 @@ internal class J_String
 	{
 		int a, b;
 		sbyte[] c = null;
-		c = new sbyte[m_ca.Length + Module1.lstrlenA(s)];
+		c = new sbyte[m_ca.Length + GraphicsNative.lstrlenA(s)];
 		for (a = 0; a < m_ca.Length; a = a + 1)
 		{
 			c[a] = m_ca[a];
 		}
-		for (b = 0; b < Module1.lstrlenA(s); b = b + 1)
+		for (b = 0; b < GraphicsNative.lstrlenA(s); b = b + 1)
 		{
 			c[a] = s[b];
 			a = a + 1;
