@@ -36,7 +36,7 @@ internal partial class MainCanvas
         this.m_iWndCmd = this.addCmdWnd(24, 6, "Rail,Station,Train,Signal,Land,Function");
         this.m_iWndCRail = this.addCmdWnd(36, 60, "Lay rail,Elevated rail up,Elevated rail level,Elevated rail down,Remove rail,Remove elevated rail");
         this.m_iWndCStation = this.addCmdWnd(48, 60, "Build platform,Remove platform,Build station,Remove station");
-        this.m_iWndCTrain = this.addCmdWnd(60, 60, "Buy train,Place train,Train list");
+        this.m_iWndCTrain = this.addCmdWnd(60, 60, "Buy train,Train list");
         this.m_iWndCSignal = this.addCmdWnd(72, 60, "Set signal,Erase signal");
         this.m_iWndCTochi = this.addCmdWnd(84, 60, "Buy land,Sell land");
         this.m_iWndCFunc = this.addCmdWnd(96, 60, "View,Display,Balance,Font,Other");
@@ -44,6 +44,9 @@ internal partial class MainCanvas
         this.m_iWndCFCFont = this.addCmdWnd(132, 120, "Large,Medium,Small");
         this.m_iWndCFCEtc = this.addCmdWnd(144, 120, "Save,Load,Auto-save on/off,Login,Send");
         this.m_iWndStationCmd = this.addCmdWnd(60, 6, "Rename,Close");
+        this.m_iWndTrainCmd = this.addCmdWnd(60, 120, "Place,Follow,Sell");
+        this.m_iWndFormCmd = this.addCmdWnd(150, 6, "Stop,Long stop,Pass,Wait,Wait and reverse");
+        this.m_iWndPointCmd = this.addCmdWnd(150, 6, "Straight,Diverge");
     }
 
     // the sub-windows of m_iWndCmd, by entry
@@ -83,6 +86,7 @@ internal partial class MainCanvas
                 this.m_iFT = 301;
                 this.m_bCursorR = 1;
                 break;
+            case 34:
             case 41:
             case 42:
                 this.m_bCursorR = 1;
@@ -114,7 +118,7 @@ internal partial class MainCanvas
 
     public byte isTwoPointCmd()
     {
-        return (byte)(this.m_iCmdNow <= 22 || this.m_iCmdNow == 51 || this.m_iCmdNow == 52 ? 1 : 0);
+        return (byte)(this.m_iCmdNow <= 22 || this.m_iCmdNow == 34 || this.m_iCmdNow == 51 || this.m_iCmdNow == 52 ? 1 : 0);
     }
 
     // the preview's cost of the command in force
@@ -201,12 +205,28 @@ internal partial class MainCanvas
     // Enter with a command in force: the first point, or the Yes/No window
     public void enterCmd()
     {
+        if (this.m_iCmdNow == 34)
+        {
+            this.m_sdwa[14] = this.getRailZ();
+            int[] d = Rail.getAllDVYX(this.m_sdwa[14], this.m_sdwa[15], this.m_sdwa[16]);
+            if (d == null || d.Length == 0)
+            {
+                this.putMsg(toJ("No rail here"), 2000);
+                return;
+            }
+
+            this.m_iArrowR = -1;
+            this.m_iArrowY = d[0];
+            this.m_iArrowX = d[1];
+            this.m_iFY = this.m_sdwa[15];
+            return;
+        }
+
         if (this.isTwoPointCmd() != 0 && this.m_iFY == -1)
         {
             if (this.m_bCursorR != 0)
             {
-                int[] a = Rail.getAll_RYX(this.m_sdwa[15], this.m_sdwa[16]);
-                this.m_iFZ = (a != null && a.Length > 0 && this.m_iFT == 10) ? Rail.getZ(a[0], this.m_sdwa[15], this.m_sdwa[16]) : 0;
+                this.m_iFZ = this.m_iFT == 10 ? this.getRailZ() : 0;
                 this.m_iFY = this.m_sdwa[15];
                 this.m_iFX = this.m_sdwa[16];
             }
@@ -221,8 +241,7 @@ internal partial class MainCanvas
 
         if (this.m_iCmdNow == 41 || this.m_iCmdNow == 42)
         {
-            int[] a = Rail.getAll_RYX(this.m_sdwa[15], this.m_sdwa[16]);
-            this.m_sdwa[14] = (a != null && a.Length > 0) ? Rail.getZ(a[0], this.m_sdwa[15], this.m_sdwa[16]) : 0;
+            this.m_sdwa[14] = this.getRailZ();
         }
 
         this.renewCost();
@@ -234,6 +253,13 @@ internal partial class MainCanvas
 
         TUWnd.setString(this.m_iWndCost, 0, toJ("Cost " + this.m_sqwCost));
         this.startWndYesNo();
+    }
+
+    // the height of a rail at the rail cursor, 0 where there is none
+    public int getRailZ()
+    {
+        int[] a = Rail.getAll_RYX(this.m_sdwa[15], this.m_sdwa[16]);
+        return (a != null && a.Length > 0) ? Rail.getZ(a[0], this.m_sdwa[15], this.m_sdwa[16]) : 0;
     }
 
     public void checkKey(int ms)
@@ -252,8 +278,22 @@ internal partial class MainCanvas
 
         if (this.m_bYesNo != 0)
         {
-            r = this.checkYesNoKey(0, 0);
-            if (r == 1)
+            int b = this.m_bBuyTrain;
+            r = this.checkYesNoKey(b != 0 ? this.m_iWndBuyTrain : 0, b);
+            if (r == 1 && b != 0)
+            {
+                this.m_bBuyTrain = 0;
+                if (this.buyTrain() != 0)
+                {
+                    this.m_iTrainIdx = Train.toIndex(this.m_iTrainC + this.m_iTrainS);
+                    this.startCmd(34);
+                }
+                else
+                {
+                    this.putMsg(toJ("Not enough funds"), 2000);
+                }
+            }
+            else if (r == 1)
             {
                 this.runCmd();
             }
@@ -283,6 +323,18 @@ internal partial class MainCanvas
             return;
         }
 
+        if (this.m_bTrain != 0)
+        {
+            this.checkTrainKey();
+            return;
+        }
+
+        if (this.m_bFormDia != 0 || this.m_bPointDia != 0)
+        {
+            this.checkDiaCmdKey();
+            return;
+        }
+
         if (this.m_bCFCPut != 0 || this.m_bCFCFont != 0 || this.m_bCFCEtc != 0 || this.m_bCFCBalance != 0)
         {
             this.checkFuncKey();
@@ -292,6 +344,23 @@ internal partial class MainCanvas
         if (this.m_bCmd != 0)
         {
             this.checkCmdKey();
+            return;
+        }
+
+        if (this.m_iCmdNow == 34 && this.m_iFY != -1)
+        {
+            r = this.checkArrowKey();
+            if (r == 1)
+            {
+                Train.setRail(this.m_iTrainIdx, this.m_sdwa[14], this.m_sdwa[15], this.m_sdwa[16], this.m_iArrowY, this.m_iArrowX);
+                this.endCmd();
+            }
+            else if (r == -1)
+            {
+                this.m_iFY = -1;
+            }
+
+            this.repaint();
             return;
         }
 
@@ -334,10 +403,23 @@ internal partial class MainCanvas
         r = this.checkCursorKeyM(ms);
         if (r == 1)
         {
-            if (Station.searchIndex_myx(this.m_swa[4], this.m_swa[5]) >= 0 || StBuild.searchIndex(this.m_swa[4], this.m_swa[5]) >= 0)
+            this.setRYXfromAYX();
+            this.m_iDiaPS = 1;
+            this.m_iDiaPF = -1;
+            this.renewDiaPos();
+            if (this.searchPointIndex() >= 0)
+            {
+                this.m_bPointDia = 1;
+                this.m_bPointCmd = 1;
+            }
+            else if ((this.m_iIdx = this.searchFormIndex()) >= 0)
+            {
+                this.m_bFormDia = 1;
+                this.m_bFormCmd = 1;
+            }
+            else if (this.searchStationIndex() >= 0)
             {
                 this.m_bStation = 1;
-                this.putStation();
             }
             else
             {
@@ -369,6 +451,12 @@ internal partial class MainCanvas
             this.m_iSubCmdPos = 0;
             this.startFunc(r);
         }
+        else if (r > 0 && s == 3)
+        {
+            this.m_bCmd = 0;
+            this.m_iSubCmdPos = 0;
+            this.startTrain(r);
+        }
         else if (r > 0)
         {
             this.m_bCmd = 0;
@@ -382,6 +470,99 @@ internal partial class MainCanvas
         else if (r < 0)
         {
             this.m_bCmd = 0;
+        }
+
+        if (r != 0)
+        {
+            this.repaint();
+        }
+    }
+
+    public void startTrain(int r)
+    {
+        this.m_iTrainS = 0;
+        this.m_iTrainC = 0;
+        if (r == 1)
+        {
+            while (Train.toIndex(this.m_iTrainC) >= 0)
+            {
+                this.m_iTrainC++;
+            }
+
+            this.m_bBuyTrain = 1;
+            this.startWndYesNo();
+        }
+        else
+        {
+            this.m_bTrain = 1;
+            this.putTrainList();
+            TUWnd.swapTextColor(this.m_iWndTrainList, 0);
+        }
+    }
+
+    // the train list, then the chosen train's commands
+    public void checkTrainKey()
+    {
+        int r;
+        if (this.m_bTrainCmd == 0)
+        {
+            r = this.checkTrainListKey();
+            if (r == 1 && (this.m_iTrainIdx = Train.toIndex(this.m_iTrainS + this.m_iTrainC)) >= 0)
+            {
+                this.m_bTrainCmd = 1;
+            }
+            else if (r == -1)
+            {
+                TUWnd.swapTextColor(this.m_iWndTrainList, this.m_iTrainC);
+                this.m_bTrain = 0;
+            }
+
+            return;
+        }
+
+        r = this.checkWndKey(this.m_iWndTrainCmd);
+        if (r == 1)
+        {
+            this.m_bTrain = 0;
+            this.startCmd(34);
+        }
+        else if (r == 2)
+        {
+            this.m_bTrainLock = 1 - this.m_bTrainLock;
+            this.m_bTrain = 0;
+        }
+        else if (r == 3)
+        {
+            this.sellTrain(this.m_iTrainIdx);
+            this.putTrainList();
+        }
+
+        if (r != 0)
+        {
+            this.m_bTrainCmd = 0;
+            this.repaint();
+        }
+    }
+
+    // a platform's stop pattern or a junction's switching for the 10-minute slot m_iDiaPos
+    public void checkDiaCmdKey()
+    {
+        int r = this.checkDiaKey(this.m_bFormDia != 0 ? this.m_iWndFormCmd : this.m_iWndPointCmd);
+        if (r > 0 && this.m_bFormDia != 0)
+        {
+            int[] a = { 2, 3, 4, 0, 1 };
+            Form.m_DD[this.m_iIdx * 144 + this.m_iDiaPos] = (sbyte)a[r - 1];
+        }
+        else if (r > 0)
+        {
+            this.setABit(Bunki.m_sbaDia, this.searchPointIndex() * 18 * 8 + this.m_iDiaPos, r - 1);
+        }
+        else if (r < 0)
+        {
+            this.m_bFormDia = 0;
+            this.m_bFormCmd = 0;
+            this.m_bPointDia = 0;
+            this.m_bPointCmd = 0;
         }
 
         if (r != 0)
@@ -531,9 +712,33 @@ internal partial class MainCanvas
             this.putStation();
         }
 
+        if (this.m_bFormDia != 0)
+        {
+            this.putFormDia();
+        }
+
+        if (this.m_bPointDia != 0)
+        {
+            this.putPointDia();
+        }
+
+        if (this.m_bTrain != 0)
+        {
+            TUWnd2.put(this.m_iWndTrainList);
+            if (this.m_bTrainCmd != 0)
+            {
+                TUWnd2.put(this.m_iWndTrainCmd);
+            }
+        }
+
+        if (this.m_iCmdNow == 34 && this.m_iFY != -1)
+        {
+            this.drawArrow();
+        }
+
         if (this.m_bYesNo != 0)
         {
-            TUWnd2.put(this.m_iWndCost);
+            TUWnd2.put(this.m_bBuyTrain != 0 ? this.m_iWndBuyTrain : this.m_iWndCost);
             TUWnd2.put(this.m_iWndYesNo);
         }
     }
