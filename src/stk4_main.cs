@@ -234,6 +234,7 @@ internal partial class MainCanvas
         Train.m_timesc = 1000;
         this.m_iTimeScale = 60;
         this.initWnd();
+        this.initCmdWnd();
         this.renewBlockSize(0);
         this.setFund(100000000);
         this.putDT();

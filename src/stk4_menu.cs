@@ -251,7 +251,7 @@ internal partial class MainCanvas
             return;
         }
 
-        TUWnd.setString(this.m_iWndCost, 0, toJ("Cost " + this.m_sqwCost));
+        TUWnd.setString(this.m_iWndCost, 0, toJ("Cost $" + this.m_sqwCost));
         this.startWndYesNo();
     }
 
@@ -738,8 +738,15 @@ internal partial class MainCanvas
 
         if (this.m_bYesNo != 0)
         {
-            TUWnd2.put(this.m_bBuyTrain != 0 ? this.m_iWndBuyTrain : this.m_iWndCost);
-            TUWnd2.put(this.m_iWndYesNo);
+            if (this.m_bBuyTrain != 0)
+            {
+                this.putBuyTrain();
+            }
+            else
+            {
+                TUWnd2.put(this.m_iWndCost);
+                TUWnd2.put(this.m_iWndYesNo);
+            }
         }
     }
 
