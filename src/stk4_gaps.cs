@@ -173,10 +173,6 @@ internal partial class MainCanvas
         TUWnd2.put(m_iWndCost);
     }
 
-    public void checkFunctionKey()
-    {
-    }
-
     // "number type cars", "-" when the train is not on a rail, "---" for a free number
     public void putTrainList()
     {

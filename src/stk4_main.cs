@@ -207,6 +207,7 @@ internal partial class MainCanvas
         TUWnd.m_tug = this.m_tug;
         TUW_Text.m_tug = this.m_tug;
         this.initKey();
+        DJFont.m_iScr = 0;
         this.resize(h, w);
     }
 

@@ -571,6 +571,34 @@ internal partial class MainCanvas
         }
     }
 
+    // number and F keys on the map: 1 zoom in, 3 zoom out, 5 next view, 7 pause; the wheel zooms
+    public void checkFunctionKey()
+    {
+        if (m_sbaKey[10] == 1 || this.m_iMouseWheel > 0)
+        {
+            this.renewBlockSize(-1);
+            this.repaint();
+        }
+
+        if (m_sbaKey[12] == 1 || this.m_iMouseWheel < 0)
+        {
+            this.renewBlockSize(1);
+            this.repaint();
+        }
+
+        this.m_iMouseWheel = 0;
+        if (m_sbaKey[14] == 1)
+        {
+            this.change3D();
+        }
+
+        if (m_sbaKey[16] == 1)
+        {
+            this.m_sba[2] = (sbyte)(1 - this.m_sba[2]);
+            this.putMsg(toJ(this.m_sba[2] != 0 ? "Paused" : "Running"), 2000);
+        }
+    }
+
     public void startFunc(int r)
     {
         switch (r)
