@@ -57,10 +57,6 @@ internal partial class MainCanvas
         return 0;
     }
 
-    public void saveGame(int a, int b)
-    {
-    }
-
     public void putMap3D()
     {
     }
