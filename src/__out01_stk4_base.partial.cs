@@ -168,7 +168,7 @@ internal partial class DataInputStream
     public sbyte readByte()
     {
         sbyte[] b = new sbyte[1];
-        if (this.read(b) != 1)
+        if (base.read(b) != 1)
         {
             throw new EOFException();
         }
