@@ -1,0 +1,105 @@
+using System;
+using System.IO;
+using Xunit;
+
+// The game's model is static: no two tests may run at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class SaveTests
+{
+    static MainCanvas newCanvas()
+    {
+        MainCanvas c = new MainCanvas();
+        c.m_iSizeY = 480;
+        c.m_iSizeX = 480;
+        DJFont.m_iScr = 0;
+        c.initFont();
+        Train.m_timesc = 1000;
+        int w = TUWnd.add(0, 0, 10, 1);
+        TUWnd.addText(w, 0, 0, 0, new J_String());
+        c.m_iWndMsg = c.m_iWndFund = c.m_iWndDate = c.m_iWndTime = w;
+        MainCanvas.m_sSaveFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "stk4save")).FullName;
+        return c;
+    }
+
+    // a 128 x 128 map, a line of two rails with two platforms and stations, a train set on it
+    static MainCanvas newWorld()
+    {
+        MainCanvas c = newCanvas();
+        c.setMapSize(128, 128);
+        c.m_swa[2] = 4;
+        c.createMap();
+        c.addRail(0, 3000, 3000, 0, 3000, 6000);
+        c.addRail(0, 3000, 6000, 0, 6000, 6000);
+        c.constructFoBuild(0, 3000, 3200, 0, 3000, 3600);
+        c.constructFoBuild(0, 4000, 6000, 0, 4400, 6000);
+        Station.setName(c.constructStation(29, 33), MainCanvas.toJ("Central"));
+        c.constructStation(41, 61);
+        int[] dv = Rail.getAllDVYX(0, 3000, 3000);
+        Train.setRail(Train.add(0, 0, 255, 2), 0, 3000, 3000, dv[0], dv[1]);
+        c.setFund(123456789);
+        return c;
+    }
+
+    static string run(MainCanvas c)
+    {
+        string s = "";
+        for (int i = 0; i < 30; i++)
+        {
+            c.nextFrame(60000);
+            s += c.m_la[0] + " " + c.m_la[1] + " " + Train_rs.m_ari[Train.m_rs[0] * 2] + " " + Train_rs.m_arp[Train.m_rs[0] * 2] + "\n";
+        }
+        return s;
+    }
+
+    static string text(J_String s)
+    {
+        return System.Text.Encoding.ASCII.GetString((byte[])(Array)s.getBytes());
+    }
+
+    [Fact]
+    public void AutoSavedGameLoadsIntoANewCanvasAndRunsOn()
+    {
+        MainCanvas c = newWorld();
+        c.m_sba[6] = 1;
+        c.nextFrame(60000);
+        Assert.Equal(1, c.saveAuto());
+        Assert.Equal(0, c.saveAuto()); // no time has passed since
+        sbyte[] typ = (sbyte[])c.m_sbaMapTyp.Clone();
+        int[] fy = (int[])Rail.m_iFY.Clone();
+        long[] la = (long[])c.m_la.Clone();
+        string trace = run(c);
+
+        MainCanvas d = newCanvas();
+        d.setMapSize(64, 64); // readDISAry takes the stored lengths
+        Assert.Equal(1, d.loadGame());
+        Assert.Equal(typ, d.m_sbaMapTyp);
+        Assert.Equal(fy, Rail.m_iFY);
+        Assert.Equal(la, d.m_la);
+        Assert.Equal("Central", text(Station.getName(0)));
+        Assert.Equal(trace, run(d));
+    }
+
+    [Fact]
+    public void DamagedOrMissingFileLeavesTheGameAsItWas()
+    {
+        newWorld().saveGame(2, 0);
+        string path = Path.Combine(MainCanvas.m_sSaveFolder, "stk4_2.sav");
+        byte[] b = File.ReadAllBytes(path);
+        Array.Resize(ref b, b.Length / 2);
+        File.WriteAllBytes(path, b);
+
+        MainCanvas d = newCanvas();
+        d.setMapSize(64, 64);
+        d.setFund(5);
+        sbyte[] typ = d.m_sbaMapTyp;
+        Assert.Equal(0, d.loadGame());
+        Assert.Equal("The saved game is damaged", text(TUW_Text.m_sa[TUWnd.getText(d.m_iWndMsg, 0)]));
+        File.Delete(path);
+        Assert.Equal(0, d.loadGame());
+        Assert.Equal("No saved game", text(TUW_Text.m_sa[TUWnd.getText(d.m_iWndMsg, 0)]));
+        Assert.Same(typ, d.m_sbaMapTyp);
+        Assert.Equal(5, d.m_la[1]);
+        Assert.Equal(0, Rail.size());
+    }
+}
