@@ -127,6 +127,7 @@ internal partial class MainCanvas
                 {
                     mtpa[i].sqw = new long[0];
                 }
+                // SPRead gives the length the record has: with another name the file is not a game
                 if (SPRead(dis, mtpa[i]) != mtpa[i].m_sName.getBytes().Length + mtpa[i].size() + 5)
                 {
                     throw new EOFException();
