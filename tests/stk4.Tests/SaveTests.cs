@@ -81,7 +81,7 @@ public class SaveTests
     }
 
     [Fact]
-    public void DamagedOrMissingFileLeavesTheGameAsItWas()
+    public void FileErrorsAreShownAndLeaveTheGameAsItWas()
     {
         newWorld().saveGame(2, 0);
         string path = Path.Combine(MainCanvas.m_sSaveFolder, "stk4_2.sav");
@@ -101,5 +101,8 @@ public class SaveTests
         Assert.Same(typ, d.m_sbaMapTyp);
         Assert.Equal(5, d.m_la[1]);
         Assert.Equal(0, Rail.size());
+        MainCanvas.m_sSaveFolder = Path.Combine(MainCanvas.m_sSaveFolder, "missing");
+        d.saveGame(2, 0);
+        Assert.Equal("Cannot save the game", text(TUW_Text.m_sa[TUWnd.getText(d.m_iWndMsg, 0)]));
     }
 }
