@@ -284,10 +284,6 @@ internal partial class MainCanvas
         return p;
     }
 
-    public void saveGame(int a, int b)
-    {
-    }
-
     public void putMap3D()
     {
     }
