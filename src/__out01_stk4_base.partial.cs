@@ -269,13 +269,41 @@ internal partial class Connector
 
 internal partial class HttpConnection
 {
-    public int init(J_String url)
+    public unsafe int init(J_String url)
     {
-        return 0;
+        Uri u = new Uri(System.Text.Encoding.ASCII.GetString((byte[])(Array)url.getBytes()));
+        fixed (sbyte* host = (sbyte[])(Array)System.Text.Encoding.ASCII.GetBytes(u.Host + "\0"), path = (sbyte[])(Array)System.Text.Encoding.ASCII.GetBytes(u.PathAndQuery + "\0"), post = (sbyte[])(Array)System.Text.Encoding.ASCII.GetBytes("POST\0"))
+        {
+            this.m_hInternet = GraphicsNative.InternetOpenA(null, 0, null, null, 0);
+            // INTERNET_SERVICE_HTTP
+            this.m_hHttpSession = GraphicsNative.InternetConnectA(this.m_hInternet, host, (ushort)u.Port, null, null, 3, 0, 0);
+            this.m_hHttpRequest = GraphicsNative.HttpOpenRequestA(this.m_hHttpSession, post, path, null, null, null, 0, 0);
+        }
+
+        return this.m_hHttpRequest != IntPtr.Zero ? 1 : 0;
     }
 
-    public void connect()
+    // sends what was written to m_dos and reads the answer into m_dis
+    public unsafe void connect()
     {
+        uint n;
+        sbyte[] b = new sbyte[1024];
+        OutputStream os = new OutputStream();
+        fixed (sbyte* p = this.m_dos.m_ca, q = b)
+        {
+            if (GraphicsNative.HttpSendRequestA(this.m_hHttpRequest, null, 0, p, (uint)this.m_dos.m_iLen) == 0)
+            {
+                throw new IOException();
+            }
+
+            while (GraphicsNative.InternetReadFile(this.m_hHttpRequest, q, (uint)b.Length, &n) != 0 && n > 0)
+            {
+                os.write(b, 0, (int)n);
+            }
+        }
+
+        Array.Resize(ref os.m_ca, os.m_iLen);
+        this.m_dis.m_ca = os.m_ca;
     }
 }
 
@@ -286,7 +314,18 @@ internal partial class TUFile
         return new HttpConnection(s);
     }
 
+    // the head of a post: "id=..&pass=..&apl=..&cmd=..&prm=..", a line before the data
     public static void getPostHed(ref J_String a, J_String id, J_String pass, J_String apl, J_String cmd, J_String prm)
     {
+        J_String[] v = { id, pass, apl, cmd, prm };
+        string[] k = { "id=", "&pass=", "&apl=", "&cmd=", "&prm=" };
+        a = new J_String();
+        for (int i = 0; i < 5; i++)
+        {
+            a.op_AdditionAssignment(new J_String((sbyte[])(Array)System.Text.Encoding.ASCII.GetBytes(k[i])));
+            a.op_AdditionAssignment(v[i]);
+        }
+
+        a.op_AdditionAssignment((sbyte)10);
     }
 }
