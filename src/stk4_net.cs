@@ -5,7 +5,7 @@ using System.Configuration;
 internal partial class MainCanvas
 {
     // the server's address: appSettings "ServerUrl" in stk4.exe.config
-    public sbyte[] m_sbaServerUrl = MainCanvas.toSZ(ConfigurationSettings.AppSettings["ServerUrl"] ?? "");
+    public sbyte[] m_sbaServerUrl = MainCanvas.toSZ(ConfigurationSettings.AppSettings["ServerUrl"]);
 
     public static sbyte[] toSZ(string s)
     {

@@ -18,7 +18,7 @@ internal static unsafe partial class GraphicsNative
     }
 
     static ConcurrentDictionary<IntPtr, Inet> m_inet = new ConcurrentDictionary<IntPtr, Inet>();
-    static int m_iInet = 0x1000000;
+    static int m_iInet;
 
     static IntPtr newInet(Inet o)
     {
@@ -51,7 +51,6 @@ internal static unsafe partial class GraphicsNative
         {
             HttpWebRequest q = (HttpWebRequest)WebRequest.Create(r.m_sUrl);
             q.Method = r.m_sVerb;
-            q.ServicePoint.Expect100Continue = false;
             using (Stream s = q.GetRequestStream())
             {
                 s.Write(b, 0, b.Length);
