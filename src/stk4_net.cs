@@ -12,20 +12,17 @@ internal partial class MainCanvas
         return (sbyte[])(Array)System.Text.Encoding.ASCII.GetBytes(s + "\0");
     }
 
-    // text typed into the host prompt goes to the login window's row: ID (m_iYesNoY -2) or password (-1)
+    // the text from the host prompt (m_sIME) into the login window's row: ID (m_iYesNoY -2) or password (-1)
     public void setLoginIME()
     {
-        if (m_b2IME == 3)
-        {
-            QUABEREXLib.toByteAryNull(this.m_iYesNoY == -2 ? this.LoginID : this.LoginPass, 0, m_sIME, 15);
-            m_b2IME = 0;
-        }
+        QUABEREXLib.toByteAryNull(this.m_iYesNoY == -2 ? this.LoginID : this.LoginPass, 0, m_sIME, 15);
     }
 
+    // posts the head (ID, password, command) and the game; a failure only shows a message
     public unsafe void sendGame()
     {
         J_String hed = null;
-        fixed (sbyte* url = this.m_sbaServerUrl, apl = MainCanvas.toSZ("stk4"), cmd = MainCanvas.toSZ("send"), ok = MainCanvas.toSZ("Sent"), ng = MainCanvas.toSZ("Send failed"))
+        fixed (sbyte* url = this.m_sbaServerUrl, apl = MainCanvas.toSZ("stk4"), cmd = MainCanvas.toSZ("send"))
         {
             try
             {
@@ -35,11 +32,11 @@ internal partial class MainCanvas
                 dos.write(hed.getBytes());
                 this.writeGame(dos);
                 this.saveGameNet_read_close(hc);
-                this.putMsg(ok, 3000);
+                this.putMsg(toJ("Sent"), 2000);
             }
             catch (System.Exception)
             {
-                this.putMsg(ng, 3000);
+                this.putMsg(toJ("Send failed"), 2000);
             }
         }
     }
