@@ -22,8 +22,7 @@ public class NetTests
     {
         MainCanvas c = new MainCanvas();
         c.m_sbaServerUrl = MainCanvas.toSZ("http://127.0.0.1:" + port + "/stk4");
-        c.m_iWndMsg = TUWnd.add(0, 0, 10, 100);
-        TUWnd.addText(c.m_iWndMsg, 0, 0, 0, new J_String());
+        c.initWnd();
         return c;
     }
 
@@ -69,6 +68,7 @@ public class NetTests
             Assert.Equal("Sent", msg(c));
             Assert.Equal(head, got.Take(head.Length));
             Assert.Equal(((byte[])(Array)game.m_ca).Take(game.m_iLen), got.Skip(head.Length));
+            Directory.Delete(dir, true);
         }
     }
 
