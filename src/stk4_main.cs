@@ -283,6 +283,7 @@ internal partial class MainCanvas
         }
 
         this.m_g.unlock(1);
+        this.m_dwLastRefresh = GraphicsNative.timeGetTime();
         this.m_bPaint = 0;
         if (this.m_bWaitNF != 0)
         {

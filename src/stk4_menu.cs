@@ -125,7 +125,15 @@ internal partial class MainCanvas
     public void renewCost()
     {
         int c = this.m_iCmdNow;
-        if (c == 21)
+        if (c <= 14)
+        {
+            this.extendRail(0);
+        }
+        else if (c == 51 || c == 52)
+        {
+            this.selectRegion(this.m_iFY, this.m_iFX, this.m_swa[4], this.m_swa[5], 50 - c);
+        }
+        else if (c == 21)
         {
             this.renewCostForm();
         }
@@ -278,8 +286,22 @@ internal partial class MainCanvas
 
         if (this.m_bYesNo != 0)
         {
-            int b = this.m_bBuyTrain;
-            r = this.checkYesNoKey(b != 0 ? this.m_iWndBuyTrain : 0, b);
+            int b = this.m_bBuyTrain | this.m_bLogin;
+            if (this.m_bLogin != 0 && this.m_iYesNoY != 0 && m_sbaKey[4] == 1)
+            {
+                this.m_bPrompt = 1;
+                return;
+            }
+
+            r = this.checkYesNoKey(this.m_bBuyTrain != 0 ? this.m_iWndBuyTrain : this.m_bLogin != 0 ? this.m_iWndTitleLogin : 0, b);
+            if (this.m_bLogin != 0 && r != 0)
+            {
+                this.m_bLogin = 0;
+                this.m_bYesNo = 0;
+                this.repaint();
+                return;
+            }
+
             if (r == 1 && b != 0)
             {
                 this.m_bBuyTrain = 0;
@@ -662,7 +684,25 @@ internal partial class MainCanvas
 
     public void runEtc(int r)
     {
-        if (r == 3)
+        if (r == 1)
+        {
+            this.saveGame(2, 0);
+            this.putMsg(toJ("Saved"), 2000);
+        }
+        else if (r == 2)
+        {
+            this.loadGame();
+        }
+        else if (r == 4)
+        {
+            this.m_bLogin = 1;
+            this.startWndYesNo();
+        }
+        else if (r == 5)
+        {
+            this.sendGame();
+        }
+        else if (r == 3)
         {
             this.m_sba[6] = (sbyte)(1 - this.m_sba[6]);
             this.putMsg(toJ(this.m_sba[6] != 0 ? "Auto-save on" : "Auto-save off"), 2000);
@@ -673,7 +713,15 @@ internal partial class MainCanvas
     public void takeIME()
     {
         m_b2IME = 0;
-        if (this.m_bStation != 0)
+        if (this.m_bLogin != 0)
+        {
+            this.setLoginIME();
+            J_String s = toJ("ID ");
+            s.op_AdditionAssignment(this.toString(this.LoginID));
+            TUWnd.setString(this.m_iWndTitleLogin, 0, s);
+            TUWnd.setString(this.m_iWndTitleLogin, 1, toJ("PASS " + new string('*', this.m_strlen(this.LoginPass))));
+        }
+        else if (this.m_bStation != 0)
         {
             Station.setName(this.searchStationIndex(), m_sIME);
             this.putStation();
@@ -769,6 +817,11 @@ internal partial class MainCanvas
             if (this.m_bBuyTrain != 0)
             {
                 this.putBuyTrain();
+            }
+            else if (this.m_bLogin != 0)
+            {
+                TUWnd2.put(this.m_iWndTitleLogin);
+                TUWnd2.put(this.m_iWndYesNo);
             }
             else
             {

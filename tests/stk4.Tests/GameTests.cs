@@ -29,6 +29,18 @@ internal class Game
         return this;
     }
 
+    // real seconds, painted as the window does
+    public Game run(int n)
+    {
+        for (int i = 0; i < n; i++)
+        {
+            this.m_mc.paint();
+            this.m_mc.frame(1000);
+        }
+
+        return this;
+    }
+
     public const int Enter = 28, Cancel = 309, Up = 328, Left = 331, Right = 333, Down = 336;
 
     // command menu entry (a, b): Enter on the map, down a times, Enter, down b times, Enter
@@ -70,11 +82,11 @@ public class StartTests
     public void ClockRunsScaledAndPauses()
     {
         Game g = new Game();
-        g.m_mc.frame(1000);
+        g.run(1);
         Assert.Equal(60000, g.m_mc.m_la[0]);
-        g.key(67);
+        g.key(65);
         long t = g.m_mc.m_la[0];
-        g.m_mc.frame(1000);
+        g.run(1);
         Assert.Equal(t, g.m_mc.m_la[0]);
     }
 
@@ -83,7 +95,7 @@ public class StartTests
     {
         Game g = new Game();
         int n = g.m_mc.m_sdwa[19];
-        g.m_mc.frame(60 * 1000);
+        g.run(60);
         Assert.NotEqual(n, g.m_mc.m_sdwa[19]);
         Assert.Equal("01:00:00.0", Text(g.m_mc.m_iWndTime));
     }
@@ -136,7 +148,7 @@ public class BuildTests
         Assert.True(cost > 0);
         g.key(Game.Enter);
         Assert.Equal(1, Rail.size());
-        Assert.True(g.m_mc.m_la[1] <= fund - cost, fund + " " + cost + " " + g.m_mc.m_la[1]);
+        Assert.True(g.m_mc.m_la[1] <= fund - cost);
     }
 
     [Fact]
