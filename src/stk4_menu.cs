@@ -27,7 +27,6 @@ internal partial class MainCanvas
             TUWnd2.addText(n, 0x2000 | (i * 12 + 2), 0x2000 | 2, 16777215, 3355494, toJ(sa[i]));
         }
 
-        TUWnd2.swapTextColor(n);
         return n;
     }
 
@@ -42,8 +41,9 @@ internal partial class MainCanvas
         this.m_iWndCFunc = this.addCmdWnd(96, 60, "View,Display,Balance,Font,Other");
         this.m_iWndCFCPut = this.addCmdWnd(108, 120, "Station names,Grid,Occupancy");
         this.m_iWndCFCFont = this.addCmdWnd(132, 120, "Large,Medium,Small");
+        this.m_iWndCFCBalance = this.addCmdWnd(120, 120, "                      ,,,,,");
         this.m_iWndCFCEtc = this.addCmdWnd(144, 120, "Save,Load,Auto-save on/off,Login,Send");
-        this.m_iWndStationCmd = this.addCmdWnd(60, 6, "Rename,Close");
+        this.m_iWndStationCmd = this.addCmdWnd(60, 6, "Rename,Timetable,Close");
         this.m_iWndTrainCmd = this.addCmdWnd(60, 120, "Place,Follow,Sell");
         this.m_iWndFormCmd = this.addCmdWnd(150, 6, "Stop,Long stop,Pass,Wait,Wait and reverse");
         this.m_iWndPointCmd = this.addCmdWnd(150, 6, "Straight,Diverge");
@@ -336,8 +336,18 @@ internal partial class MainCanvas
             {
                 this.m_bPrompt = 1;
             }
+            else if (r == 2 && (this.m_iIdx = this.searchFormIndex()) >= 0)
+            {
+                TUWnd2.endCmd(this.m_iWndStationCmd);
+                TUWnd2.startCmd(this.m_iWndFormCmd);
+                this.m_bStation = 0;
+                this.m_bFormDia = 1;
+                this.m_bFormCmd = 1;
+                this.repaint();
+            }
             else if (r != 0)
             {
+                TUWnd2.endCmd(this.m_iWndStationCmd);
                 this.m_bStation = 0;
                 this.repaint();
             }
@@ -433,19 +443,17 @@ internal partial class MainCanvas
             {
                 this.m_bPointDia = 1;
                 this.m_bPointCmd = 1;
+                TUWnd2.startCmd(this.m_iWndPointCmd);
             }
-            else if ((this.m_iIdx = this.searchFormIndex()) >= 0)
-            {
-                this.m_bFormDia = 1;
-                this.m_bFormCmd = 1;
-            }
-            else if (this.searchStationIndex() >= 0)
+            else if (this.searchStationIndex(this.m_sdwa[15] += 50, this.m_sdwa[16] += 50) >= 0)
             {
                 this.m_bStation = 1;
+                TUWnd2.startCmd(this.m_iWndStationCmd);
             }
             else
             {
                 this.m_bCmd = 1;
+                TUWnd2.startCmd(this.m_iWndCmd);
             }
 
             this.repaint();
@@ -463,41 +471,45 @@ internal partial class MainCanvas
         }
 
         r = this.checkWndKey(iWnd);
+        if (r == 0)
+        {
+            return;
+        }
+
+        TUWnd2.endCmd(iWnd);
         if (r > 0 && s == 0)
         {
             this.m_iSubCmdPos = r;
-        }
-        else if (r > 0 && s == 6)
-        {
-            this.m_bCmd = 0;
-            this.m_iSubCmdPos = 0;
-            this.startFunc(r);
-        }
-        else if (r > 0 && s == 3)
-        {
-            this.m_bCmd = 0;
-            this.m_iSubCmdPos = 0;
-            this.startTrain(r);
+            TUWnd2.startCmd(this.getCmdSubWnd(r - 1));
         }
         else if (r > 0)
         {
+            TUWnd2.endCmd(this.m_iWndCmd);
             this.m_bCmd = 0;
             this.m_iSubCmdPos = 0;
-            this.startCmd(s * 10 + r);
+            if (s == 6)
+            {
+                this.startFunc(r);
+            }
+            else if (s == 3)
+            {
+                this.startTrain(r);
+            }
+            else
+            {
+                this.startCmd(s * 10 + r);
+            }
         }
-        else if (r < 0 && s > 0)
+        else if (s > 0)
         {
             this.m_iSubCmdPos = 0;
         }
-        else if (r < 0)
+        else
         {
             this.m_bCmd = 0;
         }
 
-        if (r != 0)
-        {
-            this.repaint();
-        }
+        this.repaint();
     }
 
     public void startTrain(int r)
@@ -532,6 +544,7 @@ internal partial class MainCanvas
             if (r == 1 && (this.m_iTrainIdx = Train.toIndex(this.m_iTrainS + this.m_iTrainC)) >= 0)
             {
                 this.m_bTrainCmd = 1;
+                TUWnd2.startCmd(this.m_iWndTrainCmd);
             }
             else if (r == -1)
             {
@@ -561,6 +574,7 @@ internal partial class MainCanvas
 
         if (r != 0)
         {
+            TUWnd2.endCmd(this.m_iWndTrainCmd);
             this.m_bTrainCmd = 0;
             this.repaint();
         }
@@ -581,6 +595,7 @@ internal partial class MainCanvas
         }
         else if (r < 0)
         {
+            TUWnd2.endCmd(this.m_bFormDia != 0 ? this.m_iWndFormCmd : this.m_iWndPointCmd);
             this.m_bFormDia = 0;
             this.m_bFormCmd = 0;
             this.m_bPointDia = 0;
@@ -630,15 +645,18 @@ internal partial class MainCanvas
                 break;
             case 2:
                 this.m_bCFCPut = 1;
+                TUWnd2.startCmd(this.m_iWndCFCPut);
                 break;
             case 3:
                 this.m_bCFCBalance = 1;
                 break;
             case 4:
                 this.m_bCFCFont = 1;
+                TUWnd2.startCmd(this.m_iWndCFCFont);
                 break;
             case 5:
                 this.m_bCFCEtc = 1;
+                TUWnd2.startCmd(this.m_iWndCFCEtc);
                 break;
         }
     }
@@ -646,13 +664,14 @@ internal partial class MainCanvas
     public void checkFuncKey()
     {
         int r;
+        int iWnd = this.m_bCFCPut != 0 ? this.m_iWndCFCPut : this.m_bCFCFont != 0 ? this.m_iWndCFCFont : this.m_iWndCFCEtc;
         if (this.m_bCFCBalance != 0)
         {
             r = (m_sbaKey[4] == 1 || m_sbaKey[5] == 1 || this.isMouseClickL() != 0) ? -1 : 0;
         }
-        else
+        else if ((r = this.checkWndKey(iWnd)) != 0)
         {
-            r = this.checkWndKey(this.m_bCFCPut != 0 ? this.m_iWndCFCPut : this.m_bCFCFont != 0 ? this.m_iWndCFCFont : this.m_iWndCFCEtc);
+            TUWnd2.endCmd(iWnd);
         }
 
         if (r > 0 && this.m_bCFCPut != 0)
@@ -751,6 +770,7 @@ internal partial class MainCanvas
 
         if (this.m_iCmdNow == 0 && this.m_bCmd == 0)
         {
+            TUWnd.setString(this.m_iWndCoordinateM, 0, toJ("Y" + this.m_swa[4] + " X" + this.m_swa[5]));
             TUWnd2.put(this.m_iWndCoordinateM);
         }
 
@@ -831,7 +851,16 @@ internal partial class MainCanvas
         }
     }
 
+    // income m_sdwa[0..2] and costs m_sdwa[6..8] of the day, month and year, as addFund keeps them
     public void putBalance()
     {
+        string[] sa = { "day", "month", "year" };
+        for (int i = 0; i < 3; i++)
+        {
+            TUWnd.setString(this.m_iWndCFCBalance, i, toJ("Income " + sa[i] + " $" + this.m_sdwa[i]));
+            TUWnd.setString(this.m_iWndCFCBalance, i + 3, toJ("Costs  " + sa[i] + " $" + this.m_sdwa[i + 6]));
+        }
+
+        TUWnd2.put(this.m_iWndCFCBalance);
     }
 }

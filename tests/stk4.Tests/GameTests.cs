@@ -41,12 +41,29 @@ internal class Game
         return this;
     }
 
+    // the rail cursor, as the arrow keys would move it
+    public Game at(int y, int x)
+    {
+        this.m_mc.m_sdwa[15] = y;
+        this.m_mc.m_sdwa[16] = x;
+        this.m_mc.m_swa[4] = (short)(y / 100);
+        this.m_mc.m_swa[5] = (short)(x / 100);
+        return this;
+    }
+
     public const int Enter = 28, Cancel = 309, Up = 328, Left = 331, Right = 333, Down = 336;
 
-    // command menu entry (a, b): Enter on the map, down a times, Enter, down b times, Enter
+    // command menu entry (a, b): Enter on the map, then the entries
     public Game menu(int a, int b)
     {
-        return this.key(Enter).key(Down, a).key(Enter).key(Down, b).key(Enter);
+        return this.key(Enter).choose(this.m_mc.m_iWndCmd, a).choose(this.m_mc.getCmdSubWnd(a), b);
+    }
+
+    // entry a of window n, from the entry the window remembers
+    public Game choose(int n, int a)
+    {
+        int c = TUWnd.getTextCount(n);
+        return this.key(Down, (a - TUWnd2.m_ia2Pos[n] + c) % c).key(Enter);
     }
 
     // clear land away from towns, sea and rivers, for building on
@@ -161,5 +178,81 @@ public class BuildTests
         g.key(Game.Cancel);
         Assert.Equal(0, Rail.size());
         Assert.Equal(fund, g.m_mc.m_la[1]);
+    }
+}
+
+public class CommandTests
+{
+    // a rail from mesh (64, 64) to (64, 70), then back on the map with the cursor at (64, 64)
+    internal static Game WithRail()
+    {
+        Game g = BuildTests.Rail6(new Game().clear()).key(Game.Enter).key(Game.Cancel, 2);
+        g.m_mc.m_swa[4] = 64;
+        g.m_mc.m_swa[5] = 64;
+        return g;
+    }
+
+    [Fact]
+    public void PlatformOnTheRailMakesANamedStation()
+    {
+        Game g = WithRail().menu(1, 0).key(Game.Enter).key(Game.Right, 2).key(Game.Enter);
+        Assert.True(g.m_mc.m_bYesNo != 0);
+        g.key(Game.Enter).key(Game.Cancel, 2);
+        Assert.Equal(1, Station.count());
+        Assert.Equal("Station 1", StartTests.Bytes(Station.getName(0)));
+    }
+}
+
+public class StationTests
+{
+    internal static Game WithPlatform()
+    {
+        Game g = CommandTests.WithRail().menu(1, 0).key(Game.Enter).key(Game.Right, 2).key(Game.Enter).key(Game.Enter).key(Game.Cancel, 2);
+        g.m_mc.m_swa[4] = 64;
+        g.m_mc.m_swa[5] = 65;
+        return g;
+    }
+
+    [Fact]
+    public unsafe void StationWindowRenamesThroughTheHostPrompt()
+    {
+        Game g = WithPlatform().key(Game.Enter);
+        Assert.True(g.m_mc.m_bStation != 0);
+        g.key(Game.Enter);
+        Assert.Equal(1, g.m_mc.m_bPrompt);
+        fixed (byte* p = System.Text.Encoding.ASCII.GetBytes("Central\0"))
+        {
+            Canvas.callbackIME((sbyte*)p);
+        }
+
+        g.key(Game.Cancel);
+        Assert.Equal("Central", StartTests.Bytes(Station.getName(0)));
+        Assert.Equal("Central", StartTests.Text(g.m_mc.m_iWndStationName));
+    }
+
+    [Fact]
+    public void StationBuildingAndItsRemoval()
+    {
+        Game g = WithPlatform();
+        g.m_mc.m_swa[4] = 70;
+        long fund = g.m_mc.m_la[1];
+        g.menu(1, 2).at(6500, 6500).key(Game.Enter);
+        long cost = g.m_mc.m_sqwCost;
+        Assert.True(cost >= 15000);
+        g.key(Game.Enter);
+        Assert.Equal(8, g.m_mc.getMapTyp(65, 65));
+        Assert.Equal(1, Station.count());
+        Assert.Equal(fund - cost, g.m_mc.m_la[1]);
+        g.key(Game.Cancel).at(7000, 7000).menu(1, 3).at(6500, 6500).key(Game.Enter).key(Game.Enter);
+        Assert.Equal(0, g.m_mc.getMapTyp(65, 65));
+    }
+
+    [Fact]
+    public void PlatformRemoval()
+    {
+        Game g = WithPlatform();
+        g.m_mc.m_swa[4] = 70;
+        g.menu(1, 1).at(6400, 6400).key(Game.Enter).key(Game.Right, 2).key(Game.Enter).key(Game.Enter);
+        Assert.Equal(0, FoBuild.size() == 0 ? 0 : FoBuild.isValid(0));
     }
 }
