@@ -172,6 +172,23 @@ internal partial class MainCanvas
                 return;
             case 15:
             case 16:
+                // each rail once: the list holds it once per mesh it crosses
+                int[] a = new int[0];
+                for (int i = 0; i < this.m_iaRailList.Length; i += 5)
+                {
+                    int j = 0;
+                    while (j < a.Length && a[j] != this.m_iaRailList[i])
+                    {
+                        j += 5;
+                    }
+
+                    for (int k = 0; j == a.Length && k < 5; k++)
+                    {
+                        a = QUABEREXLib.arrayadd(a, this.m_iaRailList[i + k]);
+                    }
+                }
+
+                this.m_iaRailList = a;
                 this.removeRail((byte)(this.m_iCmdNow - 15), (byte)1);
                 break;
             case 21:

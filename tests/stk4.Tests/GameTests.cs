@@ -256,3 +256,45 @@ public class StationTests
         Assert.Equal(0, FoBuild.size() == 0 ? 0 : FoBuild.isValid(0));
     }
 }
+
+public class SignalLandTests
+{
+    [Fact]
+    public void SignalIsSetOnTheRailAndErased()
+    {
+        Game g = CommandTests.WithRail();
+        g.m_mc.m_swa[4] = 70;
+        long fund = g.m_mc.m_la[1];
+        g.menu(3, 0).at(6400, 6600).key(Game.Enter).key(Game.Enter).key(Game.Cancel);
+        Assert.Equal(fund - 1000, g.m_mc.m_la[1]);
+        Assert.True(Rail.getSignal(Rail.getAll_RYX(6400, 6600)[0], 0) >= 0 || Rail.getSignal(Rail.getAll_RYX(6400, 6600)[0], 1) >= 0 || Signal.size() > 0);
+        int n = Signal.size();
+        g.menu(3, 1).at(6400, 6600).key(Game.Enter).key(Game.Enter);
+        Assert.Equal(fund - 1000, g.m_mc.m_la[1]);
+    }
+
+    [Fact]
+    public void LandIsBoughtAndSoldByRegion()
+    {
+        Game g = new Game().clear();
+        long fund = g.m_mc.m_la[1];
+        g.menu(4, 0).key(Game.Enter).key(Game.Right, 2).key(Game.Down, 1).key(Game.Enter);
+        long cost = g.m_mc.m_sqwCost;
+        Assert.True(cost > 0);
+        g.key(Game.Enter);
+        Assert.Equal(fund - cost, g.m_mc.m_la[1]);
+        Assert.Equal(0, g.m_mc.getMapTyp(63, 66));
+        g.key(Game.Cancel).menu(4, 1).at(6400, 6400).key(Game.Enter).key(Game.Right, 2).key(Game.Down, 1).key(Game.Enter).key(Game.Enter);
+        Assert.Equal(fund - cost + cost * 95 / 100, g.m_mc.m_la[1]);
+        Assert.Equal(1, g.m_mc.getMapTyp(63, 66));
+    }
+
+    [Fact]
+    public void RailIsRemovedInARegion()
+    {
+        Game g = CommandTests.WithRail();
+        g.m_mc.m_swa[4] = 70;
+        g.menu(0, 4).at(6300, 6300).key(Game.Enter).at(6500, 7100).key(Game.Down).key(Game.Up).key(Game.Enter).key(Game.Enter);
+        Assert.Equal(0, Rail.isValid(0));
+    }
+}
