@@ -26,6 +26,7 @@ internal static unsafe partial class GraphicsNative
     static IntPtr m_hStockPen = newObj(new SD.Pen(SD.Color.Black));
     static IntPtr m_hStockBrush = newObj(new SD.SolidBrush(SD.Color.White));
     static IntPtr m_hStockFont = newObj(newFont(16));
+    static IntPtr m_hStockBmp = newObj(new SD.Bitmap(1, 1));
 
     static IntPtr newObj(object o)
     {
@@ -46,10 +47,10 @@ internal static unsafe partial class GraphicsNative
         return SD.Color.FromArgb((int)(c & 255), (int)((c >> 8) & 255), (int)((c >> 16) & 255));
     }
 
-    // a monospace font whose cell (ascent + descent) is h pixels, as CreateFontA(h > 0) asks
+    // fontconfig's monospace font, its cell (ascent + descent) h pixels as CreateFontA(h > 0) asks
     static SD.Font newFont(int h)
     {
-        SD.FontFamily f = SD.FontFamily.GenericMonospace;
+        SD.FontFamily f = new SD.FontFamily("monospace");
         float em = h * f.GetEmHeight(SD.FontStyle.Regular) / (float)(f.GetCellAscent(SD.FontStyle.Regular) + f.GetCellDescent(SD.FontStyle.Regular));
         return new SD.Font(f, em > 0 ? em : 1, SD.GraphicsUnit.Pixel);
     }
@@ -107,7 +108,7 @@ internal static unsafe partial class GraphicsNative
     public static int DeleteObject(IntPtr obj)
     {
         object o;
-        if (obj == m_hStockPen || obj == m_hStockBrush || obj == m_hStockFont || !m_objs.TryRemove(obj, out o))
+        if (obj == m_hStockPen || obj == m_hStockBrush || obj == m_hStockFont || obj == m_hStockBmp || !m_objs.TryRemove(obj, out o))
         {
             return 0;
         }
@@ -132,7 +133,7 @@ internal static unsafe partial class GraphicsNative
         DC dc = get<DC>(hdc);
         SD.Bitmap bmp = get<SD.Bitmap>(dc.m_hBmp);
         SD.Pen pen = get<SD.Pen>(dc.m_hPen) ?? get<SD.Pen>(m_hStockPen);
-        int x0 = dc.m_iX, y0 = dc.m_iY, dx = Abs(x - x0), dy = -Abs(y - y0), sx = x0 < x ? 1 : -1, sy = y0 < y ? 1 : -1, e = dx + dy;
+        int x0 = dc.m_iX, y0 = dc.m_iY, dx = Abs(x - x0), dy = -Abs(y - y0), sx = x0 < x ? 1 : -1, sy = y0 < y ? 1 : -1, e = dx + dy, e2;
         while (x0 != x || y0 != y)
         {
             if (x0 >= 0 && y0 >= 0 && x0 < bmp.Width && y0 < bmp.Height)
@@ -140,13 +141,14 @@ internal static unsafe partial class GraphicsNative
                 bmp.SetPixel(x0, y0, pen.Color);
             }
 
-            if (2 * e >= dy)
+            e2 = 2 * e;
+            if (e2 >= dy)
             {
                 e += dy;
                 x0 += sx;
             }
 
-            if (2 * e <= dx)
+            if (e2 <= dx)
             {
                 e += dx;
                 y0 += sy;
@@ -240,7 +242,7 @@ internal static unsafe partial class GraphicsNative
         dc.m_hBrush = m_hStockBrush;
         dc.m_hFont = m_hStockFont;
         IntPtr h = newObj(dc);
-        SelectObject(h, newObj(new SD.Bitmap(1, 1)));
+        SelectObject(h, m_hStockBmp);
         return h;
     }
 
