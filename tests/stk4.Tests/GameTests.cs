@@ -7,10 +7,14 @@ using Xunit;
 // The game as the start joins it, without a window: keys go into m_btaKey and frames run.
 internal class Game
 {
-    public readonly MainCanvas m_mc = new MainCanvas();
+    public readonly MainCanvas m_mc;
 
     public Game()
     {
+        // one game per process: Bunki.init keeps its first junction, text typed for another canvas waits
+        Bunki.resize(0);
+        MainCanvas.m_b2IME = 0;
+        this.m_mc = new MainCanvas();
         this.m_mc.startWindow(IntPtr.Zero, 600, 800);
         this.m_mc.newGame(128, 128);
     }
