@@ -5,7 +5,12 @@ internal partial class MainCanvas
 {
     public static J_String toJString(string s)
     {
-        return new J_String((sbyte[])(Array)System.Text.Encoding.ASCII.GetBytes(s));
+        sbyte[] b = new sbyte[s.Length];
+        for (int i = 0; i < s.Length; i++)
+        {
+            b[i] = (sbyte)s[i];
+        }
+        return new J_String(b);
     }
 
     // The information windows. Rows are 12 font units (0x2000) high; the text given here sets
