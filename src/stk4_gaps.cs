@@ -177,6 +177,13 @@ internal partial class MainCanvas
     {
     }
 
+    // the map cursor in m_iWndCoordinateM, as putCoordinateR does for the rail cursor
+    public void putCoordinateM()
+    {
+        TUWnd.setString(m_iWndCoordinateM, 0, toJ("Y" + m_swa[4] + " X" + m_swa[5]));
+        TUWnd2.put(m_iWndCoordinateM);
+    }
+
     // "number type cars", "-" when the train is not on a rail, "---" for a free number
     public void putTrainList()
     {
@@ -196,9 +203,9 @@ internal partial class MainCanvas
     public void putTrainRS(int n)
     {
         int w = 3;
-        if (3 < m_iBlockSize / 2)
+        if (3 < m_iBlockSize * 2 / 5)
         {
-            w = m_iBlockSize / 2;
+            w = m_iBlockSize * 2 / 5;
         }
         m_tug.setColor(Train.m_Clr[n]);
         for (int rs = Train.m_rs[n]; rs != -1; rs = Train_rs.m_ac[rs * 2 + 1])
