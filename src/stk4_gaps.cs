@@ -173,10 +173,6 @@ internal partial class MainCanvas
         TUWnd2.put(m_iWndCost);
     }
 
-    public void checkFunctionKey()
-    {
-    }
-
     // the map cursor in m_iWndCoordinateM, as putCoordinateR does for the rail cursor
     public void putCoordinateM()
     {
@@ -293,10 +289,6 @@ internal partial class MainCanvas
         }
         addBuildingOut(y, x, p / pow_2(num) + 1);
         return p;
-    }
-
-    public void saveGame(int a, int b)
-    {
     }
 
     public void putMap3D()

@@ -207,6 +207,7 @@ internal partial class MainCanvas
         TUWnd.m_tug = this.m_tug;
         TUW_Text.m_tug = this.m_tug;
         this.initKey();
+        DJFont.m_iScr = 0;
         this.resize(h, w);
     }
 
@@ -282,6 +283,7 @@ internal partial class MainCanvas
         }
 
         this.m_g.unlock(1);
+        this.m_dwLastRefresh = GraphicsNative.timeGetTime();
         this.m_bPaint = 0;
         if (this.m_bWaitNF != 0)
         {
