@@ -94,4 +94,17 @@ public class GapsTests
         Assert.Equal(2, mc.checkYesNoKey(0, 0));
         MainCanvas.m_sbaKey[4] = 0;
     }
+
+    [Fact]
+    public void CancelInThePasswordRowClosesTheLogin()
+    {
+        MainCanvas mc = make(640);
+        mc.startWndYesNo();
+        MainCanvas.m_sbaKey[0] = 1;
+        mc.checkYesNoKey(mc.m_iWndTitleLogin, 1);
+        MainCanvas.m_sbaKey[0] = 0;
+        MainCanvas.m_sbaKey[5] = 1;
+        Assert.Equal(-1, mc.checkYesNoKey(mc.m_iWndTitleLogin, 1));
+        MainCanvas.m_sbaKey[5] = 0;
+    }
 }
