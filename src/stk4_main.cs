@@ -241,6 +241,7 @@ internal partial class MainCanvas
         this.putDT();
         this.m_bCursorM = 1;
         this.m_bRepaint = 1;
+        this.resize(this.getHeight(), this.getWidth());
     }
 
     // one timer tick: keys, the handler of the mode in force, the clock

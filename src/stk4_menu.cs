@@ -787,8 +787,7 @@ internal partial class MainCanvas
 
         if (this.m_iCmdNow == 0 && this.m_bCmd == 0)
         {
-            TUWnd.setString(this.m_iWndCoordinateM, 0, toJ("Y" + this.m_swa[4] + " X" + this.m_swa[5]));
-            TUWnd2.put(this.m_iWndCoordinateM);
+            this.putCoordinateM();
         }
 
         if (this.m_bCmd != 0)

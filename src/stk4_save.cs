@@ -152,6 +152,7 @@ internal partial class MainCanvas
         setMapIdxAll();
         renewBlockSize(0);
         setFund();
+        m_iBeforeYear = 0;
         putDT();
         m_lSaveDT = m_la[0];
         m_bRepaint = 1;

@@ -60,7 +60,12 @@ internal class Game
     // command menu entry (a, b): Enter on the map, then the entries
     public Game menu(int a, int b)
     {
-        return this.key(Enter).choose(this.m_mc.m_iWndCmd, a).choose(this.m_mc.getCmdSubWnd(a), b);
+        // Enter away from stations and junctions, the command starts where the cursor was
+        short y = this.m_mc.m_swa[4];
+        this.m_mc.m_swa[4] = 120;
+        this.key(Enter);
+        this.m_mc.m_swa[4] = y;
+        return this.choose(this.m_mc.m_iWndCmd, a).choose(this.m_mc.getCmdSubWnd(a), b);
     }
 
     // entry a of window n, from the entry the window remembers
@@ -76,6 +81,7 @@ internal class Game
         for (int i = 0; i < 128 * 128; i++)
         {
             this.m_mc.m_sbaMapTyp[i] = 2;
+            this.m_mc.m_sdwaMapIdx[i] = -1;
         }
 
         this.m_mc.m_swa[4] = 64;

@@ -2,38 +2,80 @@ using Xunit;
 
 public class TrainTests
 {
-    // a line of 14 meshes with a platform at each end and houses and offices around both
+    // a line of 14 meshes with a platform at each end, houses and offices by both
     internal static Game WithLine()
     {
         Game g = new Game().clear();
         g.menu(0, 0).key(Game.Enter).key(Game.Right, 14).key(Game.Enter).key(Game.Enter).key(Game.Cancel, 2);
-        g.m_mc.m_swa[4] = 70;
         g.menu(1, 0).at(6400, 6400).key(Game.Enter).key(Game.Right, 2).key(Game.Enter).key(Game.Enter).key(Game.Cancel, 2);
         g.menu(1, 0).at(6400, 7600).key(Game.Enter).key(Game.Right, 2).key(Game.Enter).key(Game.Enter).key(Game.Cancel, 2);
         for (int i = 0; i < 4; i++)
         {
-            g.m_mc.constructBuilding(61 + i, 66, 12);
-            g.m_mc.constructBuilding(61 + i, 78, 24);
+            g.m_mc.constructBuilding(58 + i, 66, 12);
+            g.m_mc.constructBuilding(58 + i, 78, 24);
         }
 
         return g;
     }
 
+    // buy through the menu and place at (6400, x) heading along the rail
+    internal static Game WithTrain(int x)
+    {
+        return WithLine().menu(2, 0).key(Game.Enter).at(6400, x).key(Game.Enter).key(Game.Enter);
+    }
+
     [Fact]
-    public void BoughtTrainRunsStopsAndEarns()
+    public void BoughtTrainRunsStopsAtAPlatformAndEarns()
+    {
+        Game g = WithTrain(7000);
+        Assert.Equal(1, Train.isArrange(0));
+        bool stopped = false;
+        for (int i = 0; i < 60 && !stopped; i++)
+        {
+            stopped = g.run(1).m_mc.m_sdwa[0] > 0 && Train.m_SP[0] < 0;
+        }
+
+        Assert.True(stopped);
+        Assert.True(Train.m_IncomeD[0] != 0);
+    }
+
+    [Fact]
+    public void TimetablePassMakesTheTrainRunThrough()
     {
         Game g = WithLine();
-        long fund = g.m_mc.m_la[1];
-        g.menu(2, 0).key(Game.Enter);
-        System.Console.WriteLine("trains " + Train.size() + " fund " + (fund - g.m_mc.m_la[1]) + " cmd " + g.m_mc.m_iCmdNow + " stations " + Station.count());
-        g.at(6400, 7000).key(Game.Enter).key(Game.Enter);
-        System.Console.WriteLine("arr " + Train.isArrange(0) + " cmd " + g.m_mc.m_iCmdNow);
-        long f = g.m_mc.m_la[1];
-        for (int i = 0; i < 40; i++)
+        g.m_mc.m_swa[4] = 64;
+        g.m_mc.m_swa[5] = 77;
+        g.key(Game.Enter).choose(g.m_mc.m_iWndStationCmd, 1).choose(g.m_mc.m_iWndFormCmd, 2).key(Game.Cancel);
+        Assert.Equal(4, Form.getDD(g.m_mc.m_iIdx, g.m_mc.getDiaTime()));
+        g.menu(2, 0).key(Game.Enter).at(6400, 7200).key(Game.Enter).key(Game.Enter);
+        for (int i = 0; i < 8; i++)
         {
-            g.run(10);
-            System.Console.WriteLine("t " + g.m_mc.m_la[0] + " NF " + Train.m_NF[0] + " SP " + Train.m_SP[0] + " NP " + Train.m_NP[0] + " fund " + (g.m_mc.m_la[1] - f) + " inc " + g.m_mc.m_sdwa[0] + " pa " + Train.getTakeP(0));
+            g.run(1);
+            Assert.True(Train.m_SP[0] >= 0);
         }
-        Assert.True(false);
+    }
+
+    [Fact]
+    public void BuyingWithoutFundsIsRefused()
+    {
+        Game g = WithLine();
+        g.m_mc.setFund(10);
+        g.menu(2, 0).key(Game.Enter);
+        Assert.Equal(0, Train.size() == 0 ? 0 : Train.isValid(0));
+        Assert.Equal(0, g.m_mc.m_iCmdNow);
+    }
+
+    [Fact]
+    public void TrainListFollowsAndSells()
+    {
+        Game g = WithTrain(7000);
+        g.menu(2, 1).key(Game.Enter).choose(g.m_mc.m_iWndTrainCmd, 1);
+        Assert.Equal(1, g.m_mc.m_bTrainLock);
+        g.run(1);
+        Assert.Equal(Train.getRCX(0, 0), g.m_mc.m_sdwa[18]);
+        long fund = g.m_mc.m_la[1];
+        g.menu(2, 1).key(Game.Enter).choose(g.m_mc.m_iWndTrainCmd, 2);
+        Assert.Equal(0, Train.isValid(0));
+        Assert.True(g.m_mc.m_la[1] > fund);
     }
 }
