@@ -501,7 +501,6 @@ internal partial class MainCanvas
         }
         else if (r > 0)
         {
-            TUWnd2.endCmd(this.m_iWndCmd);
             this.m_bCmd = 0;
             this.m_iSubCmdPos = 0;
             if (s == 6)
@@ -520,6 +519,7 @@ internal partial class MainCanvas
         else if (s > 0)
         {
             this.m_iSubCmdPos = 0;
+            TUWnd2.startCmd(this.m_iWndCmd);
         }
         else
         {
