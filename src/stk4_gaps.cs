@@ -60,15 +60,6 @@ internal partial class MainCanvas
     public void saveGame(int a, int b)
     {
     }
-
-    public void putMap3D()
-    {
-    }
-
-    public Primitive createPrimitive(int t, int type)
-    {
-        return null;
-    }
 }
 
 internal partial class Module1
