@@ -18,11 +18,12 @@ internal partial class MainCanvas
                 this.m_modelBuilding[t] = this.createModel(t);
             }
         }
-        GraphicsNative.wglMakeCurrent(this.m_gl.m_hDC, (IntPtr)Module1.g_hRC);
+        // the frame goes where putMap draws, under the windows
+        GraphicsNative.wglMakeCurrent(this.m_g.m_hDC, (IntPtr)Module1.g_hRC);
         this.m_gl.@lock();
         Graphics3D g3 = new Graphics3D();
-        int y = this.m_sdwa[12] + 500;
-        int x = this.m_sdwa[13] + 500;
+        int y = this.m_sdwa[12];
+        int x = this.m_sdwa[13];
         int r = 16;
         if (this.m_sba[5] == 3)
         {
