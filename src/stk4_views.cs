@@ -93,14 +93,15 @@ internal partial class MainCanvas
                 ic = QUABEREXLib.arrayadd(ic, Train.m_Clr[n]);
             }
         }
-        this.m_prRail1 = this.createPrimitive(ia, 4);
-        for (int i = 0; this.m_prRail1 != null && i < this.m_prRail1.size(); i++)
+        // rails, platforms and cars: one primitive in world units, five faces a box
+        Primitive pr = this.createPrimitive(ia, 4);
+        if (pr != null)
         {
-            this.m_prRail1.getColorArray()[i] = ic[i / 5];
-        }
-        if (this.m_prRail1 != null)
-        {
-            g3.renderObject3D(this.m_prRail1, null);
+            for (int i = 0; i < pr.size(); i++)
+            {
+                pr.getColorArray()[i] = ic[i / 5];
+            }
+            g3.renderObject3D(pr, null);
         }
         this.m_gl.unlock(0);
     }
