@@ -34,10 +34,11 @@ internal partial class MainCanvas
         {
             TUWnd2.addText(m_iWndBuyTrain, 0x2000 | (i * 12), 0x2006, 16777215, 0x333333, toJ("                   "));
         }
-        // rows 0 ID, 1 password (checkYesNoKey: num4 = 2)
-        m_iWndTitleLogin = TUWnd2.add(0x7018, 0x703C, 0x2018, 0x2078, 0x333333);
+        // rows 0 ID, 1 password (checkYesNoKey: num4 = 2); its cancel swaps row m_iYesNoY + 3, so a row 2
+        m_iWndTitleLogin = TUWnd2.add(0x7024, 0x703C, 0x2024, 0x2078, 0x333333);
         TUWnd2.addText(m_iWndTitleLogin, 0, 0x2006, 16777215, 0x333333, toJ("ID                  "));
         TUWnd2.addText(m_iWndTitleLogin, 0x200C, 0x2006, 16777215, 0x333333, toJ("PASS                "));
+        TUWnd2.addText(m_iWndTitleLogin, 0x2018, 0x2006, 16777215, 0x333333, toJ("Enter to type"));
         // row i shows train number m_iTrainS + i
         m_iWndTrainList = TUWnd2.add(0x2018, 0, 0x2048, 0x2054, 0x333333);
         for (i = 0; i < 6; i++)
@@ -173,6 +174,13 @@ internal partial class MainCanvas
         TUWnd2.put(m_iWndCost);
     }
 
+    // the map cursor in m_iWndCoordinateM, as putCoordinateR does for the rail cursor
+    public void putCoordinateM()
+    {
+        TUWnd.setString(m_iWndCoordinateM, 0, toJ("Y" + m_swa[4] + " X" + m_swa[5]));
+        TUWnd2.put(m_iWndCoordinateM);
+    }
+
     // "number type cars", "-" when the train is not on a rail, "---" for a free number
     public void putTrainList()
     {
@@ -192,9 +200,9 @@ internal partial class MainCanvas
     public void putTrainRS(int n)
     {
         int w = 3;
-        if (3 < m_iBlockSize / 2)
+        if (3 < m_iBlockSize * 2 / 5)
         {
-            w = m_iBlockSize / 2;
+            w = m_iBlockSize * 2 / 5;
         }
         m_tug.setColor(Train.m_Clr[n]);
         for (int rs = Train.m_rs[n]; rs != -1; rs = Train_rs.m_ac[rs * 2 + 1])
