@@ -291,15 +291,6 @@ internal partial class MainCanvas
         addBuildingOut(y, x, p / pow_2(num) + 1);
         return p;
     }
-
-    public void putMap3D()
-    {
-    }
-
-    public Primitive createPrimitive(int t, int type)
-    {
-        return null;
-    }
 }
 
 internal partial class Module1
