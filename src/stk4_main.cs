@@ -203,6 +203,7 @@ internal partial class MainCanvas
         this.m_g.m_hDC = GraphicsNative.GetDC(hWnd);
         this.m_g.m_hDCO = this.m_g.m_hDC;
         this.m_gl.m_hDC = this.m_g.m_hDC;
+        Module1.g_hRC = (HGLRC__*)GraphicsNative.wglCreateContext(this.m_gl.m_hDC);
         this.m_tug.m_g = this.m_g;
         TUWnd.m_tug = this.m_tug;
         TUW_Text.m_tug = this.m_tug;

@@ -3,17 +3,6 @@ using Xunit;
 
 public class ViewTests
 {
-    // a new game with the GL context the start makes
-    static unsafe Game Start(Game g)
-    {
-        if (Module1.g_hRC == null)
-        {
-            Module1.g_hRC = (HGLRC__*)GraphicsNative.wglCreateContext(g.m_mc.m_gl.m_hDC);
-        }
-
-        return g;
-    }
-
     // the window's pixel at the centre of the view, 0xRRGGBB
     static int Centre(MainCanvas mc)
     {
@@ -25,7 +14,7 @@ public class ViewTests
     [Fact]
     public void ThreeDViewDrawsTheBuildingModelOfItsTypeAlsoAfterResize()
     {
-        MainCanvas mc = Start(new Game().clear()).m_mc;
+        MainCanvas mc = new Game().clear().m_mc;
         mc.constructBuilding(64, 64, 20);
         mc.change3D();
         mc.change3D();
@@ -39,7 +28,7 @@ public class ViewTests
     [Fact]
     public void ThreeDViewFollowsARunningTrain()
     {
-        Game g = Start(StationTests.WithPlatform());
+        Game g = StationTests.WithPlatform();
         MainCanvas mc = g.m_mc;
         mc.BuyTrainClr[0] = 0xFF0000;
         mc.buyTrain();
@@ -55,7 +44,7 @@ public class ViewTests
     [Fact]
     public void ChangeViewGoesTVQV3DAndBackTo2DAtTheCursor()
     {
-        MainCanvas mc = Start(new Game()).m_mc;
+        MainCanvas mc = new Game().m_mc;
         for (int v = 1; v <= 3; v++)
         {
             mc.change3D();
