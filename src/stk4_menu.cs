@@ -270,7 +270,7 @@ internal partial class MainCanvas
         }
 
         this.renewCost();
-        if (this.m_sqwCost < 0)
+        if (this.m_sqwCost < 0 || (this.m_iCmdNow <= 14 && this.m_sqwCost == 0))
         {
             this.putMsg(toJ("Cannot build here"), 2000);
             return;
