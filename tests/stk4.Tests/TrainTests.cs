@@ -25,17 +25,21 @@ public class TrainTests
     }
 
     [Fact]
-    public void BoughtTrainRunsStopsAtAPlatformAndEarns()
+    public void BoughtTrainRunsStopsAtBothEndsAndEarns()
     {
         Game g = WithTrain(7000);
         Assert.Equal(1, Train.isArrange(0));
-        bool stopped = false;
-        for (int i = 0; i < 60 && !stopped; i++)
+        // stops at one platform, reverses at the line's end, stops at the other
+        int[] stops = new int[2];
+        for (int i = 0; i < 150 && (stops[0] == 0 || stops[1] == 0); i++)
         {
-            stopped = g.run(1).m_mc.m_sdwa[0] > 0 && Train.m_SP[0] < 0;
+            if (g.run(1).m_mc.m_sdwa[0] > 0 && Train.m_SP[0] < 0)
+            {
+                stops[g.m_mc.getMapIdx(Train.getRY(0, 0) / 100, Train.getRX(0, 0) / 100)]++;
+            }
         }
 
-        Assert.True(stopped);
+        Assert.True(stops[0] > 0 && stops[1] > 0);
         Assert.True(Train.m_IncomeD[0] != 0);
     }
 
@@ -60,6 +64,7 @@ public class TrainTests
     {
         Game g = WithLine();
         g.m_mc.setFund(10);
+        g.m_mc.m_la[3] = 0;
         g.menu(2, 0).key(Game.Enter);
         Assert.Equal(0, Train.size() == 0 ? 0 : Train.isValid(0));
         Assert.Equal(0, g.m_mc.m_iCmdNow);
