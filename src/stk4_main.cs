@@ -17,6 +17,7 @@ internal class MainWnd : System.Windows.Forms.Form
 {
     public readonly MainCanvas m_mc = new MainCanvas();
     public readonly Timer m_timer = new Timer();
+    public readonly TextBox m_tb = new TextBox();
     public uint m_dwLast;
 
     public MainWnd()
@@ -25,6 +26,10 @@ internal class MainWnd : System.Windows.Forms.Form
         this.ClientSize = new Size(800, 600);
         this.SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.Opaque, true);
         this.KeyPreview = true;
+        this.m_tb.Visible = false;
+        this.m_tb.Dock = DockStyle.Bottom;
+        this.m_tb.KeyDown += this.onPromptKey;
+        this.Controls.Add(this.m_tb);
         this.m_mc.startWindow(this.Handle, this.ClientSize.Height, this.ClientSize.Width);
         GraphicsNative.RegisterWindow(this.Handle, this);
         this.m_mc.newGame(128, 128);
@@ -47,26 +52,31 @@ internal class MainWnd : System.Windows.Forms.Form
         }
     }
 
-    public unsafe void prompt()
+    // the host's text prompt: a line at the bottom of the window; Enter hands the text to callbackIME
+    public void prompt()
     {
-        System.Windows.Forms.Form f = new System.Windows.Forms.Form();
-        TextBox tb = new TextBox();
-        f.Text = "stk4";
-        f.ClientSize = new Size(320, 28);
-        tb.Dock = DockStyle.Fill;
-        tb.KeyDown += (o, e) => { if (e.KeyCode == Keys.Enter) f.DialogResult = DialogResult.OK; };
-        f.Controls.Add(tb);
-        f.StartPosition = FormStartPosition.CenterParent;
-        if (f.ShowDialog(this) == DialogResult.OK)
+        this.m_tb.Text = "";
+        this.m_tb.Visible = true;
+        this.m_tb.Focus();
+    }
+
+    public unsafe void onPromptKey(object sender, KeyEventArgs e)
+    {
+        if (e.KeyCode == Keys.Enter)
         {
-            byte[] b = System.Text.Encoding.GetEncoding(932).GetBytes(tb.Text + "\0");
+            byte[] b = System.Text.Encoding.GetEncoding(932).GetBytes(this.m_tb.Text + "\0");
             fixed (byte* p = b)
             {
                 Canvas.callbackIME((sbyte*)p);
             }
         }
 
-        Array.Clear(this.m_mc.m_btaKey, 0, this.m_mc.m_btaKey.Length);
+        if (e.KeyCode == Keys.Enter || e.KeyCode == Keys.Escape)
+        {
+            e.SuppressKeyPress = true;
+            this.m_tb.Visible = false;
+            this.Focus();
+        }
     }
 
     protected override void OnResize(EventArgs e)
@@ -134,7 +144,7 @@ internal class MainWnd : System.Windows.Forms.Form
     protected override void OnKeyDown(KeyEventArgs e)
     {
         int n = getScanCode(e.KeyCode);
-        if (n >= 0)
+        if (n >= 0 && !this.m_tb.Visible)
         {
             this.m_mc.m_btaKey[n] = 1;
         }
@@ -234,6 +244,11 @@ internal partial class MainCanvas
         this.m_sba[9] = 1;
         this.m_la[0] = 0;
         Train.m_timesc = 1000;
+        for (int i = 0; i < this.BuyTrainClr.Length; i++)
+        {
+            this.BuyTrainClr[i] = 14696448;
+        }
+
         this.m_iTimeScale = 60;
         this.initWnd();
         this.initCmdWnd();

@@ -43,7 +43,7 @@ internal partial class MainCanvas
         this.m_iWndCFCFont = this.addCmdWnd(132, 120, "Large,Medium,Small");
         this.m_iWndCFCBalance = this.addCmdWnd(120, 120, "                      ,,,,,");
         this.m_iWndCFCEtc = this.addCmdWnd(144, 120, "Save,Load,Auto-save on/off,Login,Send");
-        this.m_iWndStationCmd = this.addCmdWnd(60, 6, "Rename,Timetable,Close");
+        this.m_iWndStationCmd = this.addCmdWnd(96, 6, "Rename,Timetable,Close");
         this.m_iWndTrainCmd = this.addCmdWnd(60, 120, "Place,Follow,Sell");
         this.m_iWndFormCmd = this.addCmdWnd(150, 6, "Stop,Long stop,Pass,Wait,Wait and reverse");
         this.m_iWndPointCmd = this.addCmdWnd(150, 6, "Straight,Diverge");
