@@ -46,8 +46,8 @@ internal partial class MainCanvas
             TUWnd2.addText(m_iWndTrainList, 0x2000 | (i * 12), 0x2006, 16777215, 0x333333, toJ("             "));
         }
         // rows 0 number, type, cars; 1 passengers; 2 speed / B: income of the day, month, year
-        m_iWndTrainState = TUWnd2.add(0x2018, 0, 0x2024, 0x2078);
-        m_iWndTrainStateB = TUWnd2.add(0x203C, 0, 0x2024, 0x2078);
+        m_iWndTrainState = TUWnd2.add(0x206C, 0, 0x2024, 0x2078);
+        m_iWndTrainStateB = TUWnd2.add(0x2090, 0, 0x2024, 0x2078);
         for (i = 0; i < 3; i++)
         {
             TUWnd2.addText(m_iWndTrainState, 0x2000 | (i * 12), 0, 16777215, c, toJ("                    "));

@@ -848,6 +848,11 @@ internal partial class MainCanvas
             this.drawArrow();
         }
 
+        if (this.m_bTrainCmd != 0 || (this.m_bTrainLock != 0 && this.m_bCmd == 0))
+        {
+            this.putTrainState(this.m_iTrainIdx);
+        }
+
         if (this.m_bYesNo != 0)
         {
             if (this.m_bBuyTrain != 0)
@@ -868,6 +873,28 @@ internal partial class MainCanvas
     }
 
     // income m_sdwa[0..2] and costs m_sdwa[6..8] of the day, month and year, as addFund keeps them
+    // the chosen train: number, type and cars, passengers, speed; its income; the station it is at
+    public void putTrainState(int n)
+    {
+        if (Train.isValid(n) == 0)
+        {
+            return;
+        }
+
+        TUWnd.setString(this.m_iWndTrainState, 0, toJ("No." + (Train.m_n[n] + 1) + " T" + Train.m_Typ[n] + " x" + Train.m_rc[n]));
+        TUWnd.setString(this.m_iWndTrainState, 1, toJ("Passengers " + Train.getTakeP(n)));
+        TUWnd.setString(this.m_iWndTrainState, 2, toJ("Speed " + Math.Max(0, Train.m_SP[n]) / Train.m_timesc / 10 + " km/h"));
+        TUWnd.setString(this.m_iWndTrainStateB, 0, toJ("Income day $" + Train.m_IncomeD[n] / 300000));
+        TUWnd.setString(this.m_iWndTrainStateB, 1, toJ("Income month $" + Train.m_IncomeM[n] / 300000));
+        TUWnd.setString(this.m_iWndTrainStateB, 2, toJ("Income year $" + Train.m_IncomeY[n] / 300000));
+        TUWnd2.put(this.m_iWndTrainState);
+        TUWnd2.put(this.m_iWndTrainStateB);
+        if (this.m_bPutTrainStC != 0)
+        {
+            TUWnd2.put(this.m_iWndTrainStateC);
+        }
+    }
+
     public void putBalance()
     {
         string[] sa = { "day", "month", "year" };
