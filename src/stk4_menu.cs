@@ -60,6 +60,7 @@ internal partial class MainCanvas
     public void startCmd(int c)
     {
         this.m_iCmdNow = c;
+        this.m_iFT = -1;
         this.m_iFY = -1;
         this.m_iaRailList = null;
         this.m_bCursorR = 0;
@@ -75,7 +76,7 @@ internal partial class MainCanvas
             case 13:
             case 14:
                 this.m_iFT = 10;
-                this.m_iCmdPrm = (13 - c) * -4;
+                this.m_iCmdPrm = (13 - c) * 4;
                 this.m_bCursorR = 1;
                 break;
             case 21:

@@ -179,6 +179,17 @@ public class BuildTests
     }
 
     [Fact]
+    public void ElevatedRailRisesFromTheGroundAndGoesOnLevel()
+    {
+        Game g = new Game().clear().menu(0, 1).key(Game.Enter).key(Game.Right, 6).key(Game.Enter).key(Game.Enter);
+        Assert.Equal(1, Rail.isElevated(0));
+        int z = Rail.m_iTZ[0];
+        Assert.True(z > 0 && Rail.m_iFZ[0] == 0);
+        g.key(Game.Cancel, 2).menu(0, 2).at(6400, 7000).key(Game.Enter).key(Game.Right, 4).key(Game.Enter).key(Game.Enter);
+        Assert.Equal(z, Rail.m_iTZ[1]);
+    }
+
+    [Fact]
     public void NoAndCancelLeaveTheWorld()
     {
         Game g = Rail6(new Game().clear());
