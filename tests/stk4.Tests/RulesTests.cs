@@ -9,9 +9,16 @@ public class RulesTests
     {
         Game g = CommandTests.WithRail();
         // a branch leaves at less than 27 degrees
-        g.menu(0, 0).at(6400, 6700).key(Game.Enter).key(Game.Up, 1).key(Game.Right, 4).key(Game.Enter).key(Game.Enter);
-        Assert.True(Bunki.searchIndex(6400, 6700) >= 0);
+        g.menu(0, 0).at(6400, 6700).key(Game.Enter).key(Game.Up, 1).key(Game.Right, 4).key(Game.Enter).key(Game.Enter).key(Game.Cancel, 2);
+        int n = Bunki.searchIndex(6400, 6700);
+        Assert.True(n >= 0);
         Assert.Equal(3, Rail.getAll_RYX(6400, 6700).Length);
+        // its window switches it for the 10-minute slot in force
+        g.m_mc.m_swa[4] = 64;
+        g.m_mc.m_swa[5] = 67;
+        g.key(Game.Enter).choose(g.m_mc.m_iWndPointCmd, 1);
+        Assert.Equal(0, Bunki.isStraight(n, g.m_mc.getDiaTime()));
+        Assert.Equal(1, Bunki.isStraight(n, (g.m_mc.getDiaTime() + 1) % 144));
     }
 
     [Fact]
