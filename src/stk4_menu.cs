@@ -119,7 +119,7 @@ internal partial class MainCanvas
 
     public byte isTwoPointCmd()
     {
-        return (byte)(this.m_iCmdNow <= 22 || this.m_iCmdNow == 34 || this.m_iCmdNow == 51 || this.m_iCmdNow == 52 ? 1 : 0);
+        return (byte)(this.m_iCmdNow <= 22 || this.m_iCmdNow == 51 || this.m_iCmdNow == 52 ? 1 : 0);
     }
 
     // the preview's cost of the command in force
