@@ -60,11 +60,6 @@ internal partial class Graphics
             this.drawString(p, x, y);
         }
     }
-
-    public void wx(J_String str, int x, int y)
-    {
-        this.drawString(str, x, y);
-    }
 }
 
 internal partial class Graphics3D
@@ -272,7 +267,7 @@ internal partial class HttpConnection
     public unsafe int init(J_String url)
     {
         Uri u = new Uri(System.Text.Encoding.ASCII.GetString((byte[])(Array)url.getBytes()));
-        fixed (sbyte* host = (sbyte[])(Array)System.Text.Encoding.ASCII.GetBytes(u.Host + "\0"), path = (sbyte[])(Array)System.Text.Encoding.ASCII.GetBytes(u.PathAndQuery + "\0"), post = (sbyte[])(Array)System.Text.Encoding.ASCII.GetBytes("POST\0"))
+        fixed (sbyte* host = MainCanvas.toSZ(u.Host), path = MainCanvas.toSZ(u.PathAndQuery), post = MainCanvas.toSZ("POST"))
         {
             this.m_hInternet = GraphicsNative.InternetOpenA(null, 0, null, null, 0);
             // INTERNET_SERVICE_HTTP
@@ -322,7 +317,7 @@ internal partial class TUFile
         a = new J_String();
         for (int i = 0; i < 5; i++)
         {
-            a.op_AdditionAssignment(new J_String((sbyte[])(Array)System.Text.Encoding.ASCII.GetBytes(k[i])));
+            a.op_AdditionAssignment(MainCanvas.toJ(k[i]));
             a.op_AdditionAssignment(v[i]);
         }
 

@@ -110,11 +110,12 @@ internal partial class MainCanvas
     public Primitive createPrimitive(int t, int type)
     {
         int[] ia = new int[0];
-        while (ia.Length < this.readBuildingColor(t).Length / 2 * 13)
+        int n = this.readBuildingColor(t).Length / 2 * 13;
+        while (ia.Length < n)
         {
             ia = this.addBox3D(ia, 0, 500, 100, 0, 500, 900, 800, ((t - 9) % 12 + 1) * 250);
         }
-        return this.createPrimitive(QUABEREXLib.arrayresize(ia, this.readBuildingColor(t).Length / 2 * 13), type);
+        return this.createPrimitive(QUABEREXLib.arrayresize(ia, n), type);
     }
 
     // ia with a box of width w and height h added over (fz,fy,fx)-(tz,ty,tx): its four sides and top

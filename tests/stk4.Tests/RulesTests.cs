@@ -77,7 +77,7 @@ public class RulesTests
     public void DataStreamsAreBigEndian()
     {
         string f = System.IO.Path.GetTempFileName();
-        sbyte[] name = Sz("scratchpad:///0;pos=" + f);
+        sbyte[] name = MainCanvas.toSZ("scratchpad:///0;pos=" + f);
         unsafe
         {
             fixed (sbyte* p = name)
@@ -117,16 +117,5 @@ public class RulesTests
         Assert.True(s.charAt(1) >= 256);
         Assert.Equal(66, s.charAt(2));
         Assert.Equal(1, new TUGrph().getCountOfByte(s, 1, 2));
-    }
-
-    internal static sbyte[] Sz(string s)
-    {
-        sbyte[] a = new sbyte[s.Length + 1];
-        for (int i = 0; i < s.Length; i++)
-        {
-            a[i] = (sbyte)s[i];
-        }
-
-        return a;
     }
 }
