@@ -107,8 +107,24 @@ internal partial class MainCanvas
         }
     }
 
+    // the place command for train n; following pauses while the cursor looks for a rail
+    public int m_iPlaceIdx, m_bPlaceLock;
+
+    public void startPlace(int n)
+    {
+        this.m_iPlaceIdx = n;
+        this.m_bPlaceLock = this.m_bTrainLock;
+        this.m_bTrainLock = 0;
+        this.startCmd(34);
+    }
+
     public void endCmd()
     {
+        if (this.m_iCmdNow == 34)
+        {
+            this.m_bTrainLock = this.m_bPlaceLock;
+        }
+
         this.m_iCmdNow = 0;
         this.m_iFY = -1;
         this.m_iFT = -1;
@@ -325,8 +341,7 @@ internal partial class MainCanvas
                 this.m_bBuyTrain = 0;
                 if (this.buyTrain() != 0)
                 {
-                    this.m_iTrainIdx = Train.toIndex(this.m_iTrainC + this.m_iTrainS);
-                    this.startCmd(34);
+                    this.startPlace(Train.toIndex(this.m_iTrainC + this.m_iTrainS));
                 }
                 else
                 {
@@ -402,7 +417,7 @@ internal partial class MainCanvas
             r = this.checkArrowKey();
             if (r == 1)
             {
-                Train.setRail(this.m_iTrainIdx, this.m_sdwa[14], this.m_sdwa[15], this.m_sdwa[16], this.m_iArrowY, this.m_iArrowX);
+                Train.setRail(this.m_iPlaceIdx, this.m_sdwa[14], this.m_sdwa[15], this.m_sdwa[16], this.m_iArrowY, this.m_iArrowX);
                 this.endCmd();
             }
             else if (r == -1)
@@ -577,7 +592,7 @@ internal partial class MainCanvas
         if (r == 1)
         {
             this.m_bTrain = 0;
-            this.startCmd(34);
+            this.startPlace(this.m_iTrainIdx);
         }
         else if (r == 2)
         {
@@ -587,11 +602,17 @@ internal partial class MainCanvas
         else if (r == 3)
         {
             this.sellTrain(this.m_iTrainIdx);
+            this.m_bTrainLock = 0;
             this.putTrainList();
         }
 
         if (r != 0)
         {
+            if (this.m_bTrain == 0)
+            {
+                TUWnd.swapTextColor(this.m_iWndTrainList, this.m_iTrainC);
+            }
+
             TUWnd2.endCmd(this.m_iWndTrainCmd);
             this.m_bTrainCmd = 0;
             this.repaint();

@@ -74,13 +74,18 @@ public class TrainTests
     public void TrainListFollowsAndSells()
     {
         Game g = WithTrain(7000);
+        Assert.Equal(1, Train.isArrange(0));
         g.menu(2, 1).key(Game.Enter).choose(g.m_mc.m_iWndTrainCmd, 1);
         Assert.Equal(1, g.m_mc.m_bTrainLock);
         g.run(1);
         Assert.Equal(Train.getRCX(0, 0), g.m_mc.m_sdwa[18]);
         long fund = g.m_mc.m_la[1];
-        g.menu(2, 1).key(Game.Enter).choose(g.m_mc.m_iWndTrainCmd, 2);
+        g.menu(2, 1).key(Game.Enter).choose(g.m_mc.m_iWndTrainCmd, 2).key(Game.Cancel);
         Assert.Equal(0, Train.isValid(0));
         Assert.True(g.m_mc.m_la[1] > fund);
+        // selling the followed train frees the cursor
+        int x = g.m_mc.m_swa[5];
+        g.key(Game.Right).run(1);
+        Assert.Equal(x + 1, g.m_mc.m_swa[5]);
     }
 }
