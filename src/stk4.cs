@@ -4942,6 +4942,10 @@ internal partial class MainCanvas : Canvas
         for (int i = 0; i < (int)this.m_iaRailList.Length; i = i + 5)
         {
             int num6 = this.m_iaRailList[i];
+            if (Rail.isValid(num6) == 0)
+            {
+                continue;
+            }
             int num7 = Rail.m_iFY[num6];
             num4 = Rail.m_iFX[num6];
             num3 = Rail.m_iTY[num6];
@@ -4976,7 +4980,7 @@ internal partial class MainCanvas : Canvas
                 int j = this.m_iFX;
                 while (true)
                 {
-                    if (this.getMapTyp(i, j) == 4)
+                    if (this.getMapTyp(i, j) == 4 && Rail.getAllM(i, j, be).Length > 0)
                     {
                         this.removeRail(be, i, j);
                     }

@@ -160,20 +160,27 @@ internal partial class MainCanvas
         }
         else if (c == 15 || c == 16)
         {
+            // removeRail takes the listed rails at the first cell holding one of them and charges 20
             this.m_iaRailList = this.getRailListM(c == 16 ? 1 : 0, c == 16 ? 32767 : 0, (byte)(this.m_iFY == -1 ? 0 : 1));
-            this.m_sqwCost = 20;
+            this.m_sqwCost = this.m_iaRailList.Length > 0 ? 20 : -1;
         }
         else if (c == 23)
         {
-            this.m_sqwCost = 15000 + (this.getMapTyp(this.m_swa[4], this.m_swa[5]) != 0 ? this.getLandValue(this.m_swa[4], this.m_swa[5]) : 0);
+            // own land, or land that can be bought: not a rail or a station
+            int t = this.getMapTyp(this.m_swa[4], this.m_swa[5]);
+            this.m_sqwCost = t != 0 && this.isBuyLand(this.m_swa[4], this.m_swa[5]) == 0 ? -1 : 15000 + (t != 0 ? this.getLandValue(this.m_swa[4], this.m_swa[5]) : 0);
         }
-        else if (c == 24 || c == 41)
+        else if (c == 24)
         {
-            this.m_sqwCost = 1000;
+            this.m_sqwCost = this.getMapTyp(this.m_swa[4], this.m_swa[5]) == 8 ? 1000 : -1;
+        }
+        else if (c == 41)
+        {
+            this.m_sqwCost = Rail.getAll_RZYX(this.m_sdwa[14], this.m_sdwa[15], this.m_sdwa[16]) == null ? -1 : 1000;
         }
         else if (c == 42)
         {
-            this.m_sqwCost = 0;
+            this.m_sqwCost = Antenna.searchIndex(this.m_sdwa[14], this.m_sdwa[15], this.m_sdwa[16]) < 0 ? -1 : 0;
         }
     }
 
@@ -189,23 +196,6 @@ internal partial class MainCanvas
                 return;
             case 15:
             case 16:
-                // each rail once: the list holds it once per mesh it crosses
-                int[] a = new int[0];
-                for (int i = 0; i < this.m_iaRailList.Length; i += 5)
-                {
-                    int j = 0;
-                    while (j < a.Length && a[j] != this.m_iaRailList[i])
-                    {
-                        j += 5;
-                    }
-
-                    for (int k = 0; j == a.Length && k < 5; k++)
-                    {
-                        a = QUABEREXLib.arrayadd(a, this.m_iaRailList[i + k]);
-                    }
-                }
-
-                this.m_iaRailList = a;
                 this.removeRail((byte)(this.m_iCmdNow - 15), (byte)1);
                 break;
             case 21:
@@ -287,7 +277,7 @@ internal partial class MainCanvas
         }
 
         this.renewCost();
-        if (this.m_sqwCost < 0 || (this.m_iCmdNow <= 14 && this.m_sqwCost == 0))
+        if (this.m_sqwCost < 0 || (this.m_iCmdNow != 42 && this.m_sqwCost == 0))
         {
             this.putMsg(toJ("Cannot build here"), 2000);
             return;

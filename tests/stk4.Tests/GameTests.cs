@@ -266,6 +266,12 @@ public class StationTests
         Assert.Equal(fund - cost, g.m_mc.m_la[1]);
         g.key(Game.Cancel).at(7000, 7000).menu(1, 3).at(6500, 6500).key(Game.Enter).key(Game.Enter);
         Assert.Equal(0, g.m_mc.getMapTyp(65, 65));
+        // again where none stands: refused, nothing charged
+        fund = g.m_mc.m_la[1];
+        g.key(Game.Enter);
+        Assert.Equal(0, g.m_mc.m_bYesNo);
+        Assert.Equal("Cannot build here", StartTests.Text(g.m_mc.m_iWndMsg).Trim());
+        Assert.Equal(fund, g.m_mc.m_la[1]);
     }
 
     [Fact]
@@ -313,9 +319,16 @@ public class SignalLandTests
     [Fact]
     public void RailIsRemovedInARegion()
     {
+        // two rails over several meshes of the region: both go for the cost shown
         Game g = CommandTests.WithRail();
         g.m_mc.m_swa[4] = 70;
-        g.menu(0, 4).at(6300, 6300).key(Game.Enter).at(6500, 7100).key(Game.Down).key(Game.Up).key(Game.Enter).key(Game.Enter);
-        Assert.Equal(0, Rail.isValid(0));
+        g.menu(0, 0).at(6600, 6300).key(Game.Enter).key(Game.Right, 8).key(Game.Enter).key(Game.Enter).key(Game.Cancel, 2);
+        Assert.Equal(1, Rail.isValid(0) & Rail.isValid(1));
+        long fund = g.m_mc.m_la[1];
+        g.menu(0, 4).at(6300, 6300).key(Game.Enter).at(6500, 7100).key(Game.Down).key(Game.Up).key(Game.Enter);
+        long cost = g.m_mc.m_sqwCost;
+        g.key(Game.Enter);
+        Assert.Equal(0, Rail.isValid(0) | Rail.isValid(1));
+        Assert.Equal(fund - cost, g.m_mc.m_la[1]);
     }
 }
