@@ -56,25 +56,27 @@ internal partial class MainCanvas
         // the station a train is at; setTrainStateC places it
         m_iWndTrainStateC = TUWnd2.add(432, 0x4000, 0x200C, 0x206C);
         TUWnd2.addText(m_iWndTrainStateC, 0, 0, 16777215, c, toJ("                  "));
-        m_iWndStationName = TUWnd2.add(0x2018, 0, 0x200C, 0x206C, 0x333333);
+        m_iWndStationName = TUWnd2.add(0x2018, 0, 0x200C, 0x2084, 0x333333);
         TUWnd2.addText(m_iWndStationName, 0, 0, 16777215, -1, toJ("                  "));
-        m_iWndStationNameS = TUWnd2.add(0x2018, 0, 0x200C, 0x206C, 0x333333);
+        m_iWndStationNameS = TUWnd2.add(0x2018, 0, 0x200C, 0x2084, 0x333333);
         TUWnd2.addText(m_iWndStationNameS, 0, 0, 16777215, -1, toJ("                  "));
-        // rows 0 m_PDH, 1 m_PDO, 2 m_PTM, 3 m_PLM
-        m_iWndStationState = TUWnd2.add(0x2024, 0, 0x2030, 0x206C, 0x333333);
-        for (i = 0; i < 4; i++)
+        // rows 0 m_PDH, 1 m_PDO, 2 m_PTM and m_PLM: with the name four rows, above the timetable in the large font
+        m_iWndStationState = TUWnd2.add(0x2024, 0, 0x2024, 0x2084, 0x333333);
+        for (i = 0; i < 3; i++)
         {
-            TUWnd2.addText(m_iWndStationState, 0x2000 | (i * 12), 0, 16777215, -1, toJ("                  "));
+            TUWnd2.addText(m_iWndStationState, 0x2000 | (i * 12), 0, 16777215, -1, toJ("                      "));
         }
         // texts j * 7 + i: hour 12 * j + 2 * i above (j = 0) or below (j = 1) the two rows of
-        // 72 slots that putDiaGraduation draws; putDiaMain sets their x
-        m_iWndDiaM = TUWnd2.add(200, 6, 176, 468, 0x333333);
+        // 72 slots that putDiaGraduation draws; putDiaMain sets their x. At the bottom of the window;
+        // the spaces keep a label as wide as m_fontS, in which putDiaMain draws it, in any font.
+        m_iWndDiaM = TUWnd2.add(304, 6, 176, 468, 0x333333);
         for (i = 0; i < 14; i++)
         {
-            TUWnd2.addText(m_iWndDiaM, i / 7 * 138, 0, 16777215, -1, toJ("" + (i / 7 * 12 + i % 7 * 2)));
+            TUWnd2.addText(m_iWndDiaM, i / 7 * 138, 0, 16777215, -1, toJ((i / 7 * 12 + i % 7 * 2) + "  "));
         }
-        m_iWndDiaTime = TUWnd2.add(380, 6, 0x200C, 0x2078);
-        TUWnd2.addText(m_iWndDiaTime, 0, 0, 16777215, c, toJ("00:00-00:00         "));
+        // at the right edge, on the first row of the platform's menu, above the junction's
+        m_iWndDiaTime = TUWnd2.add(0x200E, 0xFFF, 0x200C, 0x2042, 0x333333);
+        TUWnd2.addText(m_iWndDiaTime, 0, 0, 16777215, 0x333333, toJ("00:00-00:00"));
     }
 
     // the rows of m_iWndBuyTrain that checkYesNoKey changes (for the paint while m_bBuyTrain)
@@ -253,8 +255,7 @@ internal partial class MainCanvas
         TUWnd.setString(iWnd, 0, Station.getName(st));
         TUWnd.setString(m_iWndStationState, 0, toJ("Homes      " + Station.m_PDH[st]));
         TUWnd.setString(m_iWndStationState, 1, toJ("Offices    " + Station.m_PDO[st]));
-        TUWnd.setString(m_iWndStationState, 2, toJ("This month " + Station.m_PTM[st]));
-        TUWnd.setString(m_iWndStationState, 3, toJ("Last month " + Station.m_PLM[st]));
+        TUWnd.setString(m_iWndStationState, 2, toJ("Month " + Station.m_PTM[st] + ", last " + Station.m_PLM[st]));
     }
 
     // The mirror of trainGetOff_main_main, in eighths of a passenger as takeTrain counts:

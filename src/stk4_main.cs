@@ -228,6 +228,16 @@ internal partial class MainCanvas
         this.initFont();
         this.m_tug.setFont(this.getDJFont());
         TUWnd2._wm_size(h, w, this.getFontSize());
+        // a window that would run past the right or the bottom edge is moved inside
+        for (int n = 0; n < 256; n++)
+        {
+            TUWnd.m_iaY[n] = Math.Max(0, Math.Min(TUWnd.m_iaY[n], h - TUWnd.m_iaW[n]));
+            TUWnd.m_iaX[n] = Math.Max(0, Math.Min(TUWnd.m_iaX[n], w - TUWnd.m_iaV[n]));
+        }
+
+        // the train's two state windows one above the other when the bottom edge moved them
+        TUWnd.m_iaY[this.m_iWndTrainState] = Math.Min(TUWnd.m_iaY[this.m_iWndTrainState], TUWnd.m_iaY[this.m_iWndTrainStateB] - TUWnd.m_iaW[this.m_iWndTrainState]);
+
         this.renewBlockSize(0);
     }
 

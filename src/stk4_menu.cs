@@ -45,8 +45,9 @@ internal partial class MainCanvas
         this.m_iWndCFCEtc = this.addCmdWnd(144, 120, "Save,Load,Auto-save on/off,Login,Send");
         this.m_iWndStationCmd = this.addCmdWnd(96, 6, "Rename,Timetable,Close");
         this.m_iWndTrainCmd = this.addCmdWnd(60, 120, "Place,Follow,Sell");
-        this.m_iWndFormCmd = this.addCmdWnd(150, 6, "Stop,Long stop,Pass,Wait,Wait and reverse");
-        this.m_iWndPointCmd = this.addCmdWnd(150, 6, "Straight,Diverge");
+        // the timetable's menus at the right edge (resize moves them inside), under or around m_iWndDiaTime
+        this.m_iWndFormCmd = this.addCmdWnd(12, 0xFFF, "Stop,Long stop,Pass,Wait,Wait and reverse");
+        this.m_iWndPointCmd = this.addCmdWnd(26, 0xFFF, "Straight,Diverge");
     }
 
     // the sub-windows of m_iWndCmd, by entry
@@ -56,9 +57,14 @@ internal partial class MainCanvas
         return a[i];
     }
 
+    // following a train pauses while a command moves the cursor
+    public int m_bCmdLock;
+
     // command codes: entry + 1 of a sub-window, times 10 per sub-window
     public void startCmd(int c)
     {
+        this.m_bCmdLock = this.m_bTrainLock;
+        this.m_bTrainLock = 0;
         this.m_iCmdNow = c;
         this.m_iFT = -1;
         this.m_iFY = -1;
@@ -107,22 +113,20 @@ internal partial class MainCanvas
         }
     }
 
-    // the place command for train n; following pauses while the cursor looks for a rail
-    public int m_iPlaceIdx, m_bPlaceLock;
+    // the train that the place command puts on a rail
+    public int m_iPlaceIdx;
 
     public void startPlace(int n)
     {
         this.m_iPlaceIdx = n;
-        this.m_bPlaceLock = this.m_bTrainLock;
-        this.m_bTrainLock = 0;
         this.startCmd(34);
     }
 
     public void endCmd()
     {
-        if (this.m_iCmdNow == 34)
+        if (this.m_iCmdNow != 0)
         {
-            this.m_bTrainLock = this.m_bPlaceLock;
+            this.m_bTrainLock = this.m_bCmdLock;
         }
 
         this.m_iCmdNow = 0;
@@ -320,6 +324,12 @@ internal partial class MainCanvas
             r = this.checkYesNoKey(this.m_bBuyTrain != 0 ? this.m_iWndBuyTrain : this.m_bLogin != 0 ? this.m_iWndTitleLogin : 0, b);
             if (this.m_bLogin != 0 && r != 0)
             {
+                if (r != 1)
+                {
+                    this.LoginID = this.m_sbaLoginID;
+                    this.LoginPass = this.m_sbaLoginPass;
+                }
+
                 this.m_bLogin = 0;
                 this.m_bYesNo = 0;
                 this.repaint();
@@ -711,9 +721,7 @@ internal partial class MainCanvas
         else if (r > 0 && this.m_bCFCFont != 0)
         {
             this.m_sba[15] = (sbyte)(r - 1);
-            this.m_tug.setFont(this.getDJFont());
-            TUWnd2._wm_size(this.getHeight(), this.getWidth(), this.getFontSize());
-            this.renewBlockSize(0);
+            this.resize(this.getHeight(), this.getWidth());
         }
         else if (r > 0)
         {
@@ -732,18 +740,20 @@ internal partial class MainCanvas
 
     public void runEtc(int r)
     {
-        if (r == 1)
+        if (r == 1 && this.saveGame(2, 0) != 0)
         {
-            this.saveGame(2, 0);
             this.putMsg(toJ("Saved"), 2000);
         }
-        else if (r == 2)
+        else if (r == 2 && this.loadGame() != 0)
         {
-            this.loadGame();
+            this.resize(this.getHeight(), this.getWidth());
         }
         else if (r == 4)
         {
             this.m_bLogin = 1;
+            this.m_sbaLoginID = (sbyte[])this.LoginID.Clone();
+            this.m_sbaLoginPass = (sbyte[])this.LoginPass.Clone();
+            this.putLogin();
             this.startWndYesNo();
         }
         else if (r == 5)
@@ -764,10 +774,7 @@ internal partial class MainCanvas
         if (this.m_bLogin != 0)
         {
             this.setLoginIME();
-            J_String s = toJ("ID ");
-            s.op_AdditionAssignment(this.toString(this.LoginID));
-            TUWnd.setString(this.m_iWndTitleLogin, 0, s);
-            TUWnd.setString(this.m_iWndTitleLogin, 1, toJ("PASS " + new string('*', this.m_strlen(this.LoginPass))));
+            this.putLogin();
         }
         else if (this.m_bStation != 0)
         {
@@ -776,6 +783,17 @@ internal partial class MainCanvas
         }
 
         this.repaint();
+    }
+
+    // the ID and password as they were when the login window opened: No and cancel put them back
+    public sbyte[] m_sbaLoginID, m_sbaLoginPass;
+
+    public void putLogin()
+    {
+        J_String s = toJ("ID ");
+        s.op_AdditionAssignment(this.toString(this.LoginID));
+        TUWnd.setString(this.m_iWndTitleLogin, 0, s);
+        TUWnd.setString(this.m_iWndTitleLogin, 1, toJ("PASS " + new string('*', this.m_strlen(this.LoginPass))));
     }
 
     // what the mode in force draws over the map
@@ -838,12 +856,25 @@ internal partial class MainCanvas
 
         if (this.m_bFormDia != 0)
         {
+            // the menu over the station's windows where the font leaves no room for both
             this.putFormDia();
+            TUWnd2.put(this.m_iWndFormCmd);
         }
 
         if (this.m_bPointDia != 0)
         {
             this.putPointDia();
+        }
+
+        if (this.m_bFormDia != 0 || this.m_bPointDia != 0)
+        {
+            TUWnd2.put(this.m_iWndDiaTime);
+        }
+
+        // the list over the state windows where the font leaves no room for both
+        if (this.m_bTrainCmd != 0 || (this.m_bTrainLock != 0 && this.m_bCmd == 0))
+        {
+            this.putTrainState(this.m_iTrainIdx);
         }
 
         if (this.m_bTrain != 0)
@@ -858,11 +889,6 @@ internal partial class MainCanvas
         if (this.m_iCmdNow == 34 && this.m_iFY != -1)
         {
             this.drawArrow();
-        }
-
-        if (this.m_bTrainCmd != 0 || (this.m_bTrainLock != 0 && this.m_bCmd == 0))
-        {
-            this.putTrainState(this.m_iTrainIdx);
         }
 
         if (this.m_bYesNo != 0)

@@ -73,7 +73,7 @@ internal partial class MainCanvas
 
     // sp: the scratchpad (2: the game, as saveAuto writes it); pos: the game's offset in it, always 0,
     // where the file starts. m_lSaveDT: the game time saved, so that saveAuto saves only after time moved.
-    public unsafe void saveGame(int sp, int pos)
+    public unsafe byte saveGame(int sp, int pos)
     {
         DataOutputStream dos = null;
         fixed (sbyte* s = getSaveName(sp))
@@ -83,11 +83,12 @@ internal partial class MainCanvas
         if (dos.m_h == (IntPtr)(-1))
         {
             putMsg(toJ("Cannot save the game"), 3000);
-            return;
+            return 0;
         }
         writeGame(dos);
         dos.close();
         m_lSaveDT = m_la[0];
+        return 1;
     }
 
     // reads scratchpad 2 into new arrays and puts them in place only when all 79 were read

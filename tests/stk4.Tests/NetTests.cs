@@ -72,6 +72,26 @@ public class NetTests
         }
     }
 
+    // the login window: the ID typed stays on Yes, and No puts back the one from before
+    [Fact]
+    public unsafe void LoginKeepsTheIdOnYesOnly()
+    {
+        Game g = new Game();
+        foreach (string s in new[] { "alice", "bob" })
+        {
+            g.menu(5, 4).choose(g.m_mc.m_iWndCFCEtc, 3).key(Game.Up, 2).key(Game.Enter);
+            fixed (sbyte* p = MainCanvas.toSZ(s))
+            {
+                Canvas.callbackIME(p);
+            }
+
+            // Yes for alice, No for bob
+            g.run(1).key(Game.Down, 2).key(Game.Right, s == "alice" ? 0 : 1).key(Game.Enter);
+        }
+
+        Assert.Equal("alice", StartTests.Bytes(g.m_mc.toString(g.m_mc.LoginID)));
+    }
+
     [Fact]
     public void SendGameToStoppedServerSaysFailedAndGameGoesOn()
     {

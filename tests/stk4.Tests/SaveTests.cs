@@ -100,8 +100,10 @@ public class SaveTests
         Assert.Same(typ, d.m_sbaMapTyp);
         Assert.Equal(5, d.m_la[1]);
         Assert.Equal(0, Rail.size());
+        // Save of the Function menu into a missing folder: said, nothing written, no "Saved"
         MainCanvas.m_sSaveFolder = Path.Combine(MainCanvas.m_sSaveFolder, "missing");
-        d.saveGame(2, 0);
+        d.runEtc(1);
         Assert.Equal("Cannot save the game", text(TUW_Text.m_sa[TUWnd.getText(d.m_iWndMsg, 0)]));
+        Assert.False(File.Exists(Path.Combine(MainCanvas.m_sSaveFolder, "stk4_2.sav")));
     }
 }
