@@ -371,8 +371,13 @@ internal static unsafe partial class GraphicsNative
             return 0;
         }
 
+        // an empty array is pinned as a null pointer: 0 bytes are written as Win32 does
         byte[] b = new byte[n];
-        Marshal.Copy((IntPtr)buf, b, 0, (int)n);
+        if (n != 0)
+        {
+            Marshal.Copy((IntPtr)buf, b, 0, (int)n);
+        }
+
         fs.Write(b, 0, (int)n);
         *written = n;
         return 1;

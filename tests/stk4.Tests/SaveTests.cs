@@ -6,28 +6,17 @@ using Xunit;
 
 public class SaveTests
 {
-    static MainCanvas newCanvas()
+    // a new game as the program starts it, saving into a folder of its own
+    static Game newGame()
     {
-        MainCanvas c = new MainCanvas();
-        c.m_iSizeY = 480;
-        c.m_iSizeX = 480;
-        DJFont.m_iScr = 0;
-        c.initFont();
-        Train.m_timesc = 1000;
-        int w = TUWnd.add(0, 0, 10, 1);
-        TUWnd.addText(w, 0, 0, 0, new J_String());
-        c.m_iWndMsg = c.m_iWndFund = c.m_iWndDate = c.m_iWndTime = w;
         MainCanvas.m_sSaveFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "stk4save")).FullName;
-        return c;
+        return new Game();
     }
 
     // a 128 x 128 map, a line of two rails with two platforms and stations, a train set on it
     static MainCanvas newWorld()
     {
-        MainCanvas c = newCanvas();
-        c.setMapSize(128, 128);
-        c.m_swa[2] = 4;
-        c.createMap();
+        MainCanvas c = newGame().m_mc;
         c.addRail(0, 3000, 3000, 0, 3000, 6000);
         c.addRail(0, 3000, 6000, 0, 6000, 6000);
         c.constructFoBuild(0, 3000, 3200, 0, 3000, 3600);
@@ -56,6 +45,19 @@ public class SaveTests
         return System.Text.Encoding.ASCII.GetString((byte[])(Array)s.getBytes());
     }
 
+    // nothing built yet: the lists are empty arrays
+    [Fact]
+    public void ANewGameSavesAndLoadsThroughTheMenu()
+    {
+        Game g = newGame();
+        g.menu(5, 4).choose(g.m_mc.m_iWndCFCEtc, 0);
+        Assert.Equal("Saved", StartTests.Text(g.m_mc.m_iWndMsg).Trim());
+        long t = g.m_mc.m_lSaveDT;
+        // a game minute on, Load: back at the time saved (and the frames of the keys)
+        g.run(1).menu(5, 4).choose(g.m_mc.m_iWndCFCEtc, 1);
+        Assert.InRange(g.m_mc.m_la[0], t, t + 5000);
+    }
+
     [Fact]
     public void AutoSavedGameLoadsIntoANewCanvasAndRunsOn()
     {
@@ -69,7 +71,7 @@ public class SaveTests
         long[] la = (long[])c.m_la.Clone();
         string trace = run(c);
 
-        MainCanvas d = newCanvas();
+        MainCanvas d = newGame().m_mc;
         d.setMapSize(64, 64); // readDISAry takes the stored lengths
         Assert.Equal(1, d.loadGame());
         Assert.Equal(typ, d.m_sbaMapTyp);
@@ -88,7 +90,7 @@ public class SaveTests
         Array.Resize(ref b, b.Length / 2);
         File.WriteAllBytes(path, b);
 
-        MainCanvas d = newCanvas();
+        MainCanvas d = newGame().m_mc;
         d.setMapSize(64, 64);
         d.setFund(5);
         sbyte[] typ = d.m_sbaMapTyp;
