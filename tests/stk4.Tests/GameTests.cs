@@ -278,9 +278,10 @@ public class StationTests
     public void PlatformRemoval()
     {
         Game g = WithPlatform();
+        Assert.Equal(1, FoBuild.isValid(0));
         g.m_mc.m_swa[4] = 70;
         g.menu(1, 1).at(6400, 6400).key(Game.Enter).key(Game.Right, 2).key(Game.Enter).key(Game.Enter);
-        Assert.Equal(0, FoBuild.size() == 0 ? 0 : FoBuild.isValid(0));
+        Assert.Equal(0, FoBuild.isValid(0));
     }
 }
 
@@ -294,9 +295,9 @@ public class SignalLandTests
         long fund = g.m_mc.m_la[1];
         g.menu(3, 0).at(6400, 6600).key(Game.Enter).key(Game.Enter).key(Game.Cancel);
         Assert.Equal(fund - 1000, g.m_mc.m_la[1]);
-        Assert.True(Rail.getSignal(Rail.getAll_RYX(6400, 6600)[0], 0) >= 0 || Rail.getSignal(Rail.getAll_RYX(6400, 6600)[0], 1) >= 0 || Signal.size() > 0);
-        int n = Signal.size();
+        Assert.Equal(3, Antenna.getType(0, 6400, 6600));
         g.menu(3, 1).at(6400, 6600).key(Game.Enter).key(Game.Enter);
+        Assert.Equal(-1, Antenna.getType(0, 6400, 6600));
         Assert.Equal(fund - 1000, g.m_mc.m_la[1]);
     }
 

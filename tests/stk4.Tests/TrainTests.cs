@@ -52,11 +52,23 @@ public class TrainTests
         g.key(Game.Enter).choose(g.m_mc.m_iWndStationCmd, 1).choose(g.m_mc.m_iWndFormCmd, 2).key(Game.Cancel);
         Assert.Equal(4, Form.getDD(g.m_mc.m_iIdx, g.m_mc.getDiaTime()));
         g.menu(2, 0).key(Game.Enter).at(6400, 7200).key(Game.Enter).key(Game.Enter);
-        for (int i = 0; i < 8; i++)
+        // a train that stopped at a platform leaves it with m_NF -2
+        int[] visits = new int[2];
+        int[] stops = new int[2];
+        for (int i = 0; i < 60 && stops[0] == 0; i++)
         {
-            g.run(1);
-            Assert.True(Train.m_SP[0] >= 0);
+            g.m_mc.paint();
+            g.m_mc.frame(250);
+            int k = g.m_mc.getMapIdx(Train.getRY(0, 0) / 100, Train.getRX(0, 0) / 100);
+            if (k >= 0)
+            {
+                visits[k]++;
+                stops[k] += Train.m_NF[0] == -2 ? 1 : 0;
+            }
         }
+
+        Assert.True(visits[1] > 0 && stops[1] == 0);
+        Assert.True(stops[0] > 0);
     }
 
     [Fact]
