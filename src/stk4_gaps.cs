@@ -220,7 +220,7 @@ internal partial class MainCanvas
 
     // one bar per ten-minute slot in the grid of putDiaGraduation, coloured by its value
     // (Form.m_DD 0..4, Bunki bits 0/1); the cursor m_iDiaPos (from m_iDiaPF when set) framed,
-    // and its time in m_iWndDiaTime
+    // and its time set in m_iWndDiaTime, which putMode draws over the timetable's menu
     public void putDiaData(sbyte[] dd, int off)
     {
         int i;
@@ -241,7 +241,6 @@ internal partial class MainCanvas
         f = Math.Min(f, m_iDiaPos) % 144;
         i = Math.Max(m_iDiaPF, m_iDiaPos) % 144 + 1;
         TUWnd.setString(m_iWndDiaTime, 0, toJ((f / 6).ToString("00") + ":" + f % 6 + "0-" + (i / 6).ToString("00") + ":" + i % 6 + "0"));
-        TUWnd2.put(m_iWndDiaTime);
     }
 
     // the name of the station at the cursor in iWnd, its passengers in m_iWndStationState
