@@ -235,7 +235,8 @@ internal partial class MainCanvas
             TUWnd.m_iaX[n] = Math.Max(0, Math.Min(TUWnd.m_iaX[n], w - TUWnd.m_iaV[n]));
         }
 
-        // the train's two state windows one above the other when the bottom edge moved them
+        // the train's two state windows one above the other, and above the message line, when the bottom edge moved them
+        TUWnd.m_iaY[this.m_iWndTrainStateB] = Math.Min(TUWnd.m_iaY[this.m_iWndTrainStateB], TUWnd.m_iaY[this.m_iWndMsg] - TUWnd.m_iaW[this.m_iWndTrainStateB]);
         TUWnd.m_iaY[this.m_iWndTrainState] = Math.Min(TUWnd.m_iaY[this.m_iWndTrainState], TUWnd.m_iaY[this.m_iWndTrainStateB] - TUWnd.m_iaW[this.m_iWndTrainState]);
 
         this.renewBlockSize(0);

@@ -57,7 +57,7 @@ internal partial class MainCanvas
         return a[i];
     }
 
-    // following a train pauses while a command moves the cursor
+    // following a train pauses while a command, or a window that Enter opened on the map, uses the cursor
     public int m_bCmdLock;
 
     // command codes: entry + 1 of a sub-window, times 10 per sub-window
@@ -382,6 +382,7 @@ internal partial class MainCanvas
             {
                 TUWnd2.endCmd(this.m_iWndStationCmd);
                 this.m_bStation = 0;
+                this.m_bTrainLock = this.m_bCmdLock;
                 this.repaint();
             }
 
@@ -487,6 +488,12 @@ internal partial class MainCanvas
             {
                 this.m_bCmd = 1;
                 TUWnd2.startCmd(this.m_iWndCmd);
+            }
+
+            if (this.m_bCmd == 0)
+            {
+                this.m_bCmdLock = this.m_bTrainLock;
+                this.m_bTrainLock = 0;
             }
 
             this.repaint();
@@ -639,6 +646,7 @@ internal partial class MainCanvas
             this.m_bFormCmd = 0;
             this.m_bPointDia = 0;
             this.m_bPointCmd = 0;
+            this.m_bTrainLock = this.m_bCmdLock;
         }
 
         if (r != 0)
@@ -672,6 +680,7 @@ internal partial class MainCanvas
         {
             this.m_sba[2] = (sbyte)(1 - this.m_sba[2]);
             this.putMsg(toJ(this.m_sba[2] != 0 ? "Paused" : "Running"), 2000);
+            this.repaint();
         }
     }
 

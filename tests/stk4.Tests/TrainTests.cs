@@ -100,4 +100,26 @@ public class TrainTests
         g.key(Game.Right).run(1);
         Assert.Equal(x + 1, g.m_mc.m_swa[5]);
     }
+
+    [Fact]
+    public void EnterOnAJunctionWhileFollowingKeepsToThatJunction()
+    {
+        Game g = CommandTests.WithRail();
+        g.menu(0, 0).at(6400, 6700).key(Game.Enter).key(Game.Up, 1).key(Game.Right, 4).key(Game.Enter).key(Game.Enter).key(Game.Cancel, 2);
+        int n = Bunki.searchIndex(6400, 6700);
+        g.menu(2, 0).key(Game.Enter).at(6400, 6700).key(Game.Enter).key(Game.Enter);
+        g.menu(2, 1).key(Game.Enter).choose(g.m_mc.m_iWndTrainCmd, 1);
+        // a little past the junction point, still on its mesh
+        for (int i = 0; i < 400 && Train.getRCX(0, 0) <= 6700; i++)
+        {
+            g.m_mc.paint();
+            g.m_mc.frame(16);
+        }
+
+        Assert.Equal(67, Train.getRCX(0, 0) / 100);
+        g.key(Game.Enter).run(1).choose(g.m_mc.m_iWndPointCmd, 1);
+        Assert.Equal(0, Bunki.isStraight(n, g.m_mc.getDiaTime()));
+        g.key(Game.Cancel).run(1);
+        Assert.Equal(1, g.m_mc.m_bTrainLock);
+    }
 }
