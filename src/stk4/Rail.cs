@@ -121,6 +121,10 @@ internal class Rail
         else
         {
             int num = add_main(z, y, x, (int)Rail.m_iTZ[n], Rail.m_iTY[n], Rail.m_iTX[n]);
+            if (num == -1)
+            {
+                return -1;
+            }
             Rail.m_iHS[num] = Rail.m_iHS[n];
             Rail.m_iTZ[n] = (short)z;
             Rail.m_iTY[n] = y;
@@ -157,7 +161,7 @@ internal class Rail
     }
     public static void division(int z, int y, int x)
     {
-        int[] all_RZYX = getAll_RZYX(z, y, x);
+        int[] all_RZYX = getAll_RZYX(z, y, x) ?? new int[0];
         int i = 0;
         while (i < all_RZYX.Length)
         {
@@ -262,7 +266,7 @@ internal class Rail
     }
     public static int[] getAllAngle(int z, int y, int x)
     {
-        int[] all_RZYX = getAll_RZYX(z, y, x);
+        int[] all_RZYX = getAll_RZYX(z, y, x) ?? new int[0];
         int[] array = new int[all_RZYX.Length * 2];
         for (int i = 0; i < all_RZYX.Length; ++i)
         {
@@ -1156,7 +1160,7 @@ internal class Rail
     public static int getRB_rzyxwv(int z, int y, int x, int w, int v)
     {
         int result;
-        int[] all_RZYX = getAll_RZYX(z, y, x);
+        int[] all_RZYX = getAll_RZYX(z, y, x) ?? new int[0];
         for (int i = 0; i < all_RZYX.Length; ++i)
         {
             int num = all_RZYX[i];
@@ -2178,6 +2182,7 @@ internal class Rail
                             }
                         }
                     }
+                    setConnect(nb, 0, -1);
                     setConnect(nb, 1, -1);
                     int num4 = 0;
                     int num5 = diffAngleYX360(nb, num2);
@@ -2431,6 +2436,10 @@ internal class Rail
     {
         int[] array = new int[1];
         array[0] = searchIndexM(my, mx);
+        if (array[0] < 0)
+        {
+            return null;
+        }
         int[] result = QUABEREXLib.arrayadd(array, searchConnect(array[0]));
         return result;
     }

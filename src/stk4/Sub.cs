@@ -237,8 +237,8 @@ internal class Sub{
 			int h;
 			int i;
 			int l;
-			var ty2 = ty-fy;
-			var tx2 = tx-fx;
+			var ty2 = ty/100-fy/100;
+			var tx2 = tx/100-fx/100;
 
 			///////////////////////////////////////
 			// ÅÂGéÃ¢µ═

@@ -283,6 +283,24 @@ public class StationTests
         g.menu(1, 1).at(6400, 6400).key(Game.Enter).key(Game.Right, 2).key(Game.Enter).key(Game.Enter);
         Assert.Equal(0, FoBuild.isValid(0));
     }
+
+    [Fact]
+    public void APlatformOverTwoRailsKeepsItsEndWhenTheOtherRailIsSplit()
+    {
+        // rail 0 leftwards from (64, 70), rail 1 from there to (66, 74), a platform over both
+        Game g = new Game().clear();
+        g.menu(0, 0).at(6400, 7000).key(Game.Enter).key(Game.Left, 6).key(Game.Enter).key(Game.Enter).key(Game.Cancel, 2);
+        g.menu(0, 0).at(6400, 7000).key(Game.Enter).key(Game.Up, 2).key(Game.Right, 4).key(Game.Enter).key(Game.Enter).key(Game.Cancel, 2);
+        g.menu(1, 0).at(6400, 6700).key(Game.Enter).key(Game.Right, 3).key(Game.Enter).key(Game.Enter).key(Game.Cancel, 2);
+        g.menu(1, 0).at(6400, 7000).key(Game.Enter).key(Game.Up, 2).key(Game.Right, 4).key(Game.Enter).key(Game.Enter).key(Game.Cancel, 2);
+        Assert.Equal(0, Form.getRI(0, 0));
+        long p = Form.getRP(0, 0);
+        // a branch from rail 1 splits it; the end on rail 0 stays
+        g.menu(0, 0).at(6500, 7200).key(Game.Enter).key(Game.Right, 6).key(Game.Enter).key(Game.Enter);
+        Assert.True(Bunki.searchIndex(6500, 7200) >= 0);
+        Assert.Equal(0, Form.getRI(0, 0));
+        Assert.Equal(p, Form.getRP(0, 0));
+    }
 }
 
 public class SignalLandTests

@@ -14,6 +14,9 @@ internal class Bunki {
         int n;
 
         i = addIndex();
+        if (i == -1) {
+            return -1;
+        }
         m_z[i] = (short)z;
         m_y[i] = y;
         m_x[i] = x;

@@ -243,7 +243,7 @@ internal class Heisoku {
             Rail.division(z, y, x);
             ri = Rail.getAll_StartEnd(z, y, x);
         }
-        if (ri.Length == 1) {
+        if (ri == null || ri.Length == 1) {
             return -1;
         }
         if (ri.Length == 2 && Rail.getHS(ri[0]) != Rail.getHS(ri[1])) {
@@ -294,7 +294,7 @@ internal class Heisoku {
         if (ri.Length == 3) {
             return 0;
         }
-        if (Rail.m_iHS[ri[0]] != Rail.m_iHS[ri[1]]) {
+        if (Rail.getHS(ri[0]) != Rail.getHS(ri[1])) {
             return 1;
         }
         return -1;

@@ -501,7 +501,7 @@ class FoBuild {
 		int i = 0;
 		while (i < size()) {
 			if (isValid(i) != 0) {
-				if (z == -2147483648 || getZ(i) == z) {
+				if (z == -2147483648 || getZ(i, y, x) == z) {
 					if (QUABEREXLib.isPointOnLine_yx(y, x, m_fy[i], m_fx[i], m_ty[i], m_tx[i]) != 0) {
 						list = QUABEREXLib.arrayadd(list, i);
 					}

@@ -68,11 +68,11 @@ class Form {
 			ii=i*2;
 	        if ((m_ari[ii] == s && r < m_arp[ii]) || 
 			   (m_ari[ii+1] == s && r < m_arp[ii+1])) {
-				if (m_arp[ii]>=r){
+				if (m_ari[ii] == s && m_arp[ii]>=r){
 					m_ari[ii] = (short)n;
 					m_arp[ii] = m_arp[ii] - r;
 	        	}
-				if (m_arp[ii+1]>=r){
+				if (m_ari[ii+1] == s && m_arp[ii+1]>=r){
 					m_ari[ii+1] = (short)n;
 					m_arp[ii+1] = m_arp[ii+1] - r;
 	        	}
@@ -236,6 +236,6 @@ class Form {
 	}
 	
 	public static int size() {
-		return System.Convert.ToInt32(m_st.Length);
+		return (m_st == null) ? 0 : System.Convert.ToInt32(m_st.Length);
 	}
 }
