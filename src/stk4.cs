@@ -1054,8 +1054,6 @@ internal partial class MainCanvas : Canvas
         }
         else
         {
-            this.m_la[3] = this.m_la[3] + (costTrain * 8 / 10);
-            this.addFund(-costTrain);
             int iTrainC = this.m_iTrainC + this.m_iTrainS;
             byte num1;
             if (Train.add(iTrainC, this.m_iBuyTrain, this.BuyTrainClr[this.m_iBuyTrain], this.m_iBuyTrainCom + 1) < 0)
@@ -1064,6 +1062,8 @@ internal partial class MainCanvas : Canvas
             }
             else
             {
+                this.m_la[3] = this.m_la[3] + (costTrain * 8 / 10);
+                this.addFund(-costTrain);
                 num1 = 1;
             }
             num = num1;
@@ -1792,7 +1792,7 @@ internal partial class MainCanvas : Canvas
             }
             else
             {
-                TUWnd.swapTextColor(iWnd, this.m_iYesNoY + 3);
+                TUWnd.swapTextColor(iWnd, this.m_iYesNoY + num4);
                 TUWnd.setTextFC(this.m_iWndYesNo, 1 - TUWnd2.m_ia2Pos[this.m_iWndYesNo], 16777215);
                 if (bSub != 0)
                 {
@@ -3053,7 +3053,7 @@ internal partial class MainCanvas : Canvas
 
     public int getMfU(long a)
     {
-        int num = (int)((a + (long)626065408) / (long)18432000000);
+        int num = (int)(a / (long)18432000000);
         return num;
     }
 
@@ -4827,6 +4827,7 @@ internal partial class MainCanvas : Canvas
         }
         catch (Exception)
         {
+            throw;
         }
     }
 
@@ -4841,6 +4842,7 @@ internal partial class MainCanvas : Canvas
         }
         catch (Exception)
         {
+            throw;
         }
     }
 
@@ -4855,6 +4857,7 @@ internal partial class MainCanvas : Canvas
         }
         catch (Exception)
         {
+            throw;
         }
     }
 
@@ -4866,6 +4869,7 @@ internal partial class MainCanvas : Canvas
         }
         catch (Exception)
         {
+            throw;
         }
     }
 
@@ -5033,9 +5037,9 @@ internal partial class MainCanvas : Canvas
 
     public void removeFoBuild_setIdx(int my, int mx, int s)
     {
-        for (int i = Math.Max(0, my - s); i < Math.Min(my + s, (int)m_swa[0]); i++)
+        for (int i = Math.Max(0, my - s); i < Math.Min(my + s + 1, (int)m_swa[0]); i++)
         {
-            for (int j = Math.Max(0, mx - s); j < Math.Min(mx + s, (int)m_swa[1]); j++)
+            for (int j = Math.Max(0, mx - s); j < Math.Min(mx + s + 1, (int)m_swa[1]); j++)
             {
                 removeFoBuild_setIdx_main(i, j);
             }
@@ -5124,12 +5128,21 @@ internal partial class MainCanvas : Canvas
         InputStream inputStream;
         sbyte[] numArray = null;
         inputStream = null;
-        hc.connect();
-        numArray = new sbyte[1024];
-        inputStream = hc.openInputStream();
-        inputStream.read(numArray);
-        inputStream.close();
-        hc.close();
+        try
+        {
+            hc.connect();
+            numArray = new sbyte[1024];
+            inputStream = hc.openInputStream();
+            inputStream.read(numArray);
+        }
+        finally
+        {
+            if (inputStream != null)
+            {
+                inputStream.close();
+            }
+            hc.close();
+        }
     }
 
     public int SPRead(DataInputStream dis, MTP mtp)

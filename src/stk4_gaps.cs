@@ -34,7 +34,7 @@ internal partial class MainCanvas
         {
             TUWnd2.addText(m_iWndBuyTrain, 0x2000 | (i * 12), 0x2006, 16777215, 0x333333, toJ("                   "));
         }
-        // rows 0 ID, 1 password (checkYesNoKey: num4 = 2); its cancel swaps row m_iYesNoY + 3, so a row 2
+        // rows 0 ID, 1 password (checkYesNoKey: num4 = 2), 2 how to type them
         m_iWndTitleLogin = TUWnd2.add(0x7024, 0x703C, 0x2024, 0x2078, 0x333333);
         TUWnd2.addText(m_iWndTitleLogin, 0, 0x2006, 16777215, 0x333333, toJ("ID                  "));
         TUWnd2.addText(m_iWndTitleLogin, 0x200C, 0x2006, 16777215, 0x333333, toJ("PASS                "));

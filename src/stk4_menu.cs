@@ -355,6 +355,7 @@ internal partial class MainCanvas
 
             if (r != 0)
             {
+                this.m_bBuyTrain = 0;
                 this.m_bYesNo = 0;
                 this.repaint();
             }

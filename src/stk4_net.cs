@@ -22,11 +22,12 @@ internal partial class MainCanvas
     public unsafe void sendGame()
     {
         J_String hed = null;
+        HttpConnection hc = null;
         fixed (sbyte* url = this.m_sbaServerUrl, apl = MainCanvas.toSZ("stk4"), cmd = MainCanvas.toSZ("send"))
         {
             try
             {
-                HttpConnection hc = TUFile.getHttpConnection(url);
+                hc = TUFile.getHttpConnection(url);
                 DataOutputStream dos = hc.openDataOutputStream();
                 this.getPostHed(ref hed, apl, cmd, new J_String());
                 dos.write(hed.getBytes());
@@ -36,6 +37,10 @@ internal partial class MainCanvas
             }
             catch (System.Exception)
             {
+                if (hc != null)
+                {
+                    hc.close();
+                }
                 this.putMsg(toJ("Send failed"), 2000);
             }
         }

@@ -41,13 +41,18 @@ public class RulesTests
     [Fact]
     public void TrainsPastTheMaximumAreRefused()
     {
-        new Game();
+        Game g = new Game();
         for (int i = 0; i < Train.m_max; i++)
         {
             Assert.Equal(i, Train.add(i, 0, 0, 1));
         }
 
         Assert.Equal(-1, Train.add(Train.m_max, 0, 0, 1));
+        // bought through the menu with the fleet full: nothing is charged
+        long fund = g.m_mc.m_la[1], assets = g.m_mc.m_la[3];
+        g.menu(2, 0).key(Game.Enter);
+        Assert.Equal(fund, g.m_mc.m_la[1]);
+        Assert.Equal(assets, g.m_mc.m_la[3]);
     }
 
     [Fact]

@@ -83,6 +83,16 @@ public class TrainTests
     }
 
     [Fact]
+    public void NoInTheBuyWindowLeavesTheNextCommandItsOwn()
+    {
+        Game g = CommandTests.WithRail();
+        g.menu(2, 0).key(Game.Right).key(Game.Enter);
+        g.menu(3, 0).at(6400, 6600).key(Game.Enter).key(Game.Enter);
+        Assert.Equal(0, Train.size() == 0 ? 0 : Train.isValid(0));
+        Assert.Equal(3, Antenna.getType(0, 6400, 6600));
+    }
+
+    [Fact]
     public void TrainListFollowsAndSells()
     {
         Game g = WithTrain(7000);
