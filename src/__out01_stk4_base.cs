@@ -104,8 +104,8 @@ internal partial class Graphics
     {
         if (this.m_hDCC != IntPtr.Zero)
         {
-            GraphicsNative.DeleteObject(this.m_hBMP);
             GraphicsNative.DeleteDC(this.m_hDCC);
+            GraphicsNative.DeleteObject(this.m_hBMP);
             this.m_hDCC = IntPtr.Zero;
         }
     }
@@ -1079,7 +1079,10 @@ internal partial class HttpConnection
     public HttpConnection(J_String url)
     {
         J_String s = new J_String(url);
-        this.init(s);
+        if (this.init(s) == 0)
+        {
+            throw new IOException();
+        }
     }
 
     public unsafe HttpConnection(sbyte* url)
@@ -1193,6 +1196,8 @@ internal class TUGrph
     {
         this.m_g = obj.m_g;
         this.m_g3 = obj.m_g3;
+        this.m_f = obj.m_f;
+        this.m_iAscent = obj.m_iAscent;
     }
 
     public TUGrph()

@@ -28,7 +28,7 @@ class Model
 			if(n<0) {
 				useColor(i/2,c);
 			} else {
-				useColor(i,c);
+				useColor(n,c);
 			}
 		}
 	}

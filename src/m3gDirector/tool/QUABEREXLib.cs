@@ -280,8 +280,8 @@ class QUABEREXLib {
     public static int compareVector(int[] a, int[] b) {
         int ret;
 
-        a = reduction(a);
-        b = reduction(b);
+        a = reduction((int[])a.Clone());
+        b = reduction((int[])b.Clone());
 
         if (a[0] == b[0] && a[1] == b[1] && a[2] == b[2]) {
             ret = 2;
@@ -661,8 +661,8 @@ class QUABEREXLib {
         for(i = 0; i < len; i ++) {
             a[i] /= gcd;
         }
-        if (a[len-1] == 0) a[len-2] /= abs(a[len-2]);
-        if (a[len-2] == 0) a[len-1] /= abs(a[len-1]);
+        if (a[len-1] == 0 && a[len-2] != 0) a[len-2] /= abs(a[len-2]);
+        if (a[len-2] == 0 && a[len-1] != 0) a[len-1] /= abs(a[len-1]);
 
         return a;
     }
@@ -900,7 +900,7 @@ class QUABEREXLib {
         ret[1] = a[2]*b[1] - a[1]*b[2];
         ret[2] = a[0]*b[2] - a[2]*b[0];
 
-        if (ret[0] == 0 && ret[1] != 0 && ret[2] != 0) return null;
+        if (ret[0] == 0 && (ret[1] != 0 || ret[2] != 0)) return null;
         return ret;
     }
 
@@ -1002,7 +1002,7 @@ class QUABEREXLib {
 
         line0 = getLineEquation_point_yx(0, 0, v0[0], v0[1]);
         line1 = getLineEquation_point_yx(0, 0, v1[0], v1[1]);
-        if (getPointOfIntersection(line0, line1) == null) ret = 1;
+        if (getPointOfIntersection(line0, line1)[0] == 0) ret = 1;
         else                                             ret = 0;
 
         return ret;

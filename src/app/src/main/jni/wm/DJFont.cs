@@ -11,7 +11,7 @@ internal class DJFont : System.IDisposable
 	public unsafe DJFont(DJFont obj)
 	{
 		m_iSize = obj.m_iSize;
-		m_hf = obj.m_hf;
+		m_hf = GraphicsNative.CreateFontA(m_iSize, 0, 0, 0, 0, 0u, 0u, 0u, 128u, 0u, 0u, 0u, 1u, null);
 	}
 	public unsafe DJFont(int size)
 	{
@@ -53,8 +53,10 @@ internal class DJFont : System.IDisposable
 	{
 		try
 		{
+			ReleaseFont();
 			m_iSize = f.m_iSize;
 			m_hf = f.m_hf;
+			f.m_hf = null;
 		}
 		finally
 		{

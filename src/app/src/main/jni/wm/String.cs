@@ -232,6 +232,7 @@ internal class J_String
 	public void substring(ref J_String a, int beginIndex)
 	{
 		J_String b = null;
+		beginIndex = _toIndex(beginIndex);
 		b = new J_String(m_ca, beginIndex, 65535);
 		a = new J_String(b);
 	}
