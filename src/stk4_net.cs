@@ -18,7 +18,7 @@ internal partial class MainCanvas
         QUABEREXLib.toByteAryNull(this.m_iYesNoY == -2 ? this.LoginID : this.LoginPass, 0, m_sIME, 15);
     }
 
-    // posts the head (ID, password, command) and the game; a failure only shows a message
+    // posts the head (ID, password, command) and the game; a failure closes the connection and shows a message
     public unsafe void sendGame()
     {
         J_String hed = null;
