@@ -202,7 +202,7 @@ class FoBuild {
 	}
 	
 	public static long getLength_um(int fb) {
-		return (long)(QUABEREXLib.getLength_f((int)m_fz[fb], m_fy[fb], m_fx[fb], (int)m_tz[fb], m_ty[fb], m_tx[fb]) * 100.0 * 1000.0 * 1152.0);
+		return (long)(QUABEREXLib.getLength_f((int)m_fz[fb], m_fy[fb], m_fx[fb], (int)m_tz[fb], m_ty[fb], m_tx[fb]) * 100.0 * 1000.0 * Stk.dst2_m);
 	}
 	
 	public static int getFormTotalLength(int fo) {
@@ -501,7 +501,7 @@ class FoBuild {
 		int i = 0;
 		while (i < size()) {
 			if (isValid(i) != 0) {
-				if (z == -2147483648 || getZ(i, y, x) == z) {
+				if (z == int.MinValue || getZ(i, y, x) == z) {
 					if (QUABEREXLib.isPointOnLine_yx(y, x, m_fy[i], m_fx[i], m_ty[i], m_tx[i]) != 0) {
 						list = QUABEREXLib.arrayadd(list, i);
 					}

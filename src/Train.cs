@@ -108,7 +108,7 @@ class Train
 	}
 	public static long length_um(int ti)
 	{
-		return m_rc[ti] * 20L * 1000 * 1000 * 1152;
+		return m_rc[ti] * 20L * 1000 * 1000 * Stk.dst2_m;
 	}
 
 	public static int getAcceleration(int n)

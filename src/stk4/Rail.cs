@@ -955,12 +955,12 @@ internal class Rail
     }
     public static int[] getPosRZYX_um(int nb, long p)
     {
-        int[] result = QUABEREXLib.addVector(getStartZYX(nb), getVectorZYX(nb), (float)((float)p / 10.0 / 10.0 / 1000.0 / 1152.0));
+        int[] result = QUABEREXLib.addVector(getStartZYX(nb), getVectorZYX(nb), (float)((float)p / 10.0 / 10.0 / 1000.0 / Stk.dst2_m));
         return result;
     }
     public static float[] getPosRZYXf_um(int nb, long p)
     {
-        float[] result = QUABEREXLib.addVector_f(getStartZYX(nb), getVectorZYX(nb), (float)((float)p / 10.0 / 10.0 / 1000.0 / 1152.0));
+        float[] result = QUABEREXLib.addVector_f(getStartZYX(nb), getVectorZYX(nb), (float)((float)p / 10.0 / 10.0 / 1000.0 / Stk.dst2_m));
         return result;
     }
     public static float getPosRZf_um(int nb, long p)
@@ -1044,7 +1044,7 @@ internal class Rail
         }
         else
         {
-            result = (long)(QUABEREXLib.getLength_f(startZYX, zyx) * 10.0 * 10.0 * 1000.0 * 1152.0);
+            result = (long)(QUABEREXLib.getLength_f(startZYX, zyx) * 10.0 * 10.0 * 1000.0 * Stk.dst2_m);
         }
         return result;
     }
@@ -1712,7 +1712,7 @@ internal class Rail
         {
             result = 0;
         }
-        else if (z == 2147483647)
+        else if (z == int.MaxValue)
         {
             result = 1;
         }
@@ -1929,7 +1929,7 @@ internal class Rail
     }
     public static long length_um(int n)
     {
-        long result = (long)length_cm(n) * 10L * 10L * 1000L * 1152L;
+        long result = (long)length_cm(n) * 10L * 10L * 1000L * Stk.dst2_m;
         return result;
     }
     public static int divisionSegment(int n, int fy, int fx, int ty, int tx)
@@ -2595,7 +2595,7 @@ internal class Rail
                 {
                     if (Rail.m_iFX[i] == x)
                     {
-                        if ((z != 2147483647 && (int)Rail.m_iFZ[i] == z) || (z == 2147483647 && (int)Rail.m_iFZ[i] != 0))
+                        if ((z != int.MaxValue && (int)Rail.m_iFZ[i] == z) || (z == int.MaxValue && (int)Rail.m_iFZ[i] != 0))
                         {
                             array[num] = (i | 16384);
                             num++;
@@ -2614,7 +2614,7 @@ internal class Rail
                         b = 0;
                     }
                     byte b2;
-                    if ((z != 2147483647 && (int)Rail.m_iTZ[i] == z) || (z == 2147483647 && (int)Rail.m_iTZ[i] != 0))
+                    if ((z != int.MaxValue && (int)Rail.m_iTZ[i] == z) || (z == int.MaxValue && (int)Rail.m_iTZ[i] != 0))
                     {
                         b2 = 1;
                     }
