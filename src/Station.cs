@@ -25,15 +25,13 @@ partial class Station
 		{
 			st = add(my, mx);
 		}
-		int ret;
-		int a_id = StBuild.add(my, mx, st);
+		int sb = StBuild.add(my, mx, st);
 		if (StBuild.searchIndex(m_y[st], m_x[st]) < 0)
 		{
 			m_y[st] = (short)my;
 			m_x[st] = (short)mx;
 		}
-		ret = a_id;
-		return ret;
+		return sb;
 	}
 
 	public static int count()
@@ -167,8 +165,8 @@ partial class Station
 		{
 			return;
 		}
-		int a_i = searchIndex_myx(m_y[n], m_x[n]);
-		if (a_i < 0 || a_i == n)
+		int i = searchIndex_myx(m_y[n], m_x[n]);
+		if (i < 0 || i == n)
 		{
 			changeStation(n);
 		}
@@ -198,12 +196,12 @@ partial class Station
 
 	public static void removeStBuild(int y, int x)
 	{
-		int a_a = StBuild.remove(y, x);
-		if (m_y[a_a] != y || m_x[a_a] != x)
+		int st = StBuild.remove(y, x);
+		if (m_y[st] != y || m_x[st] != x)
 		{
 			return;
 		}
-		changeStation(a_a);
+		changeStation(st);
 	}
 
 	unsafe public static void changeStation(int n)

@@ -87,21 +87,21 @@ internal class Heisoku {
     public static void different(int[] ri) {
 
         if (ri == null) return;
-        int ri2 = -1;
-        int we;
+        int hs = -1;
+        int rn;
 
         for (int n = 0; n < ri.Length; n++) {
-            we = ri[n];
+            rn = ri[n];
             
-            if (Rail.isValid(we) == 0) {
+            if (Rail.isValid(rn) == 0) {
                 continue;
             }
             
-            if (ri2 == -1) {
-                ri2 = Rail.m_iHS[we];
+            if (hs == -1) {
+                hs = Rail.m_iHS[rn];
             }else{
-                if(ri2 == Rail.m_iHS[we]){
-                    Rail.m_iHS[we] = add();
+                if(hs == Rail.m_iHS[rn]){
+                    Rail.m_iHS[rn] = add();
                 }
             }
         }

@@ -883,7 +883,7 @@ internal class Rail
     }
     public static void changeHeisokuOne(int f, int t)
     {
-        int fahrenheit = (int)Rail.m_iHS[f];
+        int hs = Rail.m_iHS[f];
         int num = searchNext(f);
         int num2 = searchNext(f ^ 16384);
         if (num >= 0)
@@ -892,7 +892,7 @@ internal class Rail
         }
         if (num2 >= 0)
         {
-            setHS(f, fahrenheit);
+            setHS(f, hs);
             changeHeisokuOne(f, t, num);
         }
         if (num < 0 && num2 < 0)

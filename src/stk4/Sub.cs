@@ -284,11 +284,11 @@ internal class Sub{
 			var xs = to_mx-fm_mx;
 			var gcd = QUABEREXLib.getGCD(ys,xs);
 
-			var xg = ys/gcd;
-			var xd = xs/gcd;
+			var dy = ys/gcd;
+			var dx = xs/gcd;
 
-			var x2 = fm_my;
-			var y2 = fm_mx;
+			var my = fm_my;
+			var mx = fm_mx;
 
 			/////////////////////////
 
@@ -298,49 +298,49 @@ internal class Sub{
 
 				a = getUseMeshRail_add(
 					a
-					,x2-1
-					,y2-1
+					,my-1
+					,mx-1
 				);
 
 				a = getUseMeshRail_add(
 					a
-					,x2-1
-					,y2
+					,my-1
+					,mx
 				);
 
 				a = getUseMeshRail_add(
 					a
-					,x2
-					,y2-1
+					,my
+					,mx-1
 				);
 
 				a = getUseMeshRail_add(
 					a
-					,x2
-					,y2
+					,my
+					,mx
 				);
 
 				////////////////////////
 				// ìxÆ¢úÿ¡¿è⌐é▐
 
-				if(x2==to_my && y2==to_mx){
+				if(my==to_my && mx==to_mx){
 					break;
 				}
 
-				if(QUABEREXLib.abs(xg)<QUABEREXLib.abs(xd)){
+				if(QUABEREXLib.abs(dy)<QUABEREXLib.abs(dx)){
 					f = 1;
-					h = y2;
-					i = x2;
+					h = mx;
+					i = my;
 
 					for(;;){
-						if(!(h!=y2+xd)) break;
+						if(!(h!=mx+dx)) break;
 						a = getUseMeshRail_add(
 							a
 							,i
 							,h
 						);
 
-						i = (int)(x2+(float)f*xg/xd);
+						i = (int)(my+(float)f*dy/dx);
 			
 						a = getUseMeshRail_add(
 							a
@@ -348,10 +348,10 @@ internal class Sub{
 							,h
 						);
 			
-						if(xg==0){
+						if(dy==0){
 							a = getUseMeshRail_add(
 								a
-								,x2+f*xg/QUABEREXLib.abs(xd)-1
+								,my+f*dy/QUABEREXLib.abs(dx)-1
 								,h
 							);
 						}
@@ -362,18 +362,18 @@ internal class Sub{
 
 				}else{
 					d = 1;
-					g = x2;
-					l = y2;
+					g = my;
+					l = mx;
 
 					for(;;){
-						if(!(g!=x2+xg)) break;
+						if(!(g!=my+dy)) break;
 						a = getUseMeshRail_add(
 							a
 							,g
 							,l
 						);
 
-						l = (int)(y2+(float)d*xd/xg);
+						l = (int)(mx+(float)d*dx/dy);
 			
 						a = getUseMeshRail_add(
 							a
@@ -381,11 +381,11 @@ internal class Sub{
 							,l
 						);
 			
-						if(xd==0){
+						if(dx==0){
 							a = getUseMeshRail_add(
 								a
 								,g
-								,y2+d*xd/QUABEREXLib.abs(xg)-1
+								,mx+d*dx/QUABEREXLib.abs(dy)-1
 							);
 						}
 
@@ -394,8 +394,8 @@ internal class Sub{
 					}
 				}
 
-				x2 = x2+xg;
-				y2 = y2+xd;
+				my = my+dy;
+				mx = mx+dx;
 			}
 		}
 
