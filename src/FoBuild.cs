@@ -58,15 +58,15 @@ class FoBuild {
 	}
 	
 	public static int getCZ(int n) {
-		return (int)(m_fz[n] + m_tz[n]) / 2;
+		return (m_fz[n] + m_tz[n]) / 2;
 	}
 	
 	public static int getCY(int n) {
-		return (int)(m_fy[n] + m_ty[n]) / 2;
+		return (m_fy[n] + m_ty[n]) / 2;
 	}
 	
 	public static int getCX(int n) {
-		return (int)(m_fx[n] + m_tx[n]) / 2;
+		return (m_fx[n] + m_tx[n]) / 2;
 	}
 	
 	public static int[] getAll_Form(int fo) {
@@ -182,7 +182,7 @@ class FoBuild {
 	}
 	
 	public static int getAngleYX360(int n) {
-		return (int)(float)QUABEREXLib.getAngle(getVY(n), getVX(n));
+		return (int)QUABEREXLib.getAngle(getVY(n), getVX(n));
 	}
 	
 	public static float getAngleYX360f(int n) {
@@ -198,11 +198,11 @@ class FoBuild {
 	}
 	
 	public static int getLength(int fb) {
-		return QUABEREXLib.getLength((int)m_fz[fb], m_fy[fb], m_fx[fb], (int)m_tz[fb], m_ty[fb], m_tx[fb]);
+		return QUABEREXLib.getLength(m_fz[fb], m_fy[fb], m_fx[fb], m_tz[fb], m_ty[fb], m_tx[fb]);
 	}
 	
 	public static long getLength_um(int fb) {
-		return (long)(QUABEREXLib.getLength_f((int)m_fz[fb], m_fy[fb], m_fx[fb], (int)m_tz[fb], m_ty[fb], m_tx[fb]) * 100.0 * 1000.0 * Stk.dst2_m);
+		return (long)(QUABEREXLib.getLength_f(m_fz[fb], m_fy[fb], m_fx[fb], m_tz[fb], m_ty[fb], m_tx[fb]) * 100.0 * 1000.0 * Stk.dst2_m);
 	}
 	
 	public static int getFormTotalLength(int fo) {
@@ -240,7 +240,7 @@ class FoBuild {
 		int[] list = null;
 		int[] found = null;
 		list = new int[0];
-		found = getAll_RZYX((int)m_fz[n], m_fy[n], m_fx[n]);
+		found = getAll_RZYX(m_fz[n], m_fy[n], m_fx[n]);
 		int i = 0;
 		while (i < found.Length) {
 			if (found[i] != n) {
@@ -248,7 +248,7 @@ class FoBuild {
 			}
 			i++;
 		}
-		found = getAll_RZYX((int)m_tz[n], m_ty[n], m_tx[n]);
+		found = getAll_RZYX(m_tz[n], m_ty[n], m_tx[n]);
 		int j = 0;
 		while (j < found.Length) {
 			if (found[j] != n) {
@@ -265,7 +265,7 @@ class FoBuild {
 		if (isValid(n) == 0) {
 			return -2;
 		}
-		list = getAll_RZYX((int)m_fz[n], m_fy[n], m_fx[n]);
+		list = getAll_RZYX(m_fz[n], m_fy[n], m_fx[n]);
 		int i = 0;
 		while (i < list.Length) {
 			if (list[i] != n) {
@@ -279,7 +279,7 @@ class FoBuild {
 	public static int getNeighbor_T(int n) {
 		
 		int[] list = null;
-		list = getAll_RZYX((int)m_tz[n], m_ty[n], m_tx[n]);
+		list = getAll_RZYX(m_tz[n], m_ty[n], m_tx[n]);
 		int i = 0;
 		while (i < list.Length) {
 			if (list[i] != n) {
@@ -465,7 +465,7 @@ class FoBuild {
 	}
 	
 	public static int getZ(int n) {
-		return (int)(m_fz[n] + m_tz[n]) / 2;
+		return (m_fz[n] + m_tz[n]) / 2;
 	}
 	
 	public static int length_h_cm(int n) {
@@ -618,6 +618,6 @@ class FoBuild {
 	}
 	
 	public static int size() {
-		return System.Convert.ToInt32(m_fo.Length);
+		return m_fo.Length;
 	}
 }

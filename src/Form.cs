@@ -236,6 +236,6 @@ class Form {
 	}
 	
 	public static int size() {
-		return (m_st == null) ? 0 : System.Convert.ToInt32(m_st.Length);
+		return (m_st == null) ? 0 : m_st.Length;
 	}
 }

@@ -181,6 +181,6 @@ class StBuild {
 		if (m_st == null) {
 			return 0;
 		}
-		return System.Convert.ToInt32(m_st.Length);
+		return m_st.Length;
 	}
 }

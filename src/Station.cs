@@ -59,17 +59,17 @@ partial class Station
 		int i = 0;
 		while (i < 18)
 		{
-			(*(((sbyte*)((long)(cp) + i)))) = m_sName[(n * 18 + i)];
+			cp[i] = m_sName[n * 18 + i];
 			i++;
 		}
-		(*(((sbyte*)((long)(cp) + 18)))) = 0;
+		cp[18] = 0;
 		sbyte* ret = cp;
 		return ret;
 	}
 
 	unsafe public static J_String getName_Form(int n)
 	{
-		J_String ret = getName((int)Form.m_st[n]);
+		J_String ret = getName(Form.m_st[n]);
 		return ret;
 	}
 
@@ -311,8 +311,8 @@ partial class Station
 		int i = 0;
 		while (i < 18)
 		{
-			m_sName[n * 18 + i] = (*(((sbyte*)((long)(s) + i))));
-			if ((*(((sbyte*)((long)(s) + i)))) == 0)
+			m_sName[n * 18 + i] = s[i];
+			if (s[i] == 0)
 			{
 				break;
 			}

@@ -50,7 +50,7 @@ class Train
 		for(;trs!=-1;trs=Train_rs.m_ac[trs*2+1])
 			m_re[n]=(short)trs;
 
-		return (int)n;
+		return n;
 	}
 	public static byte advance(int ti, long l)
 	{
@@ -66,7 +66,7 @@ class Train
 
 		for (i = m_DiaIdx[n] + 1;i != m_DiaIdx[n] && m_DiaIdx[n] > 0;i++)
 		{
-			if (i == (int)512 || m_aDiaFo[pt + i] == -1)
+			if (i == 512 || m_aDiaFo[pt + i] == -1)
 				i = 0;
 				
 			if (m_aDiaFo[pt + i] == fn &&
@@ -93,13 +93,13 @@ class Train
 
 	public static void leave(int n, int ms)
 	{
-		int pt = (int)n * 512;
+		int pt = n * 512;
 		if (m_DiaIdx[n] == -1)
 		{
 			m_DiaIdx[n] = 0;
-			m_aDiaFo[(int)n * 512 + m_DiaIdx[n]] = m_NF[n];
+			m_aDiaFo[n * 512 + m_DiaIdx[n]] = m_NF[n];
 		}
-		m_aDiaLe[(int)n * 512 + m_DiaIdx[n]] = ms;
+		m_aDiaLe[n * 512 + m_DiaIdx[n]] = ms;
 	}
 
 	public static int length_cm(int ti)
@@ -151,7 +151,7 @@ class Train
 
 	public static int getMaxSP_km(int n)
 	{
-		return ((int)(m_Typ[n] + 4)) * 100;
+		return (m_Typ[n] + 4) * 100;
 	}
 	public static int getMaxSP_um(int n)
 	{
@@ -449,10 +449,10 @@ class Train
 	}
 
 	public static void eraseAS4(int ti, int n) {
-		Train_rs.eraseAS4((int)m_rs[ti],n);
+		Train_rs.eraseAS4(m_rs[ti],n);
 	}
 	public static void setAS4(int ti, int n, int[] syx) {
-		Train_rs.setAS4((int)m_rs[ti],n,syx);
+		Train_rs.setAS4(m_rs[ti],n,syx);
 	}
 
 	public static int fromTRS(int rs) {

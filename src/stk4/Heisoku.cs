@@ -228,7 +228,7 @@ internal class Heisoku {
 
         for (n = 0; n < size(); n++) {
             if (m_ti[n] == ti) {
-                m_ti[n] = (short)-1;
+                m_ti[n] = -1;
                 renewSignal(n);
             }
         }
@@ -327,8 +327,8 @@ internal class Heisoku {
     public static void renewsi(int n) {
         int[] signals=null;
 
-        m_si0[n] = (short)-1;
-        m_si1[n] = (short)-1;
+        m_si0[n] = -1;
+        m_si1[n] = -1;
         signals=Rail.getSignalAll(n);
         if (signals == null) {
             return;

@@ -120,7 +120,7 @@ internal class Rail
         }
         else
         {
-            int num = add_main(z, y, x, (int)Rail.m_iTZ[n], Rail.m_iTY[n], Rail.m_iTX[n]);
+            int num = add_main(z, y, x, Rail.m_iTZ[n], Rail.m_iTY[n], Rail.m_iTX[n]);
             if (num == -1)
             {
                 return -1;
@@ -132,9 +132,9 @@ internal class Rail
             Rail.m_iLenC[n] = 0;
             Rail.m_iSS[num] = -1;
             renewConnect(z, y, x);
-            renewConnect((int)Rail.m_iFZ[n], Rail.m_iFY[n], Rail.m_iFX[n]);
-            renewConnect((int)Rail.m_iTZ[num], Rail.m_iTY[num], Rail.m_iTX[num]);
-            setSignal(num, 1, (int)Rail.m_iSE[n]);
+            renewConnect(Rail.m_iFZ[n], Rail.m_iFY[n], Rail.m_iFX[n]);
+            renewConnect(Rail.m_iTZ[num], Rail.m_iTY[num], Rail.m_iTX[num]);
+            setSignal(num, 1, Rail.m_iSE[n]);
             setSignal(n, 1, -1);
             Form.checkRail(n, length_um(n), num);
             for (int i = 0; i < FoBuild.size(); ++i)
@@ -218,7 +218,7 @@ internal class Rail
             if (all_StartEnd != null && all_StartEnd.Length == 1)
             {
                 Antenna.remove(tz, ty, tx);
-                changeHeisoku((int)Rail.m_iHS[all_StartEnd[0] & 4095], (int)Rail.m_iHS[num2]);
+                changeHeisoku(Rail.m_iHS[all_StartEnd[0] & 4095], Rail.m_iHS[num2]);
             }
             if ((num & 16384) != 0)
             {
@@ -668,7 +668,7 @@ internal class Rail
     }
     public static int getHS(int rn)
     {
-        int result = (int)Rail.m_iHS[rn & 16383];
+        int result = Rail.m_iHS[rn & 16383];
         return result;
     }
     public static int[] toMYX(int[] a)
@@ -686,7 +686,7 @@ internal class Rail
             num2 &= 16383;
             if (Form.searchIndex_ri(num2) < 0)
             {
-                num = (int)Rail.m_iHS[num2];
+                num = Rail.m_iHS[num2];
             }
         }
         num2 = searchNext(n ^ 16384);
@@ -697,11 +697,11 @@ internal class Rail
             {
                 if (num != -1)
                 {
-                    changeHeisoku((int)Rail.m_iHS[num2], num);
+                    changeHeisoku(Rail.m_iHS[num2], num);
                 }
                 else
                 {
-                    num = (int)Rail.m_iHS[num2];
+                    num = Rail.m_iHS[num2];
                 }
             }
         }
@@ -711,23 +711,23 @@ internal class Rail
     public static void erase(int n)
     {
         n &= 16383;
-        Signal.remove((int)Rail.m_iSS[n]);
-        Signal.remove((int)Rail.m_iSE[n]);
-        if (getAll_StartEnd((int)Rail.m_iFZ[n], Rail.m_iFY[n], Rail.m_iFX[n]).Length > 1)
+        Signal.remove(Rail.m_iSS[n]);
+        Signal.remove(Rail.m_iSE[n]);
+        if (getAll_StartEnd(Rail.m_iFZ[n], Rail.m_iFY[n], Rail.m_iFX[n]).Length > 1)
         {
             Antenna.add(0, Rail.m_iFZ[n], Rail.m_iFY[n], Rail.m_iFX[n]);
         }
         else
         {
-            Antenna.remove((int)Rail.m_iFZ[n], Rail.m_iFY[n], Rail.m_iFX[n]);
+            Antenna.remove(Rail.m_iFZ[n], Rail.m_iFY[n], Rail.m_iFX[n]);
         }
-        if (getAll_StartEnd((int)Rail.m_iTZ[n], Rail.m_iTY[n], Rail.m_iTX[n]).Length > 1)
+        if (getAll_StartEnd(Rail.m_iTZ[n], Rail.m_iTY[n], Rail.m_iTX[n]).Length > 1)
         {
             Antenna.add(0, Rail.m_iTZ[n], Rail.m_iTY[n], Rail.m_iTX[n]);
         }
         else
         {
-            Antenna.remove((int)Rail.m_iTZ[n], Rail.m_iTY[n], Rail.m_iTX[n]);
+            Antenna.remove(Rail.m_iTZ[n], Rail.m_iTY[n], Rail.m_iTX[n]);
         }
         Rail.m_iTX[n] = -1;
         Rail.m_iTY[n] = -1;
@@ -761,12 +761,12 @@ internal class Rail
     }
     public static int eraseHeisoku(int n)
     {
-        int num = (int)Rail.m_iHS[n];
+        int num = Rail.m_iHS[n];
         for (int i = 0; i < size(); ++i)
         {
             if (isValid(i) == 1)
             {
-                if ((int)Rail.m_iHS[i] == num)
+                if (Rail.m_iHS[i] == num)
                 {
                     setHS(i, -1);
                     eraseSignalAntenna(i);
@@ -1145,13 +1145,13 @@ internal class Rail
         int num = nb & 4095;
         if ((nb & 16384) == 0)
         {
-            array[0] = (int)Rail.m_iTZ[num];
+            array[0] = Rail.m_iTZ[num];
             array[1] = Rail.m_iTY[num];
             array[2] = Rail.m_iTX[num];
         }
         else
         {
-            array[0] = (int)Rail.m_iFZ[num];
+            array[0] = Rail.m_iFZ[num];
             array[1] = Rail.m_iFY[num];
             array[2] = Rail.m_iFX[num];
         }
@@ -1214,13 +1214,13 @@ internal class Rail
             int[] array = new int[3];
             if (b != 0)
             {
-                array[0] = (int)Rail.m_iTZ[n];
+                array[0] = Rail.m_iTZ[n];
                 array[1] = Rail.m_iTY[n];
                 array[2] = Rail.m_iTX[n];
             }
             else
             {
-                array[0] = (int)Rail.m_iFZ[n];
+                array[0] = Rail.m_iFZ[n];
                 array[1] = Rail.m_iFY[n];
                 array[2] = Rail.m_iFX[n];
             }
@@ -1259,13 +1259,13 @@ internal class Rail
             int[] array = new int[3];
             if (b != 0)
             {
-                array[0] = (int)Rail.m_iTZ[n];
+                array[0] = Rail.m_iTZ[n];
                 array[1] = Rail.m_iTY[n];
                 array[2] = Rail.m_iTX[n];
             }
             else
             {
-                array[0] = (int)Rail.m_iFZ[n];
+                array[0] = Rail.m_iFZ[n];
                 array[1] = Rail.m_iFY[n];
                 array[2] = Rail.m_iFX[n];
             }
@@ -1330,11 +1330,11 @@ internal class Rail
         int result;
         if ((nb & 16384) != 0)
         {
-            result = (int)Rail.m_iTZ[nb & 4095];
+            result = Rail.m_iTZ[nb & 4095];
         }
         else
         {
-            result = (int)Rail.m_iFZ[nb];
+            result = Rail.m_iFZ[nb];
         }
         return result;
     }
@@ -1408,11 +1408,11 @@ internal class Rail
         int result;
         if (b != 0)
         {
-            result = (int)Rail.m_iSE[n];
+            result = Rail.m_iSE[n];
         }
         else
         {
-            result = (int)Rail.m_iSS[n];
+            result = Rail.m_iSS[n];
         }
         return result;
     }
@@ -1561,7 +1561,7 @@ internal class Rail
     public static int getVectorZ(int nb)
     {
         int n = nb & 4095;
-        int num = (int)(Rail.m_iTZ[n] - Rail.m_iFZ[n]);
+        int num = Rail.m_iTZ[n] - Rail.m_iFZ[n];
         int result;
         if ((nb & 16384) == 0)
         {
@@ -1613,14 +1613,14 @@ internal class Rail
         else
         {
             int num = length_h_cm(n);
-            int num2 = (int)(Rail.m_iTZ[n] - Rail.m_iFZ[n]);
-            result = (int)Rail.m_iFZ[n] + (num2 * getPos_h_cm(n, y, x) + num / 2 * QUABEREXLib.getSign(num2)) / num;
+            int num2 = Rail.m_iTZ[n] - Rail.m_iFZ[n];
+            result = Rail.m_iFZ[n] + (num2 * getPos_h_cm(n, y, x) + num / 2 * QUABEREXLib.getSign(num2)) / num;
         }
         return result;
     }
     public static int getZ_MYX(int n, int my, int mx)
     {
-        int result = (int)Rail.m_iFZ[n] + (int)(Rail.m_iTZ[n] - Rail.m_iFZ[n]) * getPosMC_cm(n, my, mx) / length_cm(n);
+        int result = Rail.m_iFZ[n] + (Rail.m_iTZ[n] - Rail.m_iFZ[n]) * getPosMC_cm(n, my, mx) / length_cm(n);
         return result;
     }
     public static int investigateAntenna(int z, int y, int x)
@@ -1908,7 +1908,7 @@ internal class Rail
         }
         if (Rail.m_iLenC[num] == 0)
         {
-            Rail.m_iLenC[num] = QUABEREXLib.getLength((int)Rail.m_iFZ[num], Rail.m_iFY[num], Rail.m_iFX[num], (int)Rail.m_iTZ[num], Rail.m_iTY[num], Rail.m_iTX[num]);
+            Rail.m_iLenC[num] = QUABEREXLib.getLength(Rail.m_iFZ[num], Rail.m_iFY[num], Rail.m_iFX[num], Rail.m_iTZ[num], Rail.m_iTY[num], Rail.m_iTX[num]);
         }
         int result = Rail.m_iLenC[num];
         return result;
@@ -1978,8 +1978,8 @@ internal class Rail
     }
     public static int mergeHeisoku(int f, int t)
     {
-        int num = (int)Rail.m_iHS[f & 16383];
-        changeHeisoku(num, (int)Rail.m_iHS[t & 16383]);
+        int num = Rail.m_iHS[f & 16383];
+        changeHeisoku(num, Rail.m_iHS[t & 16383]);
         int result = num;
         return result;
     }
@@ -2264,8 +2264,8 @@ internal class Rail
                 int num = all_Form[0];
                 int num2 = FoBuild.m_ri[num];
                 Form.setRI(fo, num2);
-                Form.setRP(fo, 0, getPos_um_ryx(num2, (int)FoBuild.m_fy[num], (int)FoBuild.m_fx[num]));
-                Form.setRP(fo, 1, getPos_um_ryx(num2, (int)FoBuild.m_ty[num], (int)FoBuild.m_tx[num]));
+                Form.setRP(fo, 0, getPos_um_ryx(num2, FoBuild.m_fy[num], FoBuild.m_fx[num]));
+                Form.setRP(fo, 1, getPos_um_ryx(num2, FoBuild.m_ty[num], FoBuild.m_tx[num]));
             }
             else
             {
@@ -2285,13 +2285,13 @@ internal class Rail
                     int num4 = array[i];
                     if (FoBuild.getNeighbor_F(num4) < 0)
                     {
-                        array2[i * 2] = (int)FoBuild.m_fy[num4];
-                        array2[i * 2 + 1] = (int)FoBuild.m_fx[num4];
+                        array2[i * 2] = FoBuild.m_fy[num4];
+                        array2[i * 2 + 1] = FoBuild.m_fx[num4];
                     }
                     else
                     {
-                        array2[i * 2] = (int)FoBuild.m_ty[num4];
-                        array2[i * 2 + 1] = (int)FoBuild.m_tx[num4];
+                        array2[i * 2] = FoBuild.m_ty[num4];
+                        array2[i * 2 + 1] = FoBuild.m_tx[num4];
                     }
                 }
                 for (int i = 0; i < 2; ++i)
@@ -2480,7 +2480,7 @@ internal class Rail
                     {
                         if (array[0] == -1L || num4 <= array[1])
                         {
-                            array[0] = (long)i;
+                            array[0] = i;
                             array[1] = num4;
                         }
                     }
@@ -2497,16 +2497,16 @@ internal class Rail
         {
             if (isValid(i) == 1)
             {
-                if ((int)Rail.m_iHS[i] == hi)
+                if (Rail.m_iHS[i] == hi)
                 {
                     if (Rail.m_iSS[i] != -1)
                     {
-                        array[num] = (int)Rail.m_iSS[i];
+                        array[num] = Rail.m_iSS[i];
                         num++;
                     }
                     if (Rail.m_iSE[i] != -1)
                     {
-                        array[num] = (int)Rail.m_iSE[i];
+                        array[num] = Rail.m_iSE[i];
                         num++;
                     }
                 }
@@ -2595,7 +2595,7 @@ internal class Rail
                 {
                     if (Rail.m_iFX[i] == x)
                     {
-                        if ((z != int.MaxValue && (int)Rail.m_iFZ[i] == z) || (z == int.MaxValue && (int)Rail.m_iFZ[i] != 0))
+                        if ((z != int.MaxValue && Rail.m_iFZ[i] == z) || (z == int.MaxValue && Rail.m_iFZ[i] != 0))
                         {
                             array[num] = (i | 16384);
                             num++;
@@ -2614,7 +2614,7 @@ internal class Rail
                         b = 0;
                     }
                     byte b2;
-                    if ((z != int.MaxValue && (int)Rail.m_iTZ[i] == z) || (z == int.MaxValue && (int)Rail.m_iTZ[i] != 0))
+                    if ((z != int.MaxValue && Rail.m_iTZ[i] == z) || (z == int.MaxValue && Rail.m_iTZ[i] != 0))
                     {
                         b2 = 1;
                     }
