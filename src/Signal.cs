@@ -17,8 +17,7 @@ class Signal
 			resize(i + 1);
 		}
 		m_st[i] = 5;
-		int ret = i;
-		return ret;
+		return i;
 	}
 
 	public static byte isValid(int n)

@@ -15,8 +15,7 @@ partial class Station
 		{
 			si = getStIndexNeighbor(fz, fy, fx, tz, ty, tx);
 		}
-		int ret = Form.addFoBuild(si, ri, fz, fy, fx, tz, ty, tx);
-		return ret;
+		return Form.addFoBuild(si, ri, fz, fy, fx, tz, ty, tx);
 	}
 
 	unsafe public static int addStBuild(int my, int mx, int st)
@@ -50,8 +49,7 @@ partial class Station
 
 	public static J_String getName(int my, int mx)
 	{
-		J_String ret = getName((searchIndex_myx(my, mx)));
-		return ret;
+		return getName(searchIndex_myx(my, mx));
 	}
 
 	unsafe public static sbyte* getNamecp(sbyte* cp, int n)
@@ -69,8 +67,7 @@ partial class Station
 
 	unsafe public static J_String getName_Form(int n)
 	{
-		J_String ret = getName(Form.m_st[n]);
-		return ret;
+		return getName(Form.m_st[n]);
 	}
 
 	unsafe public static int getStIndexNeighbor(int fz, int fy, int fx, int tz, int ty, int tx)
@@ -298,8 +295,7 @@ partial class Station
 
 	public static int searchStIndex_rail(int ri)
 	{
-		int i = FoBuild.searchIndex_rail(ri);
-		return i;
+		return FoBuild.searchIndex_rail(ri);
 	}
 
 	unsafe public static void setName(int n, sbyte* s)
@@ -338,7 +334,6 @@ partial class Station
 
 	public static int size()
 	{
-		int ret = m_y.Length;
-		return ret;
+		return m_y.Length;
 	}
 }

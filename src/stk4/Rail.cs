@@ -44,8 +44,7 @@ internal class Rail
         }
         if (i == size())
         {
-            int num = resize(i + 1) != 0 ? 1 : 0;
-            if (num == 0)
+            if (resize(i + 1) == 0)
             {
                 result = -1;
                 return result;
@@ -75,8 +74,7 @@ internal class Rail
             num = Signal.add();
             setSignal(nb, num);
         }
-        int result = num;
-        return result;
+        return num;
     }
     public static void checkSize()
     {
@@ -95,13 +93,11 @@ internal class Rail
     }
     public static int diffAngleYX360(int y, int x, int n)
     {
-        int result = QUABEREXLib.diffAngle360(QUABEREXLib.getAngleYX360(y, x), getAngleYX360(n));
-        return result;
+        return QUABEREXLib.diffAngle360(QUABEREXLib.getAngleYX360(y, x), getAngleYX360(n));
     }
     public static int diffAngleYX360(int n0, int n1)
     {
-        int result = QUABEREXLib.diffAngle360(getAngleYX360(n0), getAngleYX360(n1));
-        return result;
+        return QUABEREXLib.diffAngle360(getAngleYX360(n0), getAngleYX360(n1));
     }
     public static int division(int n, int z, int y, int x)
     {
@@ -172,8 +168,7 @@ internal class Rail
     }
     public static byte isPointInRectangle_yx(int y, int x, int n)
     {
-        byte result = QUABEREXLib.isPointInRectangle_yx(y, x, Rail.m_iFY[n], Rail.m_iFX[n], Rail.m_iTY[n], Rail.m_iTX[n]);
-        return result;
+        return QUABEREXLib.isPointInRectangle_yx(y, x, Rail.m_iFY[n], Rail.m_iFX[n], Rail.m_iTY[n], Rail.m_iTX[n]);
     }
     public static int extend(int fz, int fy, int fx, int tz, int ty, int tx)
     {
@@ -274,8 +269,7 @@ internal class Rail
             array[i * 2] = QUABEREXLib.getAngle16from360(angleYX);
             array[i * 2 + 1] = QUABEREXLib.getAngle16from360((angleYX + 180) % 360);
         }
-        int[] result = QUABEREXLib.eraseRepeat(array);
-        return result;
+        return QUABEREXLib.eraseRepeat(array);
     }
     public static int[] getAllDVYX(int ri)
     {
@@ -361,8 +355,7 @@ internal class Rail
     }
     public static int[] getAll_RZYX(int[] zyx)
     {
-        int[] result = getAll_RZYX(zyx[0], zyx[1], zyx[2]);
-        return result;
+        return getAll_RZYX(zyx[0], zyx[1], zyx[2]);
     }
     public static int[] getAll_RYX(int y, int x)
     {
@@ -460,8 +453,7 @@ internal class Rail
     }
     public static int[] getAll_StartEnd(int[] zyx)
     {
-        int[] result = getAll_StartEnd(zyx[0], zyx[1], zyx[2]);
-        return result;
+        return getAll_StartEnd(zyx[0], zyx[1], zyx[2]);
     }
     public static int[] getAll_Cross(int fy, int fx, int ty, int tx, int lo, int hi)
     {
@@ -486,8 +478,7 @@ internal class Rail
                 }
             }
         }
-        int[] result = QUABEREXLib.arrayresize(array, num);
-        return result;
+        return QUABEREXLib.arrayresize(array, num);
     }
     public static int[] getAll_Cross(int fy, int fx, int ty, int tx)
     {
@@ -504,8 +495,7 @@ internal class Rail
                 }
             }
         }
-        int[] result = QUABEREXLib.arrayresize(array, num);
-        return result;
+        return QUABEREXLib.arrayresize(array, num);
     }
     public static int[] getCrossOfSegment(int n, int fy, int fx, int ty, int tx)
     {
@@ -588,48 +578,39 @@ internal class Rail
                 array = QUABEREXLib.arrayadd(array, allM_main[i]);
             }
         }
-        int[] result = array;
-        return result;
+        return array;
     }
     public static int[] getAllM_main(int my, int mx, int lo, int hi)
     {
-        int[] result = getAll_Region(my * 100, mx * 100, my * 100 + 100, mx * 100 + 100, lo, hi);
-        return result;
+        return getAll_Region(my * 100, mx * 100, my * 100 + 100, mx * 100 + 100, lo, hi);
     }
     public static float getAngle(int n)
     {
-        float result = QUABEREXLib.getAngle(getVectorY(n), getVectorX(n));
-        return result;
+        return QUABEREXLib.getAngle(getVectorY(n), getVectorX(n));
     }
     public static float getAngleZ(int nb)
     {
-        float result = QUABEREXLib.getAngle(getVectorZ(nb), length_cm(nb));
-        return result;
+        return QUABEREXLib.getAngle(getVectorZ(nb), length_cm(nb));
     }
     public static int getAngleYX360(int n, int y, int x)
     {
-        int result = QUABEREXLib.getAngleYX360(getVectorYX(n, y, x));
-        return result;
+        return QUABEREXLib.getAngleYX360(getVectorYX(n, y, x));
     }
     public static int getAngleYX360(int n, int[] yx)
     {
-        int result = QUABEREXLib.getAngleYX360(getVectorYX(n, yx));
-        return result;
+        return QUABEREXLib.getAngleYX360(getVectorYX(n, yx));
     }
     public static int getAngleYX360(int n)
     {
-        int result = QUABEREXLib.getAngleYX360(getVectorYX(n));
-        return result;
+        return QUABEREXLib.getAngleYX360(getVectorYX(n));
     }
     public static float getAngleYX360f(int n)
     {
-        float result = QUABEREXLib.getAngleYX360f(getVectorYX(n));
-        return result;
+        return QUABEREXLib.getAngleYX360f(getVectorYX(n));
     }
     public static int getAntenna(int nb)
     {
-        int result = Antenna.searchIndex(getEndRZYX(nb));
-        return result;
+        return Antenna.searchIndex(getEndRZYX(nb));
     }
     public static int getForm(int y, int x)
     {
@@ -658,18 +639,15 @@ internal class Rail
     public static int[] getFormRZYX(int fo)
     {
         int[] posRZYX_um_Form = getPosRZYX_um_Form(fo, 0);
-        int[] result = QUABEREXLib.arrayadd(posRZYX_um_Form, getPosRZYX_um_Form(fo, 1));
-        return result;
+        return QUABEREXLib.arrayadd(posRZYX_um_Form, getPosRZYX_um_Form(fo, 1));
     }
     public static int[] getFormRZYX(int z, int y, int x)
     {
-        int[] result = getFormRZYX(FoBuild.searchFoIndex(z, y, x));
-        return result;
+        return getFormRZYX(FoBuild.searchFoIndex(z, y, x));
     }
     public static int getHS(int rn)
     {
-        int result = Rail.m_iHS[rn & 16383];
-        return result;
+        return Rail.m_iHS[rn & 16383];
     }
     public static int[] toMYX(int[] a)
     {
@@ -705,8 +683,7 @@ internal class Rail
                 }
             }
         }
-        int result = num;
-        return result;
+        return num;
     }
     public static void erase(int n)
     {
@@ -789,8 +766,7 @@ internal class Rail
                 }
             }
         }
-        int result = num;
-        return result;
+        return num;
     }
     public static void eraseSignalAntenna(int n)
     {
@@ -846,16 +822,14 @@ internal class Rail
         {
             setHS(f, t);
             int num2 = searchNext(f);
-            byte b2;
             if ((num2 & 4095) == o)
             {
-                b2 = 1;
+                b = 1;
             }
             else
             {
-                b2 = 0;
+                b = 0;
             }
-            b = b2;
             o = f;
             if (b != 0)
             {
@@ -930,65 +904,53 @@ internal class Rail
         {
             b = 0;
         }
-        int result = getConnect(nb & 16383, b, i);
-        return result;
+        return getConnect(nb & 16383, b, i);
     }
     public static int[] getPosRZYX(int nb, int l)
     {
-        int[] result = QUABEREXLib.addVector(getStartZYX(nb), getVectorZYX(nb), l);
-        return result;
+        return QUABEREXLib.addVector(getStartZYX(nb), getVectorZYX(nb), l);
     }
     public static int getPosRZ(int nb, int l)
     {
-        int result = getSZ(nb) + getVectorZ(nb) * l / length_cm(nb);
-        return result;
+        return getSZ(nb) + getVectorZ(nb) * l / length_cm(nb);
     }
     public static int getPosRY(int nb, int l)
     {
-        int result = getSY(nb) + getVectorY(nb) * l / length_cm(nb);
-        return result;
+        return getSY(nb) + getVectorY(nb) * l / length_cm(nb);
     }
     public static int getPosRX(int nb, int l)
     {
-        int result = getSX(nb) + getVectorX(nb) * l / length_cm(nb);
-        return result;
+        return getSX(nb) + getVectorX(nb) * l / length_cm(nb);
     }
     public static int[] getPosRZYX_um(int nb, long p)
     {
-        int[] result = QUABEREXLib.addVector(getStartZYX(nb), getVectorZYX(nb), (float)((float)p / 10.0 / 10.0 / 1000.0 / Stk.dst2_m));
-        return result;
+        return QUABEREXLib.addVector(getStartZYX(nb), getVectorZYX(nb), (float)((float)p / 10.0 / 10.0 / 1000.0 / Stk.dst2_m));
     }
     public static float[] getPosRZYXf_um(int nb, long p)
     {
-        float[] result = QUABEREXLib.addVector_f(getStartZYX(nb), getVectorZYX(nb), (float)((float)p / 10.0 / 10.0 / 1000.0 / Stk.dst2_m));
-        return result;
+        return QUABEREXLib.addVector_f(getStartZYX(nb), getVectorZYX(nb), (float)((float)p / 10.0 / 10.0 / 1000.0 / Stk.dst2_m));
     }
     public static float getPosRZf_um(int nb, long p)
     {
         float[] posRZYXf_um = getPosRZYXf_um(nb, p);
-        float result = posRZYXf_um[0];
-        return result;
+        return posRZYXf_um[0];
     }
     public static int[] getPosRZYX_um_Form(int fi, int i)
     {
-        int[] result = getPosRZYX_um(Form.getRI(fi, i), Form.getRP(fi, i));
-        return result;
+        return getPosRZYX_um(Form.getRI(fi, i), Form.getRP(fi, i));
     }
     public static int[] getPosRYX(int nb, int l)
     {
-        int[] result = QUABEREXLib.addVector(getStartRYX(nb), getVectorYX(nb), l);
-        return result;
+        return QUABEREXLib.addVector(getStartRYX(nb), getVectorYX(nb), l);
     }
     public static float[] getPosRYXf(int nb, float l)
     {
-        float[] result = QUABEREXLib.addVector_f(getStartRYX(nb), getVectorYX(nb), l);
-        return result;
+        return QUABEREXLib.addVector_f(getStartRYX(nb), getVectorYX(nb), l);
     }
     public static int getPosZ(int nb, int l)
     {
         int num = getSZ(nb);
-        int result = num + (int)(((double)getEZ(nb) - (double)num) * (float)l / (float)length_cm(nb & 4095));
-        return result;
+        return num + (int)(((double)getEZ(nb) - (double)num) * (float)l / (float)length_cm(nb & 4095));
     }
     public static int getPos_cm(int nb, int z, int y, int x)
     {
@@ -1006,8 +968,7 @@ internal class Rail
     }
     public static int getPos_cm_yx(int nb, int y, int x)
     {
-        int result = getPos_cm(nb, getZ(nb & 4095, y, x), y, x);
-        return result;
+        return getPos_cm(nb, getZ(nb & 4095, y, x), y, x);
     }
     public static int getPos_h_cm(int nb, int y, int x)
     {
@@ -1031,8 +992,7 @@ internal class Rail
             y,
             x
         };
-        long result = getPos_um(nb, array);
-        return result;
+        return getPos_um(nb, array);
     }
     public static long getPos_um(int nb, int[] zyx)
     {
@@ -1050,8 +1010,7 @@ internal class Rail
     }
     public static long getPos_um_ryx(int nb, int y, int x)
     {
-        long result = getPos_um(nb, getZ(nb & 4095, y, x), y, x);
-        return result;
+        return getPos_um(nb, getZ(nb & 4095, y, x), y, x);
     }
     public static int[] getPosR_M(int n, int my, int mx)
     {
@@ -1199,8 +1158,7 @@ internal class Rail
     }
     public static long getRP_MYX(int n, int y, int x)
     {
-        long result = getPos_um_ryx(n, y * 100 + 50, x * 100 + 50);
-        return result;
+        return getPos_um_ryx(n, y * 100 + 50, x * 100 + 50);
     }
     public static int[] getStartZYX(int n, byte b)
     {
@@ -1239,13 +1197,11 @@ internal class Rail
         {
             b = 0;
         }
-        int[] result = getStartZYX(nb & 4095, b);
-        return result;
+        return getStartZYX(nb & 4095, b);
     }
     public static int[] getEndRZYX(int nb)
     {
-        int[] result = getStartRZYX(nb ^ 16384);
-        return result;
+        return getStartRZYX(nb ^ 16384);
     }
     public static int[] getStartRZYX(int n, byte b)
     {
@@ -1284,8 +1240,7 @@ internal class Rail
         {
             b = 0;
         }
-        int[] result = getStartRZYX(nb & 4095, b);
-        return result;
+        return getStartRZYX(nb & 4095, b);
     }
     public static int[] getStartRYX(int n, byte b)
     {
@@ -1322,8 +1277,7 @@ internal class Rail
         {
             b = 0;
         }
-        int[] result = getStartRYX(nb & 4095, b);
-        return result;
+        return getStartRYX(nb & 4095, b);
     }
     public static int getSZ(int nb)
     {
@@ -1427,8 +1381,7 @@ internal class Rail
         {
             b = 0;
         }
-        int result = getSignal(nb & 16383, b);
-        return result;
+        return getSignal(nb & 16383, b);
     }
     public static int[] getVectorZYX(int n, int z, int y, int x)
     {
@@ -1441,8 +1394,7 @@ internal class Rail
         {
             b = 0;
         }
-        int[] result = getVectorZYX(n, b);
-        return result;
+        return getVectorZYX(n, b);
     }
     public static int[] getVectorZYX(int n, int[] zyx)
     {
@@ -1455,8 +1407,7 @@ internal class Rail
         {
             b = 0;
         }
-        int[] result = getVectorZYX(n, b);
-        return result;
+        return getVectorZYX(n, b);
     }
     public static int[] getVectorZYX(int n, byte b)
     {
@@ -1492,8 +1443,7 @@ internal class Rail
         {
             b = 0;
         }
-        int[] result = getVectorZYX(rn & 4095, b);
-        return result;
+        return getVectorZYX(rn & 4095, b);
     }
     public static int[] getVectorYX(int n, int[] yx)
     {
@@ -1506,8 +1456,7 @@ internal class Rail
         {
             b = 0;
         }
-        int[] result = getVectorYX(n, b);
-        return result;
+        return getVectorYX(n, b);
     }
     public static int[] getVectorYX(int n, int y, int x)
     {
@@ -1520,8 +1469,7 @@ internal class Rail
         {
             b = 0;
         }
-        int[] result = getVectorYX(n, b);
-        return result;
+        return getVectorYX(n, b);
     }
     public static int[] getVectorYX(int nb)
     {
@@ -1534,8 +1482,7 @@ internal class Rail
         {
             b = 0;
         }
-        int[] result = getVectorYX(nb & 4095, b);
-        return result;
+        return getVectorYX(nb & 4095, b);
     }
     public static int[] getVectorYX(int n, byte b)
     {
@@ -1620,8 +1567,7 @@ internal class Rail
     }
     public static int getZ_MYX(int n, int my, int mx)
     {
-        int result = Rail.m_iFZ[n] + (Rail.m_iTZ[n] - Rail.m_iFZ[n]) * getPosMC_cm(n, my, mx) / length_cm(n);
-        return result;
+        return Rail.m_iFZ[n] + (Rail.m_iTZ[n] - Rail.m_iFZ[n]) * getPosMC_cm(n, my, mx) / length_cm(n);
     }
     public static int investigateAntenna(int z, int y, int x)
     {
@@ -1697,13 +1643,11 @@ internal class Rail
             w,
             v
         };
-        byte result = QUABEREXLib.isParallel(getVectorYX(n), v2);
-        return result;
+        return QUABEREXLib.isParallel(getVectorYX(n), v2);
     }
     public static byte isPointOnLine(int n, int y, int x)
     {
-        byte result = QUABEREXLib.isPointOnLine_yx(y, x, Rail.m_iFY[n], Rail.m_iFX[n], Rail.m_iTY[n], Rail.m_iTX[n]);
-        return result;
+        return QUABEREXLib.isPointOnLine_yx(y, x, Rail.m_iFY[n], Rail.m_iFX[n], Rail.m_iTY[n], Rail.m_iTX[n]);
     }
     public static byte isPointOnLine(int n, int z, int y, int x)
     {
@@ -1718,76 +1662,69 @@ internal class Rail
         }
         else
         {
-            int z2 = getZ(n, y, x);
-            byte b;
-            if (z == z2)
+            if (z == getZ(n, y, x))
             {
-                b = 1;
+                result = 1;
             }
             else
             {
-                b = 0;
+                result = 0;
             }
-            result = b;
         }
         return result;
     }
     public static byte isRegionM(int i, int fy, int fx, int ty, int tx)
     {
-        int num;
+        int miny;
         if (Rail.m_iFY[i] < Rail.m_iTY[i])
         {
-            num = Rail.m_iFY[i];
+            miny = Rail.m_iFY[i];
         }
         else
         {
-            num = Rail.m_iTY[i];
+            miny = Rail.m_iTY[i];
         }
-        int num2 = num;
-        int num3;
+        int minx;
         if (Rail.m_iFX[i] < Rail.m_iTX[i])
         {
-            num3 = Rail.m_iFX[i];
+            minx = Rail.m_iFX[i];
         }
         else
         {
-            num3 = Rail.m_iTX[i];
+            minx = Rail.m_iTX[i];
         }
-        int num4 = num3;
-        int num5;
+        int maxy;
         if (Rail.m_iFY[i] > Rail.m_iTY[i])
         {
-            num5 = Rail.m_iFY[i];
+            maxy = Rail.m_iFY[i];
         }
         else
         {
-            num5 = Rail.m_iTY[i];
+            maxy = Rail.m_iTY[i];
         }
-        int num6 = num5;
-        int num7;
+        int maxx;
         if (Rail.m_iFX[i] > Rail.m_iTX[i])
         {
-            num7 = Rail.m_iFX[i];
+            maxx = Rail.m_iFX[i];
         }
         else
         {
-            num7 = Rail.m_iTX[i];
+            maxx = Rail.m_iTX[i];
         }
-        int num8 = num7;
         byte result;
-        if (num6 < fy)
+        if (maxy < fy)
         {
             result = 0;
         }
-        else if (num8 < fx)
+        else if (maxx < fx)
         {
             result = 0;
         }
-        else if (num2 > ty)
+        else if (miny > ty)
         {
             result = 0;
         }
-        else if (num4 > tx)
+        else if (minx > tx)
         {
             result = 0;
         }
@@ -1861,8 +1798,7 @@ internal class Rail
     }
     public static byte isStart(int n, int[] yx)
     {
-        byte result = isStart(n, yx[0], yx[1]);
-        return result;
+        return isStart(n, yx[0], yx[1]);
     }
     public static byte isStop(int nb)
     {
@@ -1910,8 +1846,7 @@ internal class Rail
         {
             Rail.m_iLenC[num] = QUABEREXLib.getLength(Rail.m_iFZ[num], Rail.m_iFY[num], Rail.m_iFX[num], Rail.m_iTZ[num], Rail.m_iTY[num], Rail.m_iTX[num]);
         }
-        int result = Rail.m_iLenC[num];
-        return result;
+        return Rail.m_iLenC[num];
     }
     public static int length_h_cm(int nb)
     {
@@ -1929,8 +1864,7 @@ internal class Rail
     }
     public static long length_um(int n)
     {
-        long result = (long)length_cm(n) * 10L * 10L * 1000L * Stk.dst2_m;
-        return result;
+        return (long)length_cm(n) * 10L * 10L * 1000L * Stk.dst2_m;
     }
     public static int divisionSegment(int n, int fy, int fx, int ty, int tx)
     {
@@ -1980,8 +1914,7 @@ internal class Rail
     {
         int num = Rail.m_iHS[f & 16383];
         changeHeisoku(num, Rail.m_iHS[t & 16383]);
-        int result = num;
-        return result;
+        return num;
     }
     public static int[] remove(int my, int mx, byte be)
     {
@@ -2033,8 +1966,7 @@ internal class Rail
             }
         }
         erase(getAllM(my, mx, be));
-        int[] result = QUABEREXLib.arrayresize(array, num);
-        return result;
+        return QUABEREXLib.arrayresize(array, num);
     }
     public static byte removeSignal(int z, int y, int x)
     {
@@ -2198,8 +2130,7 @@ internal class Rail
                     }
                     if (num5 < 47)
                     {
-                        int num8 = num4;
-                        setConnect(nb, num8, num2);
+                        setConnect(nb, num4, num2);
                         num4++;
                     }
                     if (num6 < 47)
@@ -2305,7 +2236,7 @@ internal class Rail
     }
     public static void renewSignal(int nb)
     {
-        int signal = getSignal(nb);
+        getSignal(nb);
     }
     public static byte resize(int i)
     {
@@ -2429,8 +2360,7 @@ internal class Rail
                 }
             }
         }
-        int[] result = QUABEREXLib.arrayresize(array, i);
-        return result;
+        return QUABEREXLib.arrayresize(array, i);
     }
     public static int[] searchConnectAndOwnM(int my, int mx)
     {
@@ -2440,8 +2370,7 @@ internal class Rail
         {
             return null;
         }
-        int[] result = QUABEREXLib.arrayadd(array, searchConnect(array[0]));
-        return result;
+        return QUABEREXLib.arrayadd(array, searchConnect(array[0]));
     }
     public static long[] searchForm(int nbr, long rp, int fo)
     {
@@ -2516,8 +2445,7 @@ internal class Rail
                 break;
             }
         }
-        int[] result = QUABEREXLib.arrayresize(array, num);
-        return result;
+        return QUABEREXLib.arrayresize(array, num);
     }
     public static void setHS(int n, int v)
     {
@@ -2536,8 +2464,7 @@ internal class Rail
     }
     public static int size()
     {
-        int result = Rail.m_iFY.Length;
-        return result;
+        return Rail.m_iFY.Length;
     }
     public static int searchIndex(int fz, int fy, int fx, int tz, int ty, int tx)
     {
@@ -2643,8 +2570,7 @@ internal class Rail
     }
     public static int[] searchRailEnd(int[] zyx)
     {
-        int[] result = searchRailEnd(zyx[0], zyx[1], zyx[2]);
-        return result;
+        return searchRailEnd(zyx[0], zyx[1], zyx[2]);
     }
     public static int[] searchMP(int y, int x, int w, int v)
     {
@@ -2719,8 +2645,7 @@ internal class Rail
     }
     public static int[] searchMP(int my, int mx)
     {
-        int[] result = getAll_Region(my * 100 + 2, mx * 100 + 2, my * 100 + 100 - 2, mx * 100 + 100 - 2, 0, 32767);
-        return result;
+        return getAll_Region(my * 100 + 2, mx * 100 + 2, my * 100 + 100 - 2, mx * 100 + 100 - 2, 0, 32767);
     }
     public static int searchNext(int nb)
     {
@@ -2779,7 +2704,6 @@ internal class Rail
         {
             b = 0;
         }
-        byte result = setSignal(nb & 16383, b, v);
-        return result;
+        return setSignal(nb & 16383, b, v);
     }
 }
