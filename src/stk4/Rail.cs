@@ -657,33 +657,33 @@ internal class Rail
     }
     public static int getHeisoku(int n)
     {
-        int num = -1;
-        int num2 = searchNext(n);
-        if (num2 >= 0)
+        int hs = -1;
+        int ri = searchNext(n);
+        if (ri >= 0)
         {
-            num2 &= 16383;
-            if (Form.searchIndex_ri(num2) < 0)
+            ri &= 16383;
+            if (Form.searchIndex_ri(ri) < 0)
             {
-                num = Rail.m_iHS[num2];
+                hs = Rail.m_iHS[ri];
             }
         }
-        num2 = searchNext(n ^ 16384);
-        if (num2 >= 0)
+        ri = searchNext(n ^ 16384);
+        if (ri >= 0)
         {
-            num2 &= 16383;
-            if (Form.searchIndex_ri(num2) < 0)
+            ri &= 16383;
+            if (Form.searchIndex_ri(ri) < 0)
             {
-                if (num != -1)
+                if (hs != -1)
                 {
-                    changeHeisoku(Rail.m_iHS[num2], num);
+                    changeHeisoku(Rail.m_iHS[ri], hs);
                 }
                 else
                 {
-                    num = Rail.m_iHS[num2];
+                    hs = Rail.m_iHS[ri];
                 }
             }
         }
-        return num;
+        return hs;
     }
     public static void erase(int n)
     {
@@ -738,12 +738,12 @@ internal class Rail
     }
     public static int eraseHeisoku(int n)
     {
-        int num = Rail.m_iHS[n];
+        int hs = Rail.m_iHS[n];
         for (int i = 0; i < size(); ++i)
         {
             if (isValid(i) == 1)
             {
-                if (Rail.m_iHS[i] == num)
+                if (Rail.m_iHS[i] == hs)
                 {
                     setHS(i, -1);
                     eraseSignalAntenna(i);
@@ -766,7 +766,7 @@ internal class Rail
                 }
             }
         }
-        return num;
+        return hs;
     }
     public static void eraseSignalAntenna(int n)
     {
@@ -1912,9 +1912,9 @@ internal class Rail
     }
     public static int mergeHeisoku(int f, int t)
     {
-        int num = Rail.m_iHS[f & 16383];
-        changeHeisoku(num, Rail.m_iHS[t & 16383]);
-        return num;
+        int hs = Rail.m_iHS[f & 16383];
+        changeHeisoku(hs, Rail.m_iHS[t & 16383]);
+        return hs;
     }
     public static int[] remove(int my, int mx, byte be)
     {
@@ -2649,21 +2649,21 @@ internal class Rail
     }
     public static int searchNext(int nb)
     {
-        int[] all_RZYX = searchRailEnd(getEndZYX(nb));
+        int[] railEnd = searchRailEnd(getEndZYX(nb));
         int result;
-        if (all_RZYX.Length == 1)
+        if (railEnd.Length == 1)
         {
             result = -2;
         }
-        else if (all_RZYX.Length == 2)
+        else if (railEnd.Length == 2)
         {
-            if ((all_RZYX[0] & 4095) == (nb & 4095))
+            if ((railEnd[0] & 4095) == (nb & 4095))
             {
-                result = all_RZYX[1];
+                result = railEnd[1];
             }
             else
             {
-                result = all_RZYX[0];
+                result = railEnd[0];
             }
         }
         else
