@@ -95,14 +95,10 @@ internal class Sub{
 			}
 		}
 
-		{
-			var a2 = QUABEREXLib.arrayresize(
-				a
-				,i
-			);
-
-			return(a2);
-		}
+		return(QUABEREXLib.arrayresize(
+			a
+			,i
+		));
 	}
 
 	// ---------- ---------- ---------- ---------- ---------- --------
@@ -113,7 +109,6 @@ internal class Sub{
 	){
 		int[] a = null;
 
-		a = null;
 		a = QUABEREXLib.arrayadd(
 			a
 			,my
@@ -194,8 +189,6 @@ internal class Sub{
 	){
 		int i;
 		int[] a2 = null;
-	
-		a2 = null;
 
 		for(i=0;i<a.Length;i=i+2){
 			a2 = QUABEREXLib.arrayadd(
@@ -207,13 +200,9 @@ internal class Sub{
 			);
 		}
 
-		{
-			var a3 = QUABEREXLib.eraseRepeat2(
-				a2
-			);
-
-			return(a3);
-		}
+		return(QUABEREXLib.eraseRepeat2(
+			a2
+		));
 	}
 
 	// ---------- ---------- ---------- ---------- ---------- --------
@@ -448,11 +437,7 @@ internal class Sub{
 			}
 		}
 
-		{
-			var ra3 = ra2;
-
-			return(ra3);
-		}
+		return(ra2);
 	}
 
 	// ---------- ---------- ---------- ---------- ---------- --------
