@@ -517,14 +517,14 @@ internal class Rail
     }
     public static int[] getCrossM(int n, int my, int mx)
     {
-        int num = my * 100;
-        int num2 = mx * 100;
-        int num3 = (my + 1) * 100;
-        int num4 = (mx + 1) * 100;
-        int[] array = getCrossOfSegment(n, num, num2, num, num4);
-        array = QUABEREXLib.arrayadd(array, getCrossOfSegment(n, num, num2, num3, num2));
-        array = QUABEREXLib.arrayadd(array, getCrossOfSegment(n, num, num4, num3, num4));
-        array = QUABEREXLib.arrayadd(array, getCrossOfSegment(n, num3, num2, num3, num4));
+        int fy = my * 100;
+        int fx = mx * 100;
+        int ty = (my + 1) * 100;
+        int tx = (mx + 1) * 100;
+        int[] array = getCrossOfSegment(n, fy, fx, fy, tx);
+        array = QUABEREXLib.arrayadd(array, getCrossOfSegment(n, fy, fx, ty, fx));
+        array = QUABEREXLib.arrayadd(array, getCrossOfSegment(n, fy, tx, ty, tx));
+        array = QUABEREXLib.arrayadd(array, getCrossOfSegment(n, ty, fx, ty, tx));
         array = QUABEREXLib.eraseRepeat2(array);
         int[] result;
         if (array == null || array.Length < 4)
@@ -1920,17 +1920,17 @@ internal class Rail
     {
         int[] array = new int[256];
         int num = 0;
-        int w = my * 100;
-        int v = mx * 100;
-        int w2 = (my + 1) * 100;
-        int v2 = (mx + 1) * 100;
+        int fy = my * 100;
+        int fx = mx * 100;
+        int ty = (my + 1) * 100;
+        int tx = (mx + 1) * 100;
         for (int i = 0; i < size(); ++i)
         {
             if (isValid(i) == 1)
             {
                 if (isElevated(i) == be)
                 {
-                    int num2 = divisionSegment(i, w, v, w, v2);
+                    int num2 = divisionSegment(i, fy, fx, fy, tx);
                     if (num2 != -1)
                     {
                         array[num] = i;
@@ -1938,7 +1938,7 @@ internal class Rail
                         array[num] = num2;
                         num++;
                     }
-                    num2 = divisionSegment(i, w, v, w2, v);
+                    num2 = divisionSegment(i, fy, fx, ty, fx);
                     if (num2 != -1)
                     {
                         array[num] = i;
@@ -1946,7 +1946,7 @@ internal class Rail
                         array[num] = num2;
                         num++;
                     }
-                    num2 = divisionSegment(i, w, v2, w2, v2);
+                    num2 = divisionSegment(i, fy, tx, ty, tx);
                     if (num2 != -1)
                     {
                         array[num] = i;
@@ -1954,7 +1954,7 @@ internal class Rail
                         array[num] = num2;
                         num++;
                     }
-                    num2 = divisionSegment(i, w2, v, w2, v2);
+                    num2 = divisionSegment(i, ty, fx, ty, tx);
                     if (num2 != -1)
                     {
                         array[num] = i;
