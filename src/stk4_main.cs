@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-// The start: what the lost WinMain/WndProc did, over System.Windows.Forms.
+// The start and the game window: a System.Windows.Forms form that passes keys, mouse and paint to MainCanvas.
 internal class Program
 {
     [STAThread]

@@ -1,6 +1,6 @@
 using System;
 
-// The command menu and the key handler of the mode in force (lost with WndProc's loop).
+// The command menu and the key handler of the mode in force.
 internal partial class MainCanvas
 {
     public static J_String toJ(string s)

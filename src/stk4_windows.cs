@@ -1,6 +1,6 @@
 using System;
 
-// MainCanvas members that the first commit calls and does not hold.
+// The information windows and what they show; also a train drawn on the map and the passengers a building gives.
 internal partial class MainCanvas
 {
     // The information windows. Rows are 12 font units (0x2000) high; the text given here sets
