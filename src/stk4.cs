@@ -5680,7 +5680,7 @@ internal partial class MainCanvas : Canvas
         m_bPutTrainStC = 1;
         m_iPutTrainStC = fo;
         _s = Station.getName(Form.m_st[fo]);
-        TUWnd.wz(m_iWndTrainStateC, 0, _s);
+        TUWnd.setString(m_iWndTrainStateC, 0, _s);
         TUWnd.m_iaX[m_iWndTrainStateC] = getWidth() - 2 - getFontSize() * _s.getBytes().Length / 2;
         TUWnd.m_iaY[m_iWndTrainStateC] = getHeight() - getFontSize() * ((int)(m_sba[4] & 3) * 13 + 6) / 6;
     }
