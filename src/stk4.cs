@@ -961,11 +961,11 @@ internal partial class MainCanvas : Canvas
                 {
                     num2 = 0;
                     int maxSP_um = Train.getMaxSP_um(i) - sP;
-                    int _km = Train.getMaxSP_km(i) / 100 + (Train.m_rc[i] + 1) * 10;
+                    int cost = Train.getMaxSP_km(i) / 100 + (Train.m_rc[i] + 1) * 10;
                     if (maxSP_um > 0)
                     {
                         num2 = Train.getAcceleration(i);
-                        _km *= 5;
+                        cost *= 5;
                         if (Train.getMaxSP_um(i) < sP + (num2 * num))
                         {
                             num5 = Train.getMaxSP_um(i);
@@ -981,10 +981,10 @@ internal partial class MainCanvas : Canvas
                         num3++;
                         numArray1[num3] = i;
                     }
-                    this.m_la[2] = this.m_la[2] + (_km * num);
-                    Train.m_IncomeD[i] = Train.m_IncomeD[i] - (_km * num);
-                    Train.m_IncomeM[i] = Train.m_IncomeM[i] - (_km * num);
-                    Train.m_IncomeY[i] = Train.m_IncomeY[i] - (_km * num);
+                    this.m_la[2] = this.m_la[2] + (cost * num);
+                    Train.m_IncomeD[i] = Train.m_IncomeD[i] - (cost * num);
+                    Train.m_IncomeM[i] = Train.m_IncomeM[i] - (cost * num);
+                    Train.m_IncomeY[i] = Train.m_IncomeY[i] - (cost * num);
                 }
             }
             if (num3 > 0 || this.m_la[0] % (long)10000 == (long)0)
@@ -4316,14 +4316,12 @@ internal partial class MainCanvas : Canvas
 
     public float get3DPosY()
     {
-        float stLer = (float)(FastMath.sin((float)((float)this.m_swa[3] * 360d / 16d)) * 6928d);
-        return stLer;
+        return (float)(FastMath.sin((float)((float)this.m_swa[3] * 360d / 16d)) * 6928d);
     }
 
     public float get3DPosX()
     {
-        float gLer = (float)(FastMath.cos((float)((float)this.m_swa[3] * 360d / 16d)) * 6928d);
-        return gLer;
+        return (float)(FastMath.cos((float)((float)this.m_swa[3] * 360d / 16d)) * 6928d);
     }
 
     public int get3DVY()
@@ -5628,13 +5626,13 @@ internal partial class MainCanvas : Canvas
     public void setMapVal(int yx, int p)
     {
         int mapTyp;
-        int num;
-        int _num = yx / m_swa[1];
-        num = yx % m_swa[1];
-        mapTyp = getMapTyp(_num, num);
+        int x;
+        int y = yx / m_swa[1];
+        x = yx % m_swa[1];
+        mapTyp = getMapTyp(y, x);
         if (mapTyp == 0 || mapTyp == 4 || mapTyp == 8)
         {
-            m_la[3] -= getLandValue(_num, num);
+            m_la[3] -= getLandValue(y, x);
             m_la[3] += getLandValue(p);
         }
         m_sbaMapVal[yx] = (sbyte)p;
