@@ -1567,7 +1567,7 @@ internal partial class MainCanvas : Canvas
     public byte isMouseClickL()
     {
         byte num;
-        if ((this.m_iMouseL != -1 || this.m_bMouseClick != 0 || this.m_iMouseLY != this.m_iMouseY ? false : this.m_iMouseLX == this.m_iMouseX))
+        if (this.m_iMouseL == -1 && this.m_bMouseClick == 0 && this.m_iMouseLY == this.m_iMouseY && this.m_iMouseLX == this.m_iMouseX)
         {
             num = 1;
         }
@@ -1612,7 +1612,7 @@ internal partial class MainCanvas : Canvas
             this.repaint();
         }
         int num;
-        if ((m_sbaKey[4] == 1 ? true : this.isMouseClickL() != 0))
+        if (m_sbaKey[4] == 1 || this.isMouseClickL() != 0)
         {
             this.m_bMouseClick = 1;
             num = TUWnd2.m_ia2Pos[iWnd] + 1;
@@ -1758,7 +1758,7 @@ internal partial class MainCanvas : Canvas
                 this.repaint();
             }
         }
-        if ((m_sbaKey[4] == 1 ? true : this.isMouseClickL() != 0))
+        if (m_sbaKey[4] == 1 || this.isMouseClickL() != 0)
         {
             this.m_iBuyTrainClr = 0;
             if (this.m_iYesNoY == 0)
@@ -3256,7 +3256,7 @@ internal partial class MainCanvas : Canvas
     public DJFont getDJFont()
     {
         DJFont dJFont;
-        if ((this.m_sba[15] == 0 ? false : this.m_iState >= 13))
+        if (this.m_sba[15] != 0 && this.m_iState >= 13)
         {
             dJFont = (this.m_sba[15] != 1 ? this.m_fontT : this.m_fontS);
         }
@@ -3365,7 +3365,7 @@ internal partial class MainCanvas : Canvas
     public int getBuildingIn(int y, int x)
     {
         int num;
-        if ((y < 0 || y >= this.m_swa[0] || x < 0 ? true : x >= this.m_swa[1]))
+        if (y < 0 || y >= this.m_swa[0] || x < 0 || x >= this.m_swa[1])
         {
             num = -1;
         }
@@ -3379,7 +3379,7 @@ internal partial class MainCanvas : Canvas
     public int getBuildingOut(int y, int x)
     {
         int num;
-        if ((y < 0 || y >= (int)this.m_swa[0] || x < 0 ? true : x >= (int)this.m_swa[1]))
+        if (y < 0 || y >= this.m_swa[0] || x < 0 || x >= this.m_swa[1])
         {
             num = -1;
         }
@@ -3393,7 +3393,7 @@ internal partial class MainCanvas : Canvas
     public int getMapVal(int y, int x)
     {
         int num;
-        if ((y < 0 || y >= (int)this.m_swa[0] || x < 0 ? true : x >= (int)this.m_swa[1]))
+        if (y < 0 || y >= this.m_swa[0] || x < 0 || x >= this.m_swa[1])
         {
             num = -1;
         }
@@ -3407,7 +3407,7 @@ internal partial class MainCanvas : Canvas
     public int getMapTyp(int y, int x)
     {
         int num;
-        if ((y < 0 || y >= this.m_swa[0] || x < 0 ? true : x >= this.m_swa[1]))
+        if (y < 0 || y >= this.m_swa[0] || x < 0 || x >= this.m_swa[1])
         {
             num = -1;
         }
@@ -3421,7 +3421,7 @@ internal partial class MainCanvas : Canvas
     public int getMapIdx(int y, int x)
     {
         int num;
-        if ((y < 0 || y >= this.m_swa[0] || x < 0 ? true : x >= this.m_swa[1]))
+        if (y < 0 || y >= this.m_swa[0] || x < 0 || x >= this.m_swa[1])
         {
             num = -1;
         }
@@ -3618,7 +3618,7 @@ internal partial class MainCanvas : Canvas
                     }
                 }
             }
-            if ((num5 != this.m_iBlockSize ? false : this.m_iBlockSize != num6 || a <= 0))
+            if (num5 == this.m_iBlockSize && (this.m_iBlockSize != num6 || a <= 0))
             {
                 num3 = 0;
             }
@@ -5580,7 +5580,7 @@ internal partial class MainCanvas : Canvas
 
     public void addBuildingOut(int y, int x, int p)
     {
-        if ((y < 0 || y >= m_swa[0] || x < 0 ? true : x >= m_swa[1]))
+        if (y < 0 || y >= m_swa[0] || x < 0 || x >= m_swa[1])
         {
             return;
         }
@@ -5594,7 +5594,7 @@ internal partial class MainCanvas : Canvas
 
     public void setBuildingIn(int y, int x, int p)
     {
-        if ((y < 0 || y >= m_swa[0] || x < 0 ? true : x >= m_swa[1]))
+        if (y < 0 || y >= m_swa[0] || x < 0 || x >= m_swa[1])
         {
             return;
         }
@@ -5671,7 +5671,7 @@ internal partial class MainCanvas : Canvas
     public void setTrainStateC(int ti, int fo)
     {
         J_String _s = null;
-        if ((ti != m_iTrainIdx ? true : m_iPutTrainStC == fo))
+        if (ti != m_iTrainIdx || m_iPutTrainStC == fo)
         {
             return;
         }
