@@ -196,8 +196,7 @@ internal partial class MainCanvas : Canvas
         this.RND_count = this.RND_count + 1;
         int num = (1561650090 - this.RND_type) / this.RND_count;
         this.RND_count = this.RND_count + n;
-        int num1 = num % n;
-        return num1;
+        return num % n;
     }
 
     public int abs(int n)
@@ -274,8 +273,7 @@ internal partial class MainCanvas : Canvas
 
     public int getKeta(int n)
     {
-        int num = getKeta((long)n);
-        return num;
+        return getKeta((long)n);
     }
 
     public int getSign(int n)
@@ -334,8 +332,7 @@ internal partial class MainCanvas : Canvas
         {
             num++;
         }
-        int num1 = num;
-        return num1;
+        return num;
     }
 
     public int getKetaHex(long n)
@@ -392,8 +389,7 @@ internal partial class MainCanvas : Canvas
             }
             num *= 2;
         } while (true);
-        int num1 = num;
-        return num1;
+        return num;
     }
 
     public int pow_2_8(int n)
@@ -479,8 +475,7 @@ internal partial class MainCanvas : Canvas
         {
             this.toASBFromBit(aSBFromBit, num * 8, asb[num + i]);
         }
-        sbyte[] numArray = aSBFromBit;
-        return numArray;
+        return aSBFromBit;
     }
 
     public void toASBFromBit(sbyte[] asb, int i, int bt)
@@ -494,14 +489,12 @@ internal partial class MainCanvas : Canvas
     public int toBitFromByte(int bt, int i)
     {
         int num = 1 << (i & 31);
-        int num1 = (bt & num) / num;
-        return num1;
+        return (bt & num) / num;
     }
 
     public J_String toString(sbyte[] a)
     {
-        J_String _s = new J_String(a, 0, this.m_strlen(a));
-        return _s;
+        return new J_String(a, 0, this.m_strlen(a));
     }
 
     public MainCanvas()
@@ -696,8 +689,7 @@ internal partial class MainCanvas : Canvas
         }
         this.addFund(-this.m_la[2] / (long)300000);
         this.m_la[2] = this.m_la[2] % (long)300000;
-        int num12 = num4;
-        return num12;
+        return num4;
     }
 
     public void moveRail(int ti, int rb)
@@ -992,8 +984,7 @@ internal partial class MainCanvas : Canvas
                 break;
             }
         }
-        int[] numArray2 = QUABEREXLib.arrayresize(numArray1, num3 + 1);
-        return numArray2;
+        return QUABEREXLib.arrayresize(numArray1, num3 + 1);
     }
 
     public int advanceTrain_timeRequired(int v, int s)
@@ -1073,8 +1064,7 @@ internal partial class MainCanvas : Canvas
 
     public int getCostTrain(int n, int c)
     {
-        int num = (int)(this.pow_2_8(n * 2) * 20000L / 256000L * 1000L * c);
-        return num;
+        return (int)(this.pow_2_8(n * 2) * 20000L / 256000L * 1000L * c);
     }
 
     public void sellTrain(int n)
@@ -1560,8 +1550,7 @@ internal partial class MainCanvas : Canvas
             }
             this.repaint();
         }
-        int num = this.checkWndKey(iWnd);
-        return num;
+        return this.checkWndKey(iWnd);
     }
 
     public byte isMouseClickL()
@@ -1575,8 +1564,7 @@ internal partial class MainCanvas : Canvas
         {
             num = 0;
         }
-        byte num1 = num;
-        return num1;
+        return num;
     }
 
     public int checkWndKey(int iWnd)
@@ -1850,14 +1838,12 @@ internal partial class MainCanvas : Canvas
 
     public int constructStation(int my, int mx)
     {
-        int num = this.constructStation(my, mx, this.searchStIndexNeighbor(my, mx));
-        return num;
+        return this.constructStation(my, mx, this.searchStIndexNeighbor(my, mx));
     }
 
     public int constructStation()
     {
-        int num = this.constructStation(this.m_swa[4], this.m_swa[5]);
-        return num;
+        return this.constructStation(this.m_swa[4], this.m_swa[5]);
     }
 
     public int searchStIndexNeighbor(int my, int mx)
@@ -2000,20 +1986,17 @@ internal partial class MainCanvas : Canvas
 
     public int constructFoBuild(int ri, int fz, int fy, int fx, int tz, int ty, int tx)
     {
-        int num = this.constructFoBuild(ri, fz, fy, fx, tz, ty, tx, -1);
-        return num;
+        return this.constructFoBuild(ri, fz, fy, fx, tz, ty, tx, -1);
     }
 
     public int constructFoBuild(int fz, int fy, int fx, int tz, int ty, int tx)
     {
-        int num = this.constructFoBuild(-1, fz, fy, fx, tz, ty, tx);
-        return num;
+        return this.constructFoBuild(-1, fz, fy, fx, tz, ty, tx);
     }
 
     public int constructFoBuild()
     {
-        int num = this.constructFoBuild(this.m_iFZ, this.m_iFY, this.m_iFX, this.m_sdwa[14], this.m_sdwa[15], this.m_sdwa[16]);
-        return num;
+        return this.constructFoBuild(this.m_iFZ, this.m_iFY, this.m_iFX, this.m_sdwa[14], this.m_sdwa[15], this.m_sdwa[16]);
     }
 
     public void createMap()
@@ -2201,8 +2184,7 @@ internal partial class MainCanvas : Canvas
         }
         number.setColor(this.readBuildingColor(t));
         number.useColor(0);
-        Model number1 = number;
-        return number1;
+        return number;
     }
 
     public Primitive createPrimitive(int[] ia, int type)
@@ -2451,8 +2433,7 @@ internal partial class MainCanvas : Canvas
         vector3D = new Vector3D((float)(ia[idx + 3] - ia[idx]), (float)(ia[idx + 4] - ia[idx + 1]), (float)(ia[idx + 5] - ia[idx + 2]));
         vector3D1 = new Vector3D((float)(ia[idx + 6] - ia[idx]), (float)(ia[idx + 7] - ia[idx + 1]), (float)(ia[idx + 8] - ia[idx + 2]));
         vector3D.cross(vector3D1);
-        Vector3D _vector3D = vector3D;
-        return _vector3D;
+        return vector3D;
     }
 
     public void createNormalArray(Primitive pr)
@@ -2656,8 +2637,7 @@ internal partial class MainCanvas : Canvas
         {
             landVal = mapVal;
         }
-        int num2 = landVal;
-        return num2;
+        return landVal;
     }
 
     public int diffVector(int a, int b)
@@ -2946,8 +2926,7 @@ internal partial class MainCanvas : Canvas
         {
             length /= 2;
         }
-        int num = length;
-        return num;
+        return length;
     }
 
     public int getCostBuyGround(int[] am)
@@ -2957,8 +2936,7 @@ internal partial class MainCanvas : Canvas
         {
             num += this.getPrice(am[i], am[i + 1]);
         }
-        int num1 = num;
-        return num1;
+        return num;
     }
 
     public int[] getUseMeshRail_Buy(int fy, int fx, int ty, int tx)
@@ -3003,20 +2981,17 @@ internal partial class MainCanvas : Canvas
 
     public int getClrR(int c)
     {
-        int byteFromInt = this.getByteFromInt(c, 2);
-        return byteFromInt;
+        return this.getByteFromInt(c, 2);
     }
 
     public int getClrG(int c)
     {
-        int byteFromInt = this.getByteFromInt(c, 1);
-        return byteFromInt;
+        return this.getByteFromInt(c, 1);
     }
 
     public int getClrB(int c)
     {
-        int byteFromInt = this.getByteFromInt(c, 0);
-        return byteFromInt;
+        return this.getByteFromInt(c, 0);
     }
 
     public int getByteFromInt(int v, int n)
@@ -3047,44 +3022,37 @@ internal partial class MainCanvas : Canvas
         {
             num += 86400000;
         }
-        int num1 = num;
-        return num1;
+        return num;
     }
 
     public int getMfU(long a)
     {
-        int num = (int)(a / (long)18432000000);
-        return num;
+        return (int)(a / 18432000000);
     }
 
     public int getRfU(long a)
     {
-        int num = (int)((a + (long)144000000) / (long)288000000);
-        return num;
+        return (int)((a + 144000000) / 288000000);
     }
 
     public long getUfM(int a)
     {
-        long num = a * 1152L * 1000L * 1000L * 16L + 9216000000L;
-        return num;
+        return a * 1152L * 1000L * 1000L * 16L + 9216000000L;
     }
 
     public long getUfR(int a)
     {
-        long num = a * 1152L * 1000L * 250L;
-        return num;
+        return a * 1152L * 1000L * 250L;
     }
 
     public int getMYfromSY(int y)
     {
-        int num = this.getMYfromRY(this.getRYfromSY(y));
-        return num;
+        return this.getMYfromRY(this.getRYfromSY(y));
     }
 
     public int getMYfromRY(int y)
     {
-        int num = y / 100;
-        return num;
+        return y / 100;
     }
 
     public int getRYfromSY(int y)
@@ -3097,38 +3065,32 @@ internal partial class MainCanvas : Canvas
 
     public int getRYfromPY(int y)
     {
-        int num = this.getRYfromSY(this.getHeight() - y - 1);
-        return num;
+        return this.getRYfromSY(this.getHeight() - y - 1);
     }
 
     public int getRYfromMY(int y)
     {
-        int num = y * 100;
-        return num;
+        return y * 100;
     }
 
     public int getRYfromMYC(int y)
     {
-        int num = this.getRYfromMY(y) + 50;
-        return num;
+        return this.getRYfromMY(y) + 50;
     }
 
     public int getSYfromMY(int y)
     {
-        int num = this.getSYfromRY(y * 100);
-        return num;
+        return this.getSYfromRY(y * 100);
     }
 
     public int getPYfromMY(int y)
     {
-        int num = (this.getHeight() - this.getSYfromMY(y)) - 1;
-        return num;
+        return (this.getHeight() - this.getSYfromMY(y)) - 1;
     }
 
     public int getPYfromMY_AY()
     {
-        int num = this.getPYfromMY(this.m_swa[4]);
-        return num;
+        return this.getPYfromMY(this.m_swa[4]);
     }
 
     public int getSYfromRY(int y)
@@ -3141,20 +3103,17 @@ internal partial class MainCanvas : Canvas
 
     public int getPYfromRY(int y)
     {
-        int num = (this.getHeight() - this.getSYfromRY(y)) - 1;
-        return num;
+        return (this.getHeight() - this.getSYfromRY(y)) - 1;
     }
 
     public int getMXfromSX(int x)
     {
-        int num = this.getMXfromRX(this.getRXfromSX(x));
-        return num;
+        return this.getMXfromRX(this.getRXfromSX(x));
     }
 
     public int getMXfromRX(int x)
     {
-        int num = x / 100;
-        return num;
+        return x / 100;
     }
 
     public int getRXfromSX(int x)
@@ -3167,26 +3126,22 @@ internal partial class MainCanvas : Canvas
 
     public int getRXfromMX(int x)
     {
-        int num = x * 100;
-        return num;
+        return x * 100;
     }
 
     public int getRXfromMXC(int x)
     {
-        int num = this.getRXfromMX(x) + 50;
-        return num;
+        return this.getRXfromMX(x) + 50;
     }
 
     public int getSXfromMX(int x)
     {
-        int num = this.getSXfromRX(x * 100);
-        return num;
+        return this.getSXfromRX(x * 100);
     }
 
     public int getSXfromMX_AX()
     {
-        int num = this.getSXfromMX(this.m_swa[5]);
-        return num;
+        return this.getSXfromMX(this.m_swa[5]);
     }
 
     public int getSXfromRX(int x)
@@ -3199,32 +3154,27 @@ internal partial class MainCanvas : Canvas
 
     public int getBYfromPY(int y)
     {
-        int num = (int)(((long)this.m_iBMPHeight * (long)((this.m_swa[0] * 100) - this.getRYfromPY(y))) / (long)(this.m_swa[0] * 100));
-        return num;
+        return (int)(((long)this.m_iBMPHeight * (long)((this.m_swa[0] * 100) - this.getRYfromPY(y))) / (long)(this.m_swa[0] * 100));
     }
 
     public int getBXfromSX(int x)
     {
-        int num = (int)(((long)this.m_iBMPWidth * (long)this.getRXfromSX(x)) / (long)(this.m_swa[1] * 100));
-        return num;
+        return (int)(((long)this.m_iBMPWidth * (long)this.getRXfromSX(x)) / (long)(this.m_swa[1] * 100));
     }
 
     public int getBHfromSH(int h)
     {
-        int num = (this.m_iBMPHeight * h) / this.m_iBlockSize / this.m_swa[0];
-        return num;
+        return (this.m_iBMPHeight * h) / this.m_iBlockSize / this.m_swa[0];
     }
 
     public int getBWfromSW(int w)
     {
-        int num = (this.m_iBMPWidth * w) / this.m_iBlockSize / this.m_swa[1];
-        return num;
+        return (this.m_iBMPWidth * w) / this.m_iBlockSize / this.m_swa[1];
     }
 
     public int getDiaTime()
     {
-        int num = (int)((this.m_la[0] / (long)1000 / (long)60 / (long)10) % (long)144);
-        return num;
+        return (int)(this.m_la[0] / 1000 / 60 / 10 % 144);
     }
 
     public int getDirection(int p)
@@ -3269,38 +3219,32 @@ internal partial class MainCanvas : Canvas
 
     public int getFontSize()
     {
-        int height = this.getDJFont().getHeight();
-        return height;
+        return this.getDJFont().getHeight();
     }
 
     public int getHour(int ams)
     {
-        int num = (int)((this.m_la[0] + ams) / (long)1000 / (long)60 / (long)60);
-        return num;
+        return (int)((this.m_la[0] + ams) / 1000 / 60 / 60);
     }
 
     public int getHour()
     {
-        int hour = this.getHour(0);
-        return hour;
+        return this.getHour(0);
     }
 
     public int getLandValue(int y, int x)
     {
-        int landValue = this.getLandValue(this.getMapVal(y, x));
-        return landValue;
+        return this.getLandValue(this.getMapVal(y, x));
     }
 
     public int getLandValue(int v)
     {
-        int num = this.pow_2_8(v) / 4;
-        return num;
+        return this.pow_2_8(v) / 4;
     }
 
     public int getTextWidth()
     {
-        int width = this.getWidth() * 2 / this.getFontSize();
-        return width;
+        return this.getWidth() * 2 / this.getFontSize();
     }
 
     public int getVector(int d)
@@ -3352,14 +3296,12 @@ internal partial class MainCanvas : Canvas
         {
             num = 8 - num;
         }
-        int num1 = num;
-        return num1;
+        return num;
     }
 
     public int getVectorDiffFromD(int a, int b)
     {
-        int vectorDiff = this.getVectorDiff(this.getVector(a), this.getVector(b));
-        return vectorDiff;
+        return this.getVectorDiff(this.getVector(a), this.getVector(b));
     }
 
     public int getBuildingIn(int y, int x)
@@ -3522,14 +3464,12 @@ internal partial class MainCanvas : Canvas
         {
             num += 1;
         }
-        int num1 = num;
-        return num1;
+        return num;
     }
 
     public int[] getArrowVYX()
     {
-        int[] vectorLen = QUABEREXLib.getVector_Len(this.m_iArrowY, this.m_iArrowX, 100);
-        return vectorLen;
+        return QUABEREXLib.getVector_Len(this.m_iArrowY, this.m_iArrowX, 100);
     }
 
     public byte renewBlockSize(int a)
@@ -3735,14 +3675,12 @@ internal partial class MainCanvas : Canvas
 
     public int getCursorY(int y)
     {
-        int num = ((y - (int)((long)this.m_sdwa[17] / 100)) * this.m_iBlockSize) + this.getHeight() / 2;
-        return num;
+        return (y - this.m_sdwa[17] / 100) * this.m_iBlockSize + this.getHeight() / 2;
     }
 
     public int getCursorX(int x)
     {
-        int num = ((x - (int)((long)this.m_sdwa[18] / 100)) * this.m_iBlockSize) + this.getWidth() / 2;
-        return num;
+        return (x - this.m_sdwa[18] / 100) * this.m_iBlockSize + this.getWidth() / 2;
     }
 
     public void putCursorR(Graphics g)
@@ -4879,8 +4817,7 @@ internal partial class MainCanvas : Canvas
             v = new long[num / 8];
         }
         this.readDIS(dis, v);
-        long[] numArray = v;
-        return numArray;
+        return v;
     }
 
     public int[] readDISAry(DataInputStream dis, int[] v)
@@ -4891,8 +4828,7 @@ internal partial class MainCanvas : Canvas
             v = new int[num / 4];
         }
         this.readDIS(dis, v);
-        int[] numArray = v;
-        return numArray;
+        return v;
     }
 
     public short[] readDISAry(DataInputStream dis, short[] v)
@@ -4903,8 +4839,7 @@ internal partial class MainCanvas : Canvas
             v = new short[num / 2];
         }
         this.readDIS(dis, v);
-        short[] numArray = v;
-        return numArray;
+        return v;
     }
 
     public sbyte[] readDISAry(DataInputStream dis, sbyte[] v)
@@ -4915,8 +4850,7 @@ internal partial class MainCanvas : Canvas
             v = new sbyte[num];
         }
         this.readDIS(dis, v);
-        sbyte[] numArray = v;
-        return numArray;
+        return v;
     }
 
     public void removeRail(byte be, int my, int mx)
@@ -5443,8 +5377,7 @@ internal partial class MainCanvas : Canvas
 
     public int searchPointIndex()
     {
-        int num = Bunki.searchIndex((int)m_sdwa[15], (int)m_sdwa[16]);
-        return num;
+        return Bunki.searchIndex(m_sdwa[15], m_sdwa[16]);
     }
 
     public int searchPointIndexR(int[] yx)
@@ -5896,8 +5829,7 @@ internal partial class MainCanvas : Canvas
             num = 1 << v;
         }
         while ((num & d) == 0);
-        int num1 = v;
-        return num1;
+        return v;
     }
 
     public unsafe int division(e.al* cpp, sbyte* buf)
@@ -5923,14 +5855,12 @@ internal partial class MainCanvas : Canvas
                 num1 = 0;
                 if (num == 16)
                 {
-                    int num3 = 16;
-                    return num3;
+                    return 16;
                 }
             }
             num2++;
         }
         *(sbyte*)((nint)cpp + num * 256 + num1) = 0;
-        int num4 = num + 1;
-        return num4;
+        return num + 1;
     }
 }
