@@ -166,7 +166,7 @@ internal partial class MainCanvas : Canvas
     {
         int num;
         int num1 = 0;
-        while (num1 < (int)a.Length)
+        while (num1 < a.Length)
         {
             if (a[num1] != 0)
             {
@@ -178,7 +178,7 @@ internal partial class MainCanvas : Canvas
                 return num;
             }
         }
-        num = (int)a.Length;
+        num = a.Length;
         return num;
     }
 
@@ -215,52 +215,52 @@ internal partial class MainCanvas : Canvas
 
     public int getKeta(long n)
     {
-        if (n < (long)0)
+        if (n < 0)
         {
             n = -n;
         }
         int num;
-        if (n < (long)10)
+        if (n < 10)
         {
             num = 1;
         }
-        else if (n < (long)100)
+        else if (n < 100)
         {
             num = 2;
         }
-        else if (n < (long)1000)
+        else if (n < 1000)
         {
             num = 3;
         }
-        else if (n < (long)10000)
+        else if (n < 10000)
         {
             num = 4;
         }
-        else if (n < (long)100000)
+        else if (n < 100000)
         {
             num = 5;
         }
-        else if (n < (long)1000000)
+        else if (n < 1000000)
         {
             num = 6;
         }
-        else if (n < (long)10000000)
+        else if (n < 10000000)
         {
             num = 7;
         }
-        else if (n < (long)100000000)
+        else if (n < 100000000)
         {
             num = 8;
         }
-        else if (n < (long)1000000000)
+        else if (n < 1000000000)
         {
             num = 9;
         }
-        else if (n < (long)10000000000)
+        else if (n < 10000000000)
         {
             num = 10;
         }
-        else if (n >= (long)100000000000)
+        else if (n >= 100000000000)
         {
             num = 12;
         }
@@ -337,36 +337,36 @@ internal partial class MainCanvas : Canvas
 
     public int getKetaHex(long n)
     {
-        if (n < (long)0)
+        if (n < 0)
         {
             n = -n;
         }
         int num;
-        if (n < (long)16)
+        if (n < 16)
         {
             num = 1;
         }
-        else if (n < (long)256)
+        else if (n < 256)
         {
             num = 2;
         }
-        else if (n < (long)4096)
+        else if (n < 4096)
         {
             num = 3;
         }
-        else if (n < (long)65536)
+        else if (n < 65536)
         {
             num = 4;
         }
-        else if (n < (long)1048576)
+        else if (n < 1048576)
         {
             num = 5;
         }
-        else if (n < (long)16777216)
+        else if (n < 16777216)
         {
             num = 6;
         }
-        else if (n >= (long)268435456)
+        else if (n >= 268435456)
         {
             num = 8;
         }
@@ -446,7 +446,7 @@ internal partial class MainCanvas : Canvas
         int num;
         sbyte[] bytes = null;
         bytes = s.getBytes();
-        for (num = 0; num < (int)a.Length && len > 0; num++)
+        for (num = 0; num < a.Length && len > 0; num++)
         {
             if (num >= (int)bytes.Length)
             {
@@ -587,14 +587,14 @@ internal partial class MainCanvas : Canvas
                 num5 = 0;
                 while (num5 < Train.size())
                 {
-                    if (Train.isArrange(num5) != 0 && Train.m_SP[num5] >= 0 && Train.isOnTheWay(num5) == 0 && (Train.m_NP[num5] > (long)0 || Train.m_SP[num5] != 0 || Train.m_NF[num5] < 0))
+                    if (Train.isArrange(num5) != 0 && Train.m_SP[num5] >= 0 && Train.isOnTheWay(num5) == 0 && (Train.m_NP[num5] > 0 || Train.m_SP[num5] != 0 || Train.m_NF[num5] < 0))
                     {
-                        if (Train.m_NF[num5] == -2 && Train.m_NP[num5] <= (long)0)
+                        if (Train.m_NF[num5] == -2 && Train.m_NP[num5] <= 0)
                         {
                             Train.m_NF[num5] = -1;
                             Train.searchForm(num5);
                         }
-                        else if (Train.m_NF[num5] >= 0 && Train.m_NP[num5] <= (long)0)
+                        else if (Train.m_NF[num5] >= 0 && Train.m_NP[num5] <= 0)
                         {
                             nF = Train.m_NF[num5];
                             int diaTime = this.getDiaTime();
@@ -637,7 +637,7 @@ internal partial class MainCanvas : Canvas
                                     {
                                         diaTime--;
                                     }
-                                    Train.m_SP[num5] = (int)((this.m_la[0] % (long)86400000) - (long)diaTime * (long)1000 * (long)60 * (long)10);
+                                    Train.m_SP[num5] = (int)(this.m_la[0] % 86400000 - (long)diaTime * 1000 * 60 * 10);
                                     if (dD == 2)
                                     {
                                         Train.m_SP[num5] = Train.m_SP[num5] + 570000;
@@ -687,8 +687,8 @@ internal partial class MainCanvas : Canvas
         {
             this.m_bRepaint = 1;
         }
-        this.addFund(-this.m_la[2] / (long)300000);
-        this.m_la[2] = this.m_la[2] % (long)300000;
+        this.addFund(-this.m_la[2] / 300000);
+        this.m_la[2] = this.m_la[2] % 300000;
         return num4;
     }
 
@@ -909,7 +909,7 @@ internal partial class MainCanvas : Canvas
         int[] numArray1 = new int[Train.size() + 1];
         while (ms > 0)
         {
-            num = 10000 - (int)(this.m_la[0] % (long)10000);
+            num = 10000 - (int)(this.m_la[0] % 10000);
             if (num < ms)
             {
                 num4 = num;
@@ -979,7 +979,7 @@ internal partial class MainCanvas : Canvas
                     Train.m_IncomeY[i] = Train.m_IncomeY[i] - (cost * num);
                 }
             }
-            if (num3 > 0 || this.m_la[0] % (long)10000 == (long)0)
+            if (num3 > 0 || this.m_la[0] % 10000 == 0)
             {
                 break;
             }
@@ -1032,7 +1032,7 @@ internal partial class MainCanvas : Canvas
     {
         this.selectRegion(this.m_iFY, this.m_iFX, this.m_swa[4], this.m_swa[5], -3);
         this.m_la[3] = this.m_la[3] - this.m_sqwCost;
-        this.addFund(this.m_sqwCost * (long)95 / 100);
+        this.addFund(this.m_sqwCost * 95 / 100);
     }
 
     public byte buyTrain()
@@ -1829,8 +1829,8 @@ internal partial class MainCanvas : Canvas
                 this.addFund(-landValue);
             }
             this.setMapTyp(my, mx, 8, num);
-            this.m_la[3] = this.m_la[3] + (long)12000;
-            this.addFund(-((long)15000));
+            this.m_la[3] = this.m_la[3] + 12000;
+            this.addFund(-15000);
             num2 = num1;
         }
         return num2;
@@ -1977,8 +1977,8 @@ internal partial class MainCanvas : Canvas
         else
         {
             this.setMapIdx(Sub.getUseMeshRail(fy, fx, ty, tx), FoBuild.m_fo[num2]);
-            this.m_la[3] = this.m_la[3] + (long)4000;
-            this.addFund(-((long)5000));
+            this.m_la[3] = this.m_la[3] + 4000;
+            this.addFund(-5000);
             num = num2;
         }
         return num;
@@ -2763,7 +2763,7 @@ internal partial class MainCanvas : Canvas
         numArray1 = null;
         numArray = null;
         int num14 = this.m_iCmdPrm;
-        this.m_sqwCost = (long)0;
+        this.m_sqwCost = 0;
         int num15 = this.m_iFY / 100;
         int num16 = this.m_iFX / 100;
         int num17 = this.m_sdwa[15] / 100;
@@ -2785,7 +2785,7 @@ internal partial class MainCanvas : Canvas
             num = this.m_iFZ;
             num3 = this.m_iFY;
             num2 = this.m_iFX;
-            this.m_sqwCost = (long)0;
+            this.m_sqwCost = 0;
             num12 = 0;
             num11 = 0;
             num3 = num15 * 100;
@@ -2850,7 +2850,7 @@ internal partial class MainCanvas : Canvas
             num7 = num - this.m_iFZ;
             num4 = num3 - this.m_iFY;
             num1 = num2 - this.m_iFX;
-            this.m_sqwCost = this.m_sqwCost + QUABEREXLib.sqrt_sqw((num7 * num7) + (num4 * num4) + (num1 * num1)) / (long)2;
+            this.m_sqwCost = this.m_sqwCost + QUABEREXLib.sqrt_sqw((num7 * num7) + (num4 * num4) + (num1 * num1)) / 2;
             if (s != 0)
             {
                 this.addRail(this.m_iFZ, this.m_iFY, this.m_iFX, num, num3, num2);
@@ -3017,7 +3017,7 @@ internal partial class MainCanvas : Canvas
 
     public int getDiaRecordTime()
     {
-        int num = (int)(this.m_la[0] % (long)86400000);
+        int num = (int)(this.m_la[0] % 86400000);
         if (num < 10800000)
         {
             num += 86400000;
@@ -3612,18 +3612,18 @@ internal partial class MainCanvas : Canvas
                 hour = this.getHour(num2);
                 if (hour != this.getHour())
                 {
-                    num2 = (int)((long)3600000 - this.m_la[0] % (long)3600000);
+                    num2 = (int)(3600000 - this.m_la[0] % 3600000);
                 }
                 hour = this.getHour();
                 int num4 = this.advanceTrain(num2);
                 num = num + num4;
                 if (this.getHour() != hour)
                 {
-                    this.renewPassenger((int)(hour % (long)24));
+                    this.renewPassenger((int)(hour % 24));
                     this.develop();
                     this.putDT();
                 }
-                if (this.m_la[0] == (long)8035200000)
+                if (this.m_la[0] == 8035200000)
                 {
                     break;
                 }
@@ -3739,7 +3739,7 @@ internal partial class MainCanvas : Canvas
             if (this.m_iFT == 300)
             {
                 num1 = 16776960;
-                if (this.m_sqwCost == (long)-1)
+                if (this.m_sqwCost == -1)
                 {
                     num1 = 16711680;
                 }
@@ -3748,7 +3748,7 @@ internal partial class MainCanvas : Canvas
             if (this.m_iFT == 301)
             {
                 pYfromRY = 255;
-                if (this.m_sqwCost == (long)-1)
+                if (this.m_sqwCost == -1)
                 {
                     pYfromRY = 16711680;
                 }
@@ -3778,7 +3778,7 @@ internal partial class MainCanvas : Canvas
         else if (mapTyp >= 9 && mapTyp <= 20)
         {
             mapTyp -= 9;
-            num = landValue + (int)(this.pow_2(mapTyp) * (mapTyp + 2) * (int)200);
+            num = landValue + this.pow_2(mapTyp) * (mapTyp + 2) * 200;
         }
         else if (mapTyp < 21 || mapTyp > 32)
         {
@@ -3787,7 +3787,7 @@ internal partial class MainCanvas : Canvas
         else
         {
             mapTyp -= 21;
-            num = landValue + (int)(this.pow_2(mapTyp) * (mapTyp + 2) * (int)200);
+            num = landValue + this.pow_2(mapTyp) * (mapTyp + 2) * 200;
         }
         return num;
     }
@@ -3803,7 +3803,7 @@ internal partial class MainCanvas : Canvas
                 this.m_sbaSelectRegion[i] = 0;
             }
         }
-        this.m_sqwCost = (long)0;
+        this.m_sqwCost = 0;
         this.m_tug.setColor(6710886);
         num = y;
         while (true)
@@ -4756,7 +4756,7 @@ internal partial class MainCanvas : Canvas
     {
         try
         {
-            for (int i = 0; i < (int)v.Length; i++)
+            for (int i = 0; i < v.Length; i++)
             {
                 v[i] = dis.readLong();
             }
@@ -4771,7 +4771,7 @@ internal partial class MainCanvas : Canvas
     {
         try
         {
-            for (int i = 0; i < (int)v.Length; i++)
+            for (int i = 0; i < v.Length; i++)
             {
                 v[i] = dis.readInt();
             }
@@ -4786,7 +4786,7 @@ internal partial class MainCanvas : Canvas
     {
         try
         {
-            for (int i = 0; i < (int)v.Length; i++)
+            for (int i = 0; i < v.Length; i++)
             {
                 v[i] = dis.readShort();
             }
@@ -4812,7 +4812,7 @@ internal partial class MainCanvas : Canvas
     public long[] readDISAry(DataInputStream dis, long[] v)
     {
         int num = dis.readInt();
-        if (num / 8 != (int)v.Length)
+        if (num / 8 != v.Length)
         {
             v = new long[num / 8];
         }
@@ -4823,7 +4823,7 @@ internal partial class MainCanvas : Canvas
     public int[] readDISAry(DataInputStream dis, int[] v)
     {
         int num = dis.readInt();
-        if (num / 4 != (int)v.Length)
+        if (num / 4 != v.Length)
         {
             v = new int[num / 4];
         }
@@ -4834,7 +4834,7 @@ internal partial class MainCanvas : Canvas
     public short[] readDISAry(DataInputStream dis, short[] v)
     {
         int num = dis.readInt();
-        if (num / 2 != (int)v.Length)
+        if (num / 2 != v.Length)
         {
             v = new short[num / 2];
         }
@@ -4845,7 +4845,7 @@ internal partial class MainCanvas : Canvas
     public sbyte[] readDISAry(DataInputStream dis, sbyte[] v)
     {
         int num = dis.readInt();
-        if (num != (int)v.Length)
+        if (num != v.Length)
         {
             v = new sbyte[num];
         }
@@ -4899,7 +4899,7 @@ internal partial class MainCanvas : Canvas
                 num = num + 2;
             }
         }
-        this.addFund((long)-20);
+        this.addFund(-20);
     }
 
     public void removeRail(byte be, byte re)
@@ -4956,7 +4956,7 @@ internal partial class MainCanvas : Canvas
         int num;
         int[] allM;
         byte m_ri = 0;
-        allM = Rail.getAllM(my, mx, 0, (short)32767);
+        allM = Rail.getAllM(my, mx, 0, 32767);
         for (num = 0; num < (int)allM.Length; num++)
         {
             m_ri = (byte)(m_ri | Heisoku.removeFoBuild_rail(allM[num]));
@@ -4976,14 +4976,14 @@ internal partial class MainCanvas : Canvas
                 removeFoBuild_setIdx_main(i, j);
             }
         }
-        addFund(-((long)1000));
+        addFund(-1000);
     }
 
     public void removeFoBuild_setIdx_main(int my, int mx)
     {
         int[] allM;
         if (getMapTyp(my, mx) != 4) return;
-        allM = FoBuild.getAllM_main(my, mx, 0, (short)32767);
+        allM = FoBuild.getAllM_main(my, mx, 0, 32767);
         if (allM.Length == 0)
         {
             setMapIdx(my, mx, -1);
@@ -4996,7 +4996,7 @@ internal partial class MainCanvas : Canvas
     {
         Station.removeStBuild(m_swa[4], m_swa[5]);
         setMapTyp(m_swa[4], m_swa[5], 0);
-        addFund(-((long)1000));
+        addFund(-1000);
     }
 
     public void renewPassenger(int nt)
@@ -5623,7 +5623,7 @@ internal partial class MainCanvas : Canvas
         all_RZYX = Rail.getAll_RZYX(m_iFZ, m_sdwa[15], m_sdwa[16]);
         if (all_RZYX == null)
         {
-            m_sqwCost = (long)-1;
+            m_sqwCost = -1;
             return;
         }
         _Ary_ = Rail.getAll_RZYX(m_iFZ, m_iFY, m_iFX);
@@ -5636,13 +5636,13 @@ internal partial class MainCanvas : Canvas
                     continue;
                 }
                 m_iCmdPrm = all_RZYX[i];
-                m_sqwCost = (long)(QUABEREXLib.lengthYX_f(m_iFY, m_iFX, m_sdwa[15], m_sdwa[16]) * (double)((long)20));
+                m_sqwCost = (long)(QUABEREXLib.lengthYX_f(m_iFY, m_iFX, m_sdwa[15], m_sdwa[16]) * 20d);
                 m_iFZ = Rail.getZ(all_RZYX[i], m_iFY, m_iFX);
                 m_sdwa[14] = Rail.getZ(all_RZYX[i], m_sdwa[15], m_sdwa[16]);
                 return;
             }
         }
-        m_sqwCost = (long)-1;
+        m_sqwCost = -1;
     }
 
     public void renewCostRForm()
@@ -5652,7 +5652,7 @@ internal partial class MainCanvas : Canvas
         all_RYX = FoBuild.getAll_RYX(m_sdwa[15], m_sdwa[16]);
         if (all_RYX == null)
         {
-            m_sqwCost = (long)-1;
+            m_sqwCost = -1;
             return;
         }
         _Ary_ = FoBuild.getAll_RYX(m_iFY, m_iFX);
@@ -5665,11 +5665,11 @@ internal partial class MainCanvas : Canvas
                     continue;
                 }
                 m_iCmdPrm = all_RYX[i];
-                m_sqwCost = (long)1000;
+                m_sqwCost = 1000;
                 return;
             }
         }
-        m_sqwCost = (long)-1;
+        m_sqwCost = -1;
     }
 
     public void startWndYesNo()
