@@ -5619,19 +5619,19 @@ internal partial class MainCanvas : Canvas
     public void renewCostForm()
     {
         int[] all_RZYX = null;
-        int[] _Ary_ = null;
+        int[] atFirst = null;
         all_RZYX = Rail.getAll_RZYX(m_iFZ, m_sdwa[15], m_sdwa[16]);
         if (all_RZYX == null)
         {
             m_sqwCost = -1;
             return;
         }
-        _Ary_ = Rail.getAll_RZYX(m_iFZ, m_iFY, m_iFX);
-        for (int i = 0; i < (int)all_RZYX.Length; i++)
+        atFirst = Rail.getAll_RZYX(m_iFZ, m_iFY, m_iFX);
+        for (int i = 0; i < all_RZYX.Length; i++)
         {
-            for (int j = 0; j < (int)_Ary_.Length; j++)
+            for (int j = 0; j < atFirst.Length; j++)
             {
-                if (all_RZYX[i] != _Ary_[j])
+                if (all_RZYX[i] != atFirst[j])
                 {
                     continue;
                 }
@@ -5648,19 +5648,19 @@ internal partial class MainCanvas : Canvas
     public void renewCostRForm()
     {
         int[] all_RYX = null;
-        int[] _Ary_ = null;
+        int[] atFirst = null;
         all_RYX = FoBuild.getAll_RYX(m_sdwa[15], m_sdwa[16]);
         if (all_RYX == null)
         {
             m_sqwCost = -1;
             return;
         }
-        _Ary_ = FoBuild.getAll_RYX(m_iFY, m_iFX);
-        for (int i = 0; i < (int)all_RYX.Length; i++)
+        atFirst = FoBuild.getAll_RYX(m_iFY, m_iFX);
+        for (int i = 0; i < all_RYX.Length; i++)
         {
-            for (int j = 0; j < (int)_Ary_.Length; j++)
+            for (int j = 0; j < atFirst.Length; j++)
             {
-                if (all_RYX[i] != _Ary_[j])
+                if (all_RYX[i] != atFirst[j])
                 {
                     continue;
                 }
@@ -5736,20 +5736,20 @@ internal partial class MainCanvas : Canvas
 
     public int[] getAllRail_FR()
     {
-        int[] _Ary_ = null;
-        int[] _Ary_1 = null;
+        int[] atCursor = null;
+        int[] atFirst = null;
         int[] result = null;
-        _Ary_1 = Rail.getAll_StartEnd(m_iFY, m_iFX);
-        _Ary_ = Rail.getAll_StartEnd(m_sdwa[15], m_sdwa[16]);
+        atFirst = Rail.getAll_StartEnd(m_iFY, m_iFX);
+        atCursor = Rail.getAll_StartEnd(m_sdwa[15], m_sdwa[16]);
         result = new int[0];
-        if (_Ary_ != null)
+        if (atCursor != null)
         {
-            for (int i = 0; i < (int)_Ary_1.Length; i++)
+            for (int i = 0; i < atFirst.Length; i++)
             {
-                int x = _Ary_1[i];
-                for (int j = 0; j < (int)_Ary_.Length; j++)
+                int x = atFirst[i];
+                for (int j = 0; j < atCursor.Length; j++)
                 {
-                    if (x == _Ary_[j])
+                    if (x == atCursor[j])
                     {
                         result = QUABEREXLib.arrayadd(result, x);
                     }
@@ -5787,7 +5787,7 @@ internal partial class MainCanvas : Canvas
 
     public int[] getRailListM(int lo, int hi, byte re)
     {
-        int[] _Ary_ = null;
+        int[] list = null;
         int[] numArray = null;
         if (re == 0)
         {
@@ -5799,7 +5799,7 @@ internal partial class MainCanvas : Canvas
             int j = m_iFX;
             while (true)
             {
-                _Ary_ = QUABEREXLib.arrayadd(_Ary_, getRailListM(i, j, lo, hi));
+                list = QUABEREXLib.arrayadd(list, getRailListM(i, j, lo, hi));
                 if (j == m_swa[5])
                 {
                     break;
@@ -5812,7 +5812,7 @@ internal partial class MainCanvas : Canvas
             }
             i = i + getSign((int)m_swa[4] - m_iFY);
         }
-        numArray = QUABEREXLib.eraseRepeatN(_Ary_, 5);
+        numArray = QUABEREXLib.eraseRepeatN(list, 5);
         return numArray;
     }
 
