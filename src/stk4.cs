@@ -91,18 +91,17 @@ internal partial class MainCanvas : Canvas
             iScr = getWidth();
         }
         byte num;
-        int _iScr = iScr;
-        if (_iScr == 0)
+        if (iScr == 0)
         {
             num = 0;
         }
-        else if (DJFont.m_iScr == _iScr)
+        else if (DJFont.m_iScr == iScr)
         {
             num = 1;
         }
         else
         {
-            DJFont.m_iScr = _iScr;
+            DJFont.m_iScr = iScr;
             m_fontM = DJFont.getFont(3);
             m_fontS = DJFont.getFont(2);
             m_fontT = DJFont.getFont(1);
@@ -4404,10 +4403,7 @@ internal partial class MainCanvas : Canvas
 
     public unsafe void putMsg(sbyte* s, int t)
     {
-        J_String s0 = null;
-        s0 = new J_String(s);
-        J_String x = new J_String(s0);
-        this.putMsg(x, t);
+        this.putMsg(new J_String(s), t);
     }
 
     public void putMsg(J_String s, int t)

@@ -263,24 +263,24 @@ internal partial class MainCanvas
     public int takeTrain_main(int y, int x, int l, int t)
     {
         int mapTyp = getMapTyp(y, x);
-        int num = 0;
-        int num1 = -1;
+        int level = 0;
+        int kind = -1;
         if (mapTyp >= 9 && mapTyp <= 20)
         {
-            num1 = 0;
-            num = mapTyp - 9;
+            kind = 0;
+            level = mapTyp - 9;
         }
         if (mapTyp >= 21 && mapTyp <= 32)
         {
-            num1 = 1;
-            num = mapTyp - 21;
+            kind = 1;
+            level = mapTyp - 21;
         }
-        if (num1 == -1)
+        if (kind == -1)
         {
             return 0;
         }
-        int p = (100 - getBuildingOut(y, x)) * pow_2(num) * (16 - l) / (RND_get(32) + 128);
-        if (num1 != t)
+        int p = (100 - getBuildingOut(y, x)) * pow_2(level) * (16 - l) / (RND_get(32) + 128);
+        if (kind != t)
         {
             p /= 16;
         }
@@ -288,7 +288,7 @@ internal partial class MainCanvas
         {
             return 0;
         }
-        addBuildingOut(y, x, p / pow_2(num) + 1);
+        addBuildingOut(y, x, p / pow_2(level) + 1);
         return p;
     }
 }
