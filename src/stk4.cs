@@ -1627,18 +1627,18 @@ internal partial class MainCanvas : Canvas
         {
             if (this.m_bBuyTrain != 0 && this.m_iBuyTrainClr != 0)
             {
-                int m_iBuyTrainClr = 3 - this.m_iBuyTrainClr;
-                int byteFromInt = this.getByteFromInt(this.BuyTrainClr[this.m_iBuyTrain], m_iBuyTrainClr);
+                int clrByte = 3 - this.m_iBuyTrainClr;
+                int byteFromInt = this.getByteFromInt(this.BuyTrainClr[this.m_iBuyTrain], clrByte);
                 if ((m_sbaKey[0] & 1) == 1)
                 {
                     if (byteFromInt < 255)
                     {
-                        this.BuyTrainClr[this.m_iBuyTrain] = this.BuyTrainClr[this.m_iBuyTrain] + (1 << (m_iBuyTrainClr * 8));
+                        this.BuyTrainClr[this.m_iBuyTrain] = this.BuyTrainClr[this.m_iBuyTrain] + (1 << (clrByte * 8));
                     }
                 }
                 else if (byteFromInt > 0)
                 {
-                    this.BuyTrainClr[this.m_iBuyTrain] = this.BuyTrainClr[this.m_iBuyTrain] - (1 << (m_iBuyTrainClr * 8));
+                    this.BuyTrainClr[this.m_iBuyTrain] = this.BuyTrainClr[this.m_iBuyTrain] - (1 << (clrByte * 8));
                 }
             }
             else
@@ -2168,22 +2168,22 @@ internal partial class MainCanvas : Canvas
 
     public Model createModel(int t)
     {
-        Model number = null;
-        number = new Model();
-        number.m_gr = new Group();
-        number.m_prT = this.createPrimitive(t, 3);
-        number.m_prQ = this.createPrimitive(t, 4);
-        if (number.m_prT != null)
+        Model model = null;
+        model = new Model();
+        model.m_gr = new Group();
+        model.m_prT = this.createPrimitive(t, 3);
+        model.m_prQ = this.createPrimitive(t, 4);
+        if (model.m_prT != null)
         {
-            number.m_gr.addElement(number.m_prT);
+            model.m_gr.addElement(model.m_prT);
         }
-        if (number.m_prQ != null)
+        if (model.m_prQ != null)
         {
-            number.m_gr.addElement(number.m_prQ);
+            model.m_gr.addElement(model.m_prQ);
         }
-        number.setColor(this.readBuildingColor(t));
-        number.useColor(0);
-        return number;
+        model.setColor(this.readBuildingColor(t));
+        model.useColor(0);
+        return model;
     }
 
     public Primitive createPrimitive(int[] ia, int type)
@@ -4951,13 +4951,13 @@ internal partial class MainCanvas : Canvas
     {
         int num;
         int[] allM;
-        byte m_ri = 0;
+        byte removed = 0;
         allM = Rail.getAllM(my, mx, 0, 32767);
         for (num = 0; num < (int)allM.Length; num++)
         {
-            m_ri = (byte)(m_ri | Heisoku.removeFoBuild_rail(allM[num]));
+            removed = (byte)(removed | Heisoku.removeFoBuild_rail(allM[num]));
         }
-        if (m_ri != 0)
+        if (removed != 0)
         {
             removeFoBuild_setIdx(my, mx, 1);
         }
