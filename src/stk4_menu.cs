@@ -920,7 +920,6 @@ internal partial class MainCanvas
         }
     }
 
-    // income m_sdwa[0..2] and costs m_sdwa[6..8] of the day, month and year, as addFund keeps them
     // the chosen train: number, type and cars, passengers, speed; its income; the station it is at
     public void putTrainState(int n)
     {
@@ -943,6 +942,7 @@ internal partial class MainCanvas
         }
     }
 
+    // income m_sdwa[0..2] and costs m_sdwa[6..8] of the day, month and year, as addFund keeps them
     public void putBalance()
     {
         string[] sa = { "day", "month", "year" };
