@@ -447,7 +447,7 @@ internal partial class MainCanvas : Canvas
         bytes = s.getBytes();
         for (num = 0; num < a.Length && len > 0; num++)
         {
-            if (num >= (int)bytes.Length)
+            if (num >= bytes.Length)
             {
                 a[num + off] = 0;
             }
@@ -1003,7 +1003,7 @@ internal partial class MainCanvas : Canvas
     public void buyTochi(int[] am)
     {
         int num1 = 0;
-        while (num1 < (int)am.Length)
+        while (num1 < am.Length)
         {
             int price = this.getPrice(am[num1], am[num1 + 1]);
             this.setMapTyp(am[num1], am[num1 + 1], 4, -1);
@@ -1089,7 +1089,7 @@ internal partial class MainCanvas : Canvas
             }
             int num = 2 + QUABEREXLib.searchIndex2(allDVYX, this.m_iArrowY, this.m_iArrowX);
             int num1 = num;
-            if (num == (int)allDVYX.Length)
+            if (num == allDVYX.Length)
             {
                 num1 = 0;
             }
@@ -1175,13 +1175,13 @@ internal partial class MainCanvas : Canvas
                 num2 = this.m_sdwa[12];
             }
             this.m_sdwa[12] = num2;
-            if ((((int)this.m_swa[1] * 10) * 100) - 1 >= this.m_sdwa[13])
+            if (((this.m_swa[1] * 10) * 100) - 1 >= this.m_sdwa[13])
             {
                 num = this.m_sdwa[13];
             }
             else
             {
-                num = (((int)this.m_swa[1] * 10) * 100) - 1;
+                num = ((this.m_swa[1] * 10) * 100) - 1;
             }
             this.m_sdwa[13] = num;
             this.m_swa[4] = (short)((int)this.m_sdwa[12] / 10 / 100);
@@ -1344,13 +1344,13 @@ internal partial class MainCanvas : Canvas
                 num2 = this.m_sdwa[12];
             }
             this.m_sdwa[12] = num2;
-            if ((((int)this.m_swa[1] * 10) * 100) - 1 >= this.m_sdwa[13])
+            if (((this.m_swa[1] * 10) * 100) - 1 >= this.m_sdwa[13])
             {
                 num = this.m_sdwa[13];
             }
             else
             {
-                num = (((int)this.m_swa[1] * 10) * 100) - 1;
+                num = ((this.m_swa[1] * 10) * 100) - 1;
             }
             this.m_sdwa[13] = num;
             this.m_swa[4] = (short)((int)this.m_sdwa[12] / 10 / 100);
@@ -2014,7 +2014,7 @@ internal partial class MainCanvas : Canvas
         this.m_swa[4] = this.m_swa[0];
         this.m_swa[5] = this.m_swa[1];
         this.m_iIdx = 0;
-        Building.resize(((((int)this.m_swa[0] / 128) * (int)this.m_swa[1]) / 128) * 96);
+        Building.resize((((this.m_swa[0] / 128) * this.m_swa[1]) / 128) * 96);
         for (num1 = 0; num1 < this.m_swa[0]; num1 = num1 + 128)
         {
             for (num2 = 0; num2 < this.m_swa[1]; num2 = num2 + 128)
@@ -2157,7 +2157,7 @@ internal partial class MainCanvas : Canvas
                     }
                 }
             }
-            if (num8 > 5 && num9 + num10 < (int)this.m_swa[4] + (int)this.m_swa[5])
+            if (num8 > 5 && num9 + num10 < this.m_swa[4] + this.m_swa[5])
             {
                 this.m_swa[4] = (short)num9;
                 this.m_swa[5] = (short)num10;
@@ -2199,7 +2199,7 @@ internal partial class MainCanvas : Canvas
             num2 = 3;
         }
         int num3 = 0;
-        while (num3 < (int)ia.Length)
+        while (num3 < ia.Length)
         {
             if (ia[num3] == num2)
             {
@@ -2217,7 +2217,7 @@ internal partial class MainCanvas : Canvas
             vertexArray = primitive.getVertexArray();
             num = 0;
             int num4 = 0;
-            while (num < (int)ia.Length)
+            while (num < ia.Length)
             {
                 if (ia[num] == num2)
                 {
@@ -2803,7 +2803,7 @@ internal partial class MainCanvas : Canvas
                 numArray2 = Rail.searchRailEnd(num, num3, num2);
                 if (numArray2 != null)
                 {
-                    for (num10 = 0; num10 < (int)numArray2.Length; num10++)
+                    for (num10 = 0; num10 < numArray2.Length; num10++)
                     {
                         if (QUABEREXLib.diffAngle90(num9, Rail.getAngleYX360(numArray2[num10])) > 30)
                         {
@@ -2822,7 +2822,7 @@ internal partial class MainCanvas : Canvas
                     break;
                 }
                 numArray = this.getUseMeshRail_Buy(this.m_iFY, this.m_iFX, num3, num2);
-                num8 = (int)numArray.Length;
+                num8 = numArray.Length;
                 while (num8 > 0 && this.getMapTyp(numArray[num8 - 2], numArray[num8 - 1]) != 8)
                 {
                     num8 = num8 - 2;
@@ -2931,7 +2931,7 @@ internal partial class MainCanvas : Canvas
     public int getCostBuyGround(int[] am)
     {
         int num = 0;
-        for (int i = 0; i < (int)am.Length; i += 2)
+        for (int i = 0; i < am.Length; i += 2)
         {
             num += this.getPrice(am[i], am[i + 1]);
         }
@@ -2947,7 +2947,7 @@ internal partial class MainCanvas : Canvas
         array = null;
         useMeshRail = Sub.getUseMeshRail(fy, fx, ty, tx);
         array = new int[0];
-        for (num = 0; num < (int)useMeshRail.Length; num += 2)
+        for (num = 0; num < useMeshRail.Length; num += 2)
         {
             if (this.getMapTyp(useMeshRail[num], useMeshRail[num + 1]) != 4)
             {
@@ -3507,13 +3507,13 @@ internal partial class MainCanvas : Canvas
                 num2 = num1 / this.m_swa[0];
             }
             int num6 = num2;
-            if (((num1 * 8) / (int)this.m_swa[2]) / 20 <= num6)
+            if (((num1 * 8) / this.m_swa[2]) / 20 <= num6)
             {
                 iDiaSizeY = num6;
             }
             else
             {
-                iDiaSizeY = ((num1 * 8) / (int)this.m_swa[2]) / 20;
+                iDiaSizeY = ((num1 * 8) / this.m_swa[2]) / 20;
             }
             this.m_iBlockSize = iDiaSizeY;
             if (this.m_sba[5] == 0)
@@ -3901,7 +3901,7 @@ internal partial class MainCanvas : Canvas
     {
         byte num;
         int num1 = 0;
-        while (num1 < (int)this.Plugin.Length)
+        while (num1 < this.Plugin.Length)
         {
             if ((int)this.Plugin[num1] != n)
             {
@@ -3953,7 +3953,7 @@ internal partial class MainCanvas : Canvas
                 GraphicsNative.StretchBlt(this.m_g.m_hDC, 0, 0, this.getWidth(), this.getHeight(), hDC__, this.getBXfromSX(0), this.getBYfromPY(0), this.getBWfromSW(this.getWidth()), this.getBHfromSH(this.getHeight()), 13369376u);
                 GraphicsNative.DeleteDC(hDC__);
             }
-            for (int i = 0; i < (int)this.m_swa[0]; i++)
+            for (int i = 0; i < this.m_swa[0]; i++)
             {
                 int sYfromMY = this.getSYfromMY(i);
                 if (sYfromMY > -this.m_iBlockSize)
@@ -3963,7 +3963,7 @@ internal partial class MainCanvas : Canvas
                         break;
                     }
                     int height = this.getHeight() - sYfromMY - 1;
-                    for (int j = 0; j < (int)this.m_swa[1]; j++)
+                    for (int j = 0; j < this.m_swa[1]; j++)
                     {
                         int sXfromMX = this.getSXfromMX(j);
                         if (sXfromMX > -this.m_iBlockSize)
@@ -4198,7 +4198,7 @@ internal partial class MainCanvas : Canvas
             if (this.m_sba[9] == 1)
             {
                 this.m_tug.setFont(this.m_fontT);
-                for (int s = 0; s < (int)this.m_swa[0]; s++)
+                for (int s = 0; s < this.m_swa[0]; s++)
                 {
                     int sYfromMY1 = this.getSYfromMY(s);
                     if (sYfromMY1 > -this.m_iBlockSize)
@@ -4208,7 +4208,7 @@ internal partial class MainCanvas : Canvas
                             break;
                         }
                         int height1 = (this.getHeight() - sYfromMY1) - 1;
-                        for (int t = 0; t < (int)this.m_swa[1]; t++)
+                        for (int t = 0; t < this.m_swa[1]; t++)
                         {
                             int sXfromMX1 = this.getSXfromMX(t);
                             if (sXfromMX1 > -this.m_iBlockSize)
@@ -4243,7 +4243,7 @@ internal partial class MainCanvas : Canvas
                 }
                 this.m_tug.setFont(this.getDJFont());
             }
-            for (int u = 0; this.m_iaRailList != null && u < (int)this.m_iaRailList.Length; u = u + 5)
+            for (int u = 0; this.m_iaRailList != null && u < this.m_iaRailList.Length; u = u + 5)
             {
                 int num8 = this.m_iaRailList[u];
                 this.putRail2D(num8, 255, Rail.isElevated(num8));
@@ -4721,7 +4721,7 @@ internal partial class MainCanvas : Canvas
         {
             try
             {
-                if (num1 >= (int)numArray.Length)
+                if (num1 >= numArray.Length)
                 {
                     break;
                 }
@@ -4871,7 +4871,7 @@ internal partial class MainCanvas : Canvas
             num1 = 0;
         }
         Train.setNonPlacement_Rail(this.m_iaRailList);
-        for (int i = 0; i < (int)this.m_iaRailList.Length; i = i + 5)
+        for (int i = 0; i < this.m_iaRailList.Length; i = i + 5)
         {
             int num6 = this.m_iaRailList[i];
             if (Rail.isValid(num6) == 0)
@@ -4885,7 +4885,7 @@ internal partial class MainCanvas : Canvas
             Rail.erase(num6);
             railList = Sub.getUseMeshRail(num7, num4, num3, num5);
             num = 0;
-            while (num < (int)railList.Length)
+            while (num < railList.Length)
             {
                 this.removeFoBuild_setIdx_main(railList[num], railList[num + 1]);
                 if ((int)Rail.getAllM_main((int)railList[num], (int)railList[num + 1], num2, num1).Length == 0)
@@ -4902,7 +4902,7 @@ internal partial class MainCanvas : Canvas
     {
         if (re == 0)
         {
-            this.removeRail(be, (int)this.m_swa[4], (int)this.m_swa[5]);
+            this.removeRail(be, this.m_swa[4], this.m_swa[5]);
         }
         else
         {
@@ -4953,7 +4953,7 @@ internal partial class MainCanvas : Canvas
         int[] allM;
         byte removed = 0;
         allM = Rail.getAllM(my, mx, 0, 32767);
-        for (num = 0; num < (int)allM.Length; num++)
+        for (num = 0; num < allM.Length; num++)
         {
             removed = (byte)(removed | Heisoku.removeFoBuild_rail(allM[num]));
         }
@@ -4965,9 +4965,9 @@ internal partial class MainCanvas : Canvas
 
     public void removeFoBuild_setIdx(int my, int mx, int s)
     {
-        for (int i = Math.Max(0, my - s); i < Math.Min(my + s + 1, (int)m_swa[0]); i++)
+        for (int i = Math.Max(0, my - s); i < Math.Min(my + s + 1, m_swa[0]); i++)
         {
-            for (int j = Math.Max(0, mx - s); j < Math.Min(mx + s + 1, (int)m_swa[1]); j++)
+            for (int j = Math.Max(0, mx - s); j < Math.Min(mx + s + 1, m_swa[1]); j++)
             {
                 removeFoBuild_setIdx_main(i, j);
             }
@@ -5302,7 +5302,7 @@ internal partial class MainCanvas : Canvas
         int num = 0;
         do
         {
-            if (num >= (int)dt.Length)
+            if (num >= dt.Length)
             {
                 break;
             }
@@ -5317,7 +5317,7 @@ internal partial class MainCanvas : Canvas
         int num = 0;
         do
         {
-            if (num >= (int)dt.Length)
+            if (num >= dt.Length)
             {
                 break;
             }
@@ -5332,7 +5332,7 @@ internal partial class MainCanvas : Canvas
         int num = 0;
         do
         {
-            if (num >= (int)dt.Length)
+            if (num >= dt.Length)
             {
                 break;
             }
@@ -5367,7 +5367,7 @@ internal partial class MainCanvas : Canvas
 
     public void writeDOSAry(DataOutputStream dos, sbyte[] dt)
     {
-        dos.writeInt((int)dt.Length);
+        dos.writeInt(dt.Length);
         writeDOS(dos, dt);
     }
 
@@ -5393,7 +5393,7 @@ internal partial class MainCanvas : Canvas
     public int searchFormIndex(int[] myx)
     {
         int index;
-        for (int i = 0; i < (int)myx.Length; i += 2)
+        for (int i = 0; i < myx.Length; i += 2)
         {
             if (getMapTyp(myx[i], myx[i + 1]) != 4)
             {
@@ -5418,7 +5418,7 @@ internal partial class MainCanvas : Canvas
     public int searchStBuildIndex(int[] myx)
     {
         int index;
-        for (int i = 0; i < (int)myx.Length; i += 2)
+        for (int i = 0; i < myx.Length; i += 2)
         {
             if (getMapTyp(myx[i], myx[i + 1]) != 8)
             {
@@ -5532,7 +5532,7 @@ internal partial class MainCanvas : Canvas
 
     public void setMapIdx(int[] yx, int p)
     {
-        for (int i = 0; i < (int)yx.Length; i = i + 2)
+        for (int i = 0; i < yx.Length; i = i + 2)
         {
             setMapIdx(yx[i], yx[i + 1], p);
         }
@@ -5777,7 +5777,7 @@ internal partial class MainCanvas : Canvas
     public int[] getRailListM(int lo, int hi)
     {
         int[] railListM = null;
-        railListM = getRailListM((int)m_swa[4], (int)m_swa[5], lo, hi);
+        railListM = getRailListM(m_swa[4], m_swa[5], lo, hi);
         return railListM;
     }
 
@@ -5800,13 +5800,13 @@ internal partial class MainCanvas : Canvas
                 {
                     break;
                 }
-                j = j + getSign((int)m_swa[5] - m_iFX);
+                j = j + getSign(m_swa[5] - m_iFX);
             }
             if (i == m_swa[4])
             {
                 break;
             }
-            i = i + getSign((int)m_swa[4] - m_iFY);
+            i = i + getSign(m_swa[4] - m_iFY);
         }
         numArray = QUABEREXLib.eraseRepeatN(list, 5);
         return numArray;
