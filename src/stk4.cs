@@ -5828,7 +5828,7 @@ internal partial class MainCanvas : Canvas
         return v;
     }
 
-    public unsafe int division(e.al* cpp, sbyte* buf)
+    public unsafe int division(CharArray16x256* cpp, sbyte* buf)
     {
         int num;
         int num1 = 0;

@@ -8,37 +8,32 @@ internal class Progress
 }
 
 internal struct LanguageSupport { public int unused; }
-internal struct ci { public int unused; }
-internal struct bh { public int unused; }
+internal struct StringGCRoot { public int unused; }
+internal struct MainCanvasGCRoot { public int unused; }
 internal class ThisModule { }
 internal enum __enative_startup_state { __uninitialized, __initializing, __initialized }
 
-namespace j { }
-
-namespace e
-{
-    // C++ char[16][256]
-    internal unsafe struct al { public fixed sbyte v[16 * 256]; }
-}
+// C++ char[16][256]
+internal unsafe struct CharArray16x256 { public fixed sbyte v[16 * 256]; }
 
 internal unsafe partial class Module1
 {
     internal static uint __native_dllmain_reason = uint.MaxValue;
     internal static uint __native_vcclrit_reason = uint.MaxValue;
     internal static __enative_startup_state __native_startup_state;
-    internal static bool tq, ts, tw;
-    internal static int tt;
-    internal static delegate*<void>* ue;
-    internal static delegate*<void>* uf;
-    internal static uint ud;
-    internal static object vz() { return null; }
-    internal static void vy(object o) { }
-    internal static void wa() { }
-    internal static void vn() { }
-    internal static void vk(LanguageSupport* p) { }
-    internal static void uw() { }
-    internal static bool ut() { return false; }
-    internal static bool uu() { return false; }
+    internal static bool InitializedPerProcess, InitializedNative, StartedNativeRuntime;
+    internal static int AppDomainCount;
+    internal static delegate*<void>* __onexitbegin_m;
+    internal static delegate*<void>* __onexitend_m;
+    internal static uint __exit_list_size_m;
+    internal static object GetAtExitLock() { return null; }
+    internal static void SetAtExitLock(object o) { }
+    internal static void DestroyAtExitLock() { }
+    internal static void UninitializeDefaultDomain() { }
+    internal static void InitializeCore(LanguageSupport* p) { }
+    internal static void InitializeDefaultAppDomainCore() { }
+    internal static bool HasPerProcess() { return false; }
+    internal static bool HasNative() { return false; }
     internal static void _app_exit_callback() { }
     internal static void _exit_callback() { }
 }

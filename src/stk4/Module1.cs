@@ -8,14 +8,13 @@ using System.Runtime.Versioning;
 using System.Security;
 using System.Security.Permissions;
 using System.Threading;
-using j;
 using Microsoft.VisualC;
 using Microsoft.Win32;
 
 internal partial class Module1
 {
 	[FixedAddressValueType]
-	internal static int sq;
+	internal static int DomainUninitialized;
 
 	[FixedAddressValueType]
 	internal static Progress.State su;
@@ -27,7 +26,7 @@ internal partial class Module1
 	internal static Progress.State td;
 
 	[FixedAddressValueType]
-	internal static int tf;
+	internal static int DomainInitialized;
 
 	[FixedAddressValueType]
 	internal static Progress.State tj;
@@ -45,10 +44,10 @@ internal partial class Module1
 	internal unsafe static delegate*<void>* __onexitend_app_domain;
 
 	[FixedAddressValueType]
-	internal unsafe static void* ug;
+	internal unsafe static void* AtExitLockHandle;
 
 	[FixedAddressValueType]
-	internal static int uh;
+	internal static int AtExitLockRefCount;
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -650,12 +649,12 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("msvcm90.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	public extern static void wk(string p0, Exception p1);
+	public extern static void ThrowModuleLoadException(string p0, Exception p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("msvcm90.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	public extern static void wk(string p0);
+	public extern static void ThrowModuleLoadException(string p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
@@ -665,12 +664,12 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("msvcm90.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	public extern static void wm(Exception p0, Exception p1);
+	public extern static void ThrowNestedModuleLoadException(Exception p0, Exception p1);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("msvcm90.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	public extern static void wn(EventHandler p0);
+	public extern static void RegisterModuleUninitializer(EventHandler p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
@@ -762,7 +761,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static bh* uk(bh* pVoltMem)
+	internal unsafe static MainCanvasGCRoot* InitMainCanvasGCRoot(MainCanvasGCRoot* pVoltMem)
 	{
 		IntPtr value = (IntPtr)GCHandle.Alloc(null);
 		*(void**)pVoltMem = value.ToPointer();
@@ -770,7 +769,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static void ul(bh* root)
+	internal unsafe static void FreeMainCanvasGCRoot(MainCanvasGCRoot* root)
 	{
 		IntPtr value = new IntPtr(*(int*)root);
 		((GCHandle)value).Free();
@@ -778,7 +777,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static bh* un(bh* root, MainCanvas target)
+	internal unsafe static MainCanvasGCRoot* SetMainCanvasGCRoot(MainCanvasGCRoot* root, MainCanvas target)
 	{
 		nint value = new IntPtr(*(int*)root);
 		GCHandle handle = (GCHandle)value;
@@ -786,20 +785,20 @@ internal partial class Module1
 		return root;
 	}
 
-	internal unsafe static MainCanvas uo(bh* root)
+	internal unsafe static MainCanvas GetMainCanvasGCRoot(MainCanvasGCRoot* root)
 	{
 		nint value = new IntPtr(*(int*)root);
 		return (MainCanvas)((GCHandle)value).Target;
 	}
 
-	internal unsafe static MainCanvas uq(bh* root)
+	internal unsafe static MainCanvas DerefMainCanvasGCRoot(MainCanvasGCRoot* root)
 	{
 		nint value = new IntPtr(*(int*)root);
 		return (MainCanvas)((GCHandle)value).Target;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool ur()
+	internal static bool IsSafeForManagedCode()
 	{
 		byte b = (byte)((__native_dllmain_reason != uint.MaxValue) ? 1u : 0u);
 		if (b == 0)
@@ -815,27 +814,27 @@ internal partial class Module1
 		return b3 != 0;
 	}
 
-	internal unsafe static int us(void* cookie)
+	internal unsafe static int DoNothing(void* cookie)
 	{
 		GC.KeepAlive(int.MaxValue);
 		return 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool uv()
+	internal static bool NeedsInitialization()
 	{
-		byte b = (byte)(((ut() && !tq) || (uu() && !ts && __native_startup_state == __enative_startup_state.__uninitialized)) ? 1u : 0u);
+		byte b = (byte)(((HasPerProcess() && !InitializedPerProcess) || (HasNative() && !InitializedNative && __native_startup_state == __enative_startup_state.__uninitialized)) ? 1u : 0u);
 		return b != 0;
 	}
 
-	internal static void ux()
+	internal static void ResetDomainInitialized()
 	{
-		tf = 0;
+		DomainInitialized = 0;
 	}
 
-	internal static void uy()
+	internal static void ResetDomainUninitialized()
 	{
-		sq = 0;
+		DomainUninitialized = 0;
 	}
 
 	internal static void uz()
@@ -863,129 +862,129 @@ internal partial class Module1
 		su = Progress.State.NotStarted;
 	}
 
-	internal unsafe static void vf(LanguageSupport* pEHTable)
+	internal unsafe static void InitializeDefaultAppDomain(LanguageSupport* pEHTable)
 	{
-		vv((ci*)pEHTable, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-		uw();
+		SetStringGCRoot((StringGCRoot*)pEHTable, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+		InitializeDefaultAppDomainCore();
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static void vj(LanguageSupport* pEHTable)
+	internal unsafe static void RegisterUnloadEvents(LanguageSupport* pEHTable)
 	{
-		vv((ci*)pEHTable, "The C++ module failed to load during registration for the unload events.\n");
-		wn(vo);
+		SetStringGCRoot((StringGCRoot*)pEHTable, "The C++ module failed to load during registration for the unload events.\n");
+		RegisterModuleUninitializer(DomainUnload);
 	}
 
-	internal static void vl()
+	internal static void UninitializeAppDomain()
 	{
 		_app_exit_callback();
 	}
 
-	internal unsafe static int vm(void* cookie)
+	internal unsafe static int UninitializeDefaultDomainCallback(void* cookie)
 	{
 		_exit_callback();
-		tq = false;
-		if (tw)
+		InitializedPerProcess = false;
+		if (StartedNativeRuntime)
 		{
 			_cexit();
 			__native_startup_state = __enative_startup_state.__uninitialized;
-			tw = false;
+			StartedNativeRuntime = false;
 		}
-		ts = false;
+		InitializedNative = false;
 		return 0;
 	}
 
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	[PrePrepareMethod]
-	internal static void vo(object source, EventArgs arguments)
+	internal static void DomainUnload(object source, EventArgs arguments)
 	{
-		if (tf != 0 && Interlocked.Exchange(ref sq, 1) == 0)
+		if (DomainInitialized != 0 && Interlocked.Exchange(ref DomainUninitialized, 1) == 0)
 		{
-			int num = Interlocked.Decrement(ref tt);
+			int num = Interlocked.Decrement(ref AppDomainCount);
 			bool p = (byte)((num == 0) ? 1u : 0u) != 0;
 			_app_exit_callback();
 			if ((byte)(p ? 1u : 0u) != 0)
 			{
-				vn();
+				UninitializeDefaultDomain();
 			}
 		}
 	}
 
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	[DebuggerStepThrough]
-	internal unsafe static void vp(LanguageSupport* pEHTable, Exception innerException)
+	internal unsafe static void Cleanup(LanguageSupport* pEHTable, Exception innerException)
 	{
 		try
 		{
-			int num = Interlocked.Decrement(ref tt);
+			int num = Interlocked.Decrement(ref AppDomainCount);
 			bool flag = (byte)((num == 0) ? 1u : 0u) != 0;
-			vl();
+			UninitializeAppDomain();
 			if (flag)
 			{
-				vn();
+				UninitializeDefaultDomain();
 			}
 		}
 		catch (Exception innerException2)
 		{
-			wm(innerException, innerException2);
+			ThrowNestedModuleLoadException(innerException, innerException2);
 		}
 		catch
 		{
-			wm(innerException, null);
+			ThrowNestedModuleLoadException(innerException, null);
 		}
 	}
 
 	[DebuggerStepThrough]
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-	internal unsafe static void vq(LanguageSupport* pEHTable)
+	internal unsafe static void Initialize(LanguageSupport* pEHTable)
 	{
 		bool flag = false;
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
-			vv((ci*)pEHTable, "The C++ module failed to load.\n");
+			SetStringGCRoot((StringGCRoot*)pEHTable, "The C++ module failed to load.\n");
 			RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
 			}
 			finally
 			{
-				Interlocked.Increment(ref tt);
+				Interlocked.Increment(ref AppDomainCount);
 				flag = true;
 			}
-			vk(pEHTable);
+			InitializeCore(pEHTable);
 		}
 		catch (Exception ex)
 		{
 			if (flag)
 			{
-				vp(pEHTable, ex);
+				Cleanup(pEHTable, ex);
 			}
-			wk(vw((ci*)pEHTable), ex);
+			ThrowModuleLoadException(GetStringGCRoot((StringGCRoot*)pEHTable), ex);
 		}
 		catch
 		{
 			if (flag)
 			{
-				vp(pEHTable, null);
+				Cleanup(pEHTable, null);
 			}
-			wk(vw((ci*)pEHTable), null);
+			ThrowModuleLoadException(GetStringGCRoot((StringGCRoot*)pEHTable), null);
 		}
 	}
 
-	internal unsafe static LanguageSupport* vr(LanguageSupport* pEHTable)
+	internal unsafe static LanguageSupport* ConstructLanguageSupport(LanguageSupport* pEHTable)
 	{
-		vt((ci*)pEHTable);
+		InitStringGCRoot((StringGCRoot*)pEHTable);
 		return pEHTable;
 	}
 
-	internal unsafe static void vs(LanguageSupport* pEHTable)
+	internal unsafe static void DestroyLanguageSupport(LanguageSupport* pEHTable)
 	{
-		vu((ci*)pEHTable);
+		FreeStringGCRoot((StringGCRoot*)pEHTable);
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static ci* vt(ci* pEHContext)
+	internal unsafe static StringGCRoot* InitStringGCRoot(StringGCRoot* pEHContext)
 	{
 		IntPtr value = (IntPtr)GCHandle.Alloc(null);
 		*(void**)pEHContext = value.ToPointer();
@@ -993,7 +992,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static void vu(ci* pEHContext)
+	internal unsafe static void FreeStringGCRoot(StringGCRoot* pEHContext)
 	{
 		IntPtr value = new IntPtr(*(int*)pEHContext);
 		((GCHandle)value).Free();
@@ -1001,7 +1000,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static ci* vv(ci* pEHContext, string msg)
+	internal unsafe static StringGCRoot* SetStringGCRoot(StringGCRoot* pEHContext, string msg)
 	{
 		nint value = new IntPtr((void*)(*(int*)pEHContext));
 		GCHandle handle = (GCHandle)value;
@@ -1009,18 +1008,18 @@ internal partial class Module1
 		return pEHContext;
 	}
 
-	internal unsafe static string vw(ci* pEHContext)
+	internal unsafe static string GetStringGCRoot(StringGCRoot* pEHContext)
 	{
 		nint value = new IntPtr((void*)(*(int*)pEHContext));
 		return (string)(object)((GCHandle)value).Target;
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static ValueType vx()
+	internal unsafe static ValueType AtExitLockGCHandle()
 	{
-		if (ug != null)
+		if (AtExitLockHandle != null)
 		{
-			IntPtr value = new IntPtr(ug);
+			IntPtr value = new IntPtr(AtExitLockHandle);
 			return GCHandle.FromIntPtr(value);
 		}
 		return null;
@@ -1028,33 +1027,33 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool wb()
+	internal static bool IsAtExitLockInitialized()
 	{
-		byte b = (byte)((vz() != null) ? 1u : 0u);
+		byte b = (byte)((GetAtExitLock() != null) ? 1u : 0u);
 		return b != 0;
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static void wd()
+	internal unsafe static void AddRefAtExitLock()
 	{
-		if (!wb())
+		if (!IsAtExitLockInitialized())
 		{
 			object value = new object();
-			ug = null;
-			vy(value);
-			uh = 0;
+			AtExitLockHandle = null;
+			SetAtExitLock(value);
+			AtExitLockRefCount = 0;
 		}
-		uh++;
+		AtExitLockRefCount++;
 	}
 
 	[DebuggerStepThrough]
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool we()
+	internal static bool EnterAtExitLock()
 	{
 		bool result = false;
-		if (wb())
+		if (IsAtExitLockInitialized())
 		{
-			Monitor.Enter(vz());
+			Monitor.Enter(GetAtExitLock());
 			result = true;
 		}
 		return result;
@@ -1062,12 +1061,12 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool wf()
+	internal static bool ExitAtExitLock()
 	{
 		bool result = false;
-		if (wb())
+		if (IsAtExitLockInitialized())
 		{
-			Monitor.Exit(vz());
+			Monitor.Exit(GetAtExitLock());
 			result = true;
 		}
 		return result;
@@ -1075,19 +1074,19 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool wg()
+	internal static bool AllocAtExitLock()
 	{
-		wd();
-		return wb();
+		AddRefAtExitLock();
+		return IsAtExitLockInitialized();
 	}
 
 	[DebuggerStepThrough]
-	internal static void wh()
+	internal static void ReleaseAtExitLock()
 	{
-		uh--;
-		if (uh == 0)
+		AtExitLockRefCount--;
+		if (AtExitLockRefCount == 0)
 		{
-			wa();
+			DestroyAtExitLock();
 		}
 	}
 
@@ -1095,12 +1094,12 @@ internal partial class Module1
 	internal unsafe static int _initatexit_m()
 	{
 		int num = 0;
-		if (wg() == true)
+		if (AllocAtExitLock() == true)
 		{
 			IntPtr intPtr = Marshal.AllocHGlobal(128);
-			ue = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
-			uf = ue;
-			ud = 32u;
+			__onexitbegin_m = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
+			__onexitend_m = __onexitbegin_m;
+			__exit_list_size_m = 32u;
 			num = 1;
 		}
 		return num;
@@ -1109,7 +1108,7 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static int _initatexit_app_domain()
 	{
-		if (wg() == true)
+		if (AllocAtExitLock() == true)
 		{
 			IntPtr intPtr = Marshal.AllocHGlobal(128);
 			__onexitbegin_app_domain = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
@@ -1120,15 +1119,15 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal static ModuleHandle wi()
+	internal static ModuleHandle ThisModuleHandle()
 	{
 		return typeof(ThisModule).Module.ModuleHandle;
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static delegate*<void*> wj(delegate*<void*> methodToken)
+	internal unsafe static delegate*<void*> ResolveMethod(delegate*<void*> methodToken)
 	{
-		IntPtr intPtr = wi().ResolveMethodHandle((int)methodToken).GetFunctionPointer();
+		IntPtr intPtr = ThisModuleHandle().ResolveMethodHandle((int)methodToken).GetFunctionPointer();
 		return (delegate*<void*>)intPtr.ToPointer();
 	}
 }
