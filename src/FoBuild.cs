@@ -426,11 +426,11 @@ class FoBuild {
 		m_fo = QUABEREXLib.arrayresize(m_fo, i, -1);
 		m_ri = QUABEREXLib.arrayresize(m_ri, i);
 		m_fz = QUABEREXLib.arrayresize(m_fz, i);
-		m_fy = QUABEREXLib.ww(m_fy, i);
-		m_fx = QUABEREXLib.ww(m_fx, i);
+		m_fy = QUABEREXLib.arrayresize(m_fy, i);
+		m_fx = QUABEREXLib.arrayresize(m_fx, i);
 		m_tz = QUABEREXLib.arrayresize(m_tz, i);
-		m_ty = QUABEREXLib.ww(m_ty, i);
-		m_tx = QUABEREXLib.ww(m_tx, i);
+		m_ty = QUABEREXLib.arrayresize(m_ty, i);
+		m_tx = QUABEREXLib.arrayresize(m_tx, i);
 	}
 	
 	public static int[] searchFoBuild_Form(int fo) {

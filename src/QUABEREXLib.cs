@@ -157,29 +157,6 @@ class QUABEREXLib {
         return ret;
     }
 
-    public static int[] wv(int[] src, int length, int v) {
-        int i;
-        int[] dst = null;
-
-        dst = new int[length];
-
-        for(i = 0; i < length; i ++) dst[i] = v;
-
-        if (src != null) {
-          if (length < src.Length) {
-            JSystem.arraycopy(src, 0, dst, 0, length);
-          } else {
-            JSystem.arraycopy(src, 0, dst, 0, src.Length);
-          }
-        }
-        return dst;
-    }
-
-    public static int[] ww(int[] src, int length) {
-        int[] ret = wv(src, length, 0);
-        return ret;
-    }
-
     public static short[] arrayresize(short[] src, int length, int v) {
         int i;
         short[] dst = null;

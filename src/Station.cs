@@ -229,10 +229,10 @@ partial class Station
 	{
 		m_y = QUABEREXLib.arrayresize(m_y, i);
 		m_x = QUABEREXLib.arrayresize(m_x, i);
-		m_PDH = QUABEREXLib.ww(m_PDH, i);
-		m_PDO = QUABEREXLib.ww(m_PDO, i);
-		m_PLM = QUABEREXLib.ww(m_PLM, i);
-		m_PTM = QUABEREXLib.ww(m_PTM, i);
+		m_PDH = QUABEREXLib.arrayresize(m_PDH, i);
+		m_PDO = QUABEREXLib.arrayresize(m_PDO, i);
+		m_PLM = QUABEREXLib.arrayresize(m_PLM, i);
+		m_PTM = QUABEREXLib.arrayresize(m_PTM, i);
 		m_sName = QUABEREXLib.arrayresize(m_sName, i * 18);
 	}
 

@@ -335,17 +335,17 @@ class Train
 		m_aSS = QUABEREXLib.arrayresize(m_aSS ,i*16);
 		m_aPaH= QUABEREXLib.arrayresize(m_aPaH,i*16);
 		m_aPaO= QUABEREXLib.arrayresize(m_aPaO,i*16);
-		m_SP = QUABEREXLib.ww(m_SP,i);
+		m_SP = QUABEREXLib.arrayresize(m_SP,i);
 		m_Typ= QUABEREXLib.arrayresize(m_Typ,i);
-		m_Clr= QUABEREXLib.ww(m_Clr,i);
+		m_Clr= QUABEREXLib.arrayresize(m_Clr,i);
 		m_IncomeD=QUABEREXLib.arrayresize(m_IncomeD,i);
 		m_IncomeM=QUABEREXLib.arrayresize(m_IncomeM,i);
 		m_IncomeY=QUABEREXLib.arrayresize(m_IncomeY,i);
 
 		m_DiaIdx = QUABEREXLib.arrayresize(m_DiaIdx,i,-1);
 		m_aDiaFo = QUABEREXLib.arrayresize(m_aDiaFo,i * 512,-1);
-		m_aDiaAr = QUABEREXLib.wv(m_aDiaAr,i * 512, -1);
-		m_aDiaLe = QUABEREXLib.wv(m_aDiaLe,i * 512, -1);
+		m_aDiaAr = QUABEREXLib.arrayresize(m_aDiaAr,i * 512, -1);
+		m_aDiaLe = QUABEREXLib.arrayresize(m_aDiaLe,i * 512, -1);
 	}
 	public static void resizeDia()
 	{

@@ -688,9 +688,9 @@
 			m_ac = QUABEREXLib.arrayresize(m_ac, i * 2, -2);
 			m_ari = QUABEREXLib.arrayresize(m_ari, i * 2);
 			m_arp = QUABEREXLib.arrayresize(m_arp, i * 2);
-			m_az = QUABEREXLib.ww(m_az, i * 2);
-			m_ay = QUABEREXLib.ww(m_ay, i * 2);
-			m_ax = QUABEREXLib.ww(m_ax, i * 2);
+			m_az = QUABEREXLib.arrayresize(m_az, i * 2);
+			m_ay = QUABEREXLib.arrayresize(m_ay, i * 2);
+			m_ax = QUABEREXLib.arrayresize(m_ax, i * 2);
 			m_as4 = QUABEREXLib.arrayresize(m_as4, i * 8);
 		}
 

@@ -250,11 +250,11 @@ internal class Antenna{
 			m_z
 			,n
 		);
-		m_y = QUABEREXLib.ww(
+		m_y = QUABEREXLib.arrayresize(
 			m_y
 			,n
 		);
-		m_x = QUABEREXLib.ww(
+		m_x = QUABEREXLib.arrayresize(
 			m_x
 			,n
 		);

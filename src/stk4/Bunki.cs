@@ -130,8 +130,8 @@ internal class Bunki {
     public static void resize(int i) {
         m_sbaDia = QUABEREXLib.arrayresize(m_sbaDia, i * 18);
         m_z = QUABEREXLib.arrayresize(m_z, i);
-        m_y = QUABEREXLib.wv(m_y, i, -1);
-        m_x = QUABEREXLib.ww(m_x, i);
+        m_y = QUABEREXLib.arrayresize(m_y, i, -1);
+        m_x = QUABEREXLib.arrayresize(m_x, i);
         m_my = QUABEREXLib.arrayresize(m_my, i);
         m_mx = QUABEREXLib.arrayresize(m_mx, i);
 

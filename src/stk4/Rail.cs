@@ -2248,11 +2248,11 @@ internal class Rail
         else
         {
             Rail.m_iFZ = QUABEREXLib.arrayresize(Rail.m_iFZ, i);
-            Rail.m_iFY = QUABEREXLib.ww(Rail.m_iFY, i);
-            Rail.m_iFX = QUABEREXLib.ww(Rail.m_iFX, i);
+            Rail.m_iFY = QUABEREXLib.arrayresize(Rail.m_iFY, i);
+            Rail.m_iFX = QUABEREXLib.arrayresize(Rail.m_iFX, i);
             Rail.m_iTZ = QUABEREXLib.arrayresize(Rail.m_iTZ, i);
-            Rail.m_iTY = QUABEREXLib.ww(Rail.m_iTY, i);
-            Rail.m_iTX = QUABEREXLib.ww(Rail.m_iTX, i);
+            Rail.m_iTY = QUABEREXLib.arrayresize(Rail.m_iTY, i);
+            Rail.m_iTX = QUABEREXLib.arrayresize(Rail.m_iTX, i);
             Rail.m_iHS = QUABEREXLib.arrayresize(Rail.m_iHS, i);
             Rail.m_iSS = QUABEREXLib.arrayresize(Rail.m_iSS, i);
             Rail.m_iSE = QUABEREXLib.arrayresize(Rail.m_iSE, i);
