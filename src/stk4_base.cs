@@ -61,7 +61,7 @@ internal partial class Graphics
 
     public static int getColorOfRGB(int r, int g, int b)
     {
-        return (int)((byte)r | (((byte)g) << 8) | (((byte)b) << 16));
+        return (byte)r | (((byte)g) << 8) | (((byte)b) << 16);
     }
 
     public virtual void @lock()
@@ -146,14 +146,14 @@ internal class Vector3D
 
     public void cross(Vector3D v)
     {
-        float ax;
-        float ay;
-        float az = this.m_x;
-        ay = this.m_y;
-        ax = this.m_z;
-        this.m_x = (float)((double)ay * v.m_z - (double)ax * v.m_y);
-        this.m_y = (float)((double)ax * v.m_x - (double)az * v.m_z);
-        this.m_z = (float)((double)az * v.m_y - (double)ay * v.m_x);
+        float z;
+        float y;
+        float x = this.m_x;
+        y = this.m_y;
+        z = this.m_z;
+        this.m_x = (float)((double)y * v.m_z - (double)z * v.m_y);
+        this.m_y = (float)((double)z * v.m_x - (double)x * v.m_z);
+        this.m_z = (float)((double)x * v.m_y - (double)y * v.m_x);
     }
 
     public float getX()
@@ -334,8 +334,8 @@ internal class Primitive : DrawableObject3D
     {
         this.m_iPrimitiveType = type;
         this.m_iCnt = n;
-        this.m_iType = 6;
-        if ((param & 1024) != 0)
+        this.m_iType = Object3D.TYPE_PRIMITIVE;
+        if ((param & Primitive.COLOR_PER_PRIMITIVE) != 0)
         {
             this.m_color = new int[1];
         }
@@ -351,7 +351,7 @@ internal class Primitive : DrawableObject3D
                 break;
             case 3:
                 this.m_vertex = new int[n * 9];
-                if ((param & 512) != 0)
+                if ((param & Primitive.NORMAL_PER_FACE) != 0)
                 {
                     this.m_normal = new int[n * 3];
                 }
@@ -359,7 +359,7 @@ internal class Primitive : DrawableObject3D
                 break;
             case 4:
                 this.m_vertex = new int[n * 12];
-                if ((param & 512) != 0)
+                if ((param & Primitive.NORMAL_PER_FACE) != 0)
                 {
                     this.m_normal = new int[n * 3];
                 }
@@ -447,7 +447,7 @@ internal class Group : DrawableObject3D
     {
         this.m_oa = new Object3D[256];
         this.m_iNum = 0;
-        this.m_iType = 7;
+        this.m_iType = Object3D.TYPE_GROUP;
     }
 
     public void addElement(Object3D obj)
@@ -903,8 +903,7 @@ internal partial class Calendar
 
     public static Calendar getInstance()
     {
-        Calendar cal = new Calendar();
-        return cal;
+        return new Calendar();
     }
 
     public void setTimeInMillis(long millis)
@@ -1089,11 +1088,9 @@ internal partial class HttpConnection
     {
         this.m_dos = new DataOutputStream();
         this.m_dis = new DataInputStream();
-        J_String s1 = null;
-        s1 = new J_String(url);
-        J_String s2 = new J_String(s1);
+        J_String s = new J_String(url);
 
-        if (this.init(s2) == 0)
+        if (this.init(s) == 0)
         {
             throw new IOException();
         }
@@ -1141,14 +1138,12 @@ internal partial class Connector
 
     public static unsafe HttpConnection open(sbyte* url, int a, byte b)
     {
-        HttpConnection hc = new HttpConnection(url);
-        return hc;
+        return new HttpConnection(url);
     }
 
     public static unsafe DataOutputStream openDataOutputStream(sbyte* s)
     {
-        DataOutputStream dos = null;
-        dos = new DataOutputStream();
+        DataOutputStream dos = new DataOutputStream();
         dos.m_h = Connector.CreateFile_write(s + 20);
         return dos;
     }
@@ -1160,8 +1155,7 @@ internal class IApplication
 
     public static IApplication getCurrentApp()
     {
-        IApplication a = new IApplication();
-        return a;
+        return new IApplication();
     }
 }
 
@@ -1169,8 +1163,7 @@ internal partial class TUFile
 {
     public static unsafe HttpConnection connectHttp(sbyte* s, sbyte[] b)
     {
-        HttpConnection hc = null;
-        hc = TUFile.getHttpConnection(s);
+        HttpConnection hc = TUFile.getHttpConnection(s);
         TUFile.write(hc, b);
         hc.connect();
         return hc;
@@ -1178,8 +1171,7 @@ internal partial class TUFile
 
     public static void write(HttpConnection hc, sbyte[] b)
     {
-        OutputStream os = null;
-        os = hc.openOutputStream();
+        OutputStream os = hc.openOutputStream();
         os.write(b);
         os.close();
     }
@@ -1207,32 +1199,28 @@ internal class TUGrph
 
     public void drawLineD(int x1, int y1, int x2, int y2, int d)
     {
-        int[] z = null;
-        z = QUABEREXLib.getPolygon_LineD(y1, x1, y2, x2, d);
-        this.fillPolygon(z);
+        this.fillPolygon(QUABEREXLib.getPolygon_LineD(y1, x1, y2, x2, d));
     }
 
     public void fillPolygon(int[] a)
     {
-        int i, _n;
-        int[] _xy;
-        int[] _x = null;
-        _xy = null;
+        int i, n;
+        int[] xs, ys;
         if (a == null)
         {
             return;
         }
 
-        _n = a.Length / 2;
-        _x = new int[_n];
-        _xy = new int[_n];
-        for (i = 0; i < _n; i++)
+        n = a.Length / 2;
+        ys = new int[n];
+        xs = new int[n];
+        for (i = 0; i < n; i++)
         {
-            _x[i] = a[i * 2];
-            _xy[i] = a[i * 2 + 1];
+            ys[i] = a[i * 2];
+            xs[i] = a[i * 2 + 1];
         }
 
-        this.m_g.fillPolygon(_xy, _x, _n);
+        this.m_g.fillPolygon(xs, ys, n);
     }
 
     public void drawStringEx(J_String str, int x, int y, int v, int w, int iFC, int iBC)
@@ -1262,8 +1250,7 @@ internal class TUGrph
     public void drawStringML(J_String str, int x, int y, int v, int w)
     {
         int i, length, x_limit;
-        sbyte[] sb = null;
-        sb = str.getBytes();
+        sbyte[] sb = str.getBytes();
         J_String s = default;
         if (v == 0 || sb.Length * this.m_f.getHeight() / 2 <= v)
         {

@@ -89,7 +89,7 @@ internal partial class Graphics3D
             GraphicsNative.glScalef(t.m_fScaleX, t.m_fScaleY, t.m_fScaleZ);
         }
 
-        GraphicsNative.glBegin(nv == 2 ? 1u : nv == 3 ? 4u : 7u);
+        GraphicsNative.glBegin(nv == Primitive.PRIMITIVE_LINES ? 1u : nv == Primitive.PRIMITIVE_TRIANGLES ? 4u : 7u);
         for (i = 0; i < p.size(); i++)
         {
             Graphics3D.m_glColor3f(c[c.Length == 1 ? 0 : i]);
