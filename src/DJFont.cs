@@ -15,8 +15,7 @@ internal class DJFont : System.IDisposable
 	}
 	public unsafe DJFont(int size)
 	{
-		int a = size;
-		switch (a)
+		switch (size)
 		{
 		case 1:
 			m_iSize = m_iScr / 40 * 2;
@@ -68,15 +67,11 @@ internal class DJFont : System.IDisposable
 	}
 	public static DJFont getFont(int type)
 	{
-		DJFont a = null;
-		a = new DJFont(type);
-		DJFont b = a;
-		return b;
+		return new DJFont(type);
 	}
 	public int getHeight()
 	{
-		int a = m_iSize;
-		return a;
+		return m_iSize;
 	}
 	protected virtual void Dispose(bool disposing)
 	{

@@ -3,8 +3,7 @@ internal class JSystem
 	public static void arraycopy(float[] src, int src_position, float[] dst, int dst_position, int length)
 	{
 		int a, b;
-		float[] c = null;
-		c = new float[length];
+		float[] c = new float[length];
 		for (b = 0; b < length; b = b + 1)
 		{
 			c[b] = src[src_position];
@@ -19,8 +18,7 @@ internal class JSystem
 	public static void arraycopy(int[] src, int src_position, int[] dst, int dst_position, int length)
 	{
 		int a, b;
-		int[] c = null;
-		c = new int[length];
+		int[] c = new int[length];
 		for (b = 0; b < length; b = b + 1)
 		{
 			c[b] = src[src_position];
@@ -35,8 +33,7 @@ internal class JSystem
 	public static void arraycopy(long[] src, int src_position, long[] dst, int dst_position, int length)
 	{
 		int a, b;
-		long[] c = null;
-		c = new long[length];
+		long[] c = new long[length];
 		for (b = 0; b < length; b = b + 1)
 		{
 			c[b] = src[src_position];
@@ -51,8 +48,7 @@ internal class JSystem
 	public static void arraycopy32(int[] src, int src_position, int[] dst, int dst_position, int length)
 	{
 		int a, b;
-		int[] c = null;
-		c = new int[length];
+		int[] c = new int[length];
 		for (b = 0; b < length; b = b + 1)
 		{
 			c[b] = src[src_position];
@@ -67,8 +63,7 @@ internal class JSystem
 	public static void arraycopy(short[] src, int src_position, short[] dst, int dst_position, int length)
 	{
 		int a, b;
-		short[] c = null;
-		c = new short[length];
+		short[] c = new short[length];
 		for (b = 0; b < length; b = b + 1)
 		{
 			c[b] = src[src_position];
@@ -83,8 +78,7 @@ internal class JSystem
 	public static void arraycopy(sbyte[] src, int src_position, sbyte[] dst, int dst_position, int length)
 	{
 		int a, b;
-		sbyte[] c = null;
-		c = new sbyte[length];
+		sbyte[] c = new sbyte[length];
 		for (b = 0; b < length; b = b + 1)
 		{
 			c[b] = src[src_position];

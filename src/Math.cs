@@ -20,23 +20,19 @@ internal class Math
 		{
 			c = c + 4096;
 		}
-		int d = c;
-		return d;
+		return c;
 	}
 	public static float sqrt(float x)
 	{
-		float a = Module1.sqrt(x);
-		return a;
+		return Module1.sqrt(x);
 	}
 	public static int sqrt(long x)
 	{
-		int a = (int)(Module1.sqrt((float)x) + 0.5);
-		return a;
+		return (int)(Module1.sqrt((float)x) + 0.5);
 	}
 	public static int sqrt(int x)
 	{
-		int a = (int)(Module1.sqrt((float)x) + 0.5);
-		return a;
+		return (int)(Module1.sqrt((float)x) + 0.5);
 	}
 	public static double Sqrt(double x)
 	{

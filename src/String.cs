@@ -67,8 +67,7 @@ internal class J_String
 	public void op_AdditionAssignment(J_String s)
 	{
 		int a, b;
-		sbyte[] c = null;
-		c = new sbyte[m_ca.Length + s.m_ca.Length];
+		sbyte[] c = new sbyte[m_ca.Length + s.m_ca.Length];
 		for (a = 0; a < m_ca.Length; a = a + 1)
 		{
 			c[a] = m_ca[a];
@@ -83,8 +82,7 @@ internal class J_String
 	public void op_AdditionAssignment(sbyte c)
 	{
 		int a;
-		sbyte[] b = null;
-		b = new sbyte[m_ca.Length + 1];
+		sbyte[] b = new sbyte[m_ca.Length + 1];
 		for (a = 0; a < m_ca.Length; a = a + 1)
 		{
 			b[a] = m_ca[a];
@@ -95,8 +93,7 @@ internal class J_String
 	public unsafe void addString(sbyte* s)
 	{
 		int a, b;
-		sbyte[] c = null;
-		c = new sbyte[m_ca.Length + GraphicsNative.lstrlenA(s)];
+		sbyte[] c = new sbyte[m_ca.Length + GraphicsNative.lstrlenA(s)];
 		for (a = 0; a < m_ca.Length; a = a + 1)
 		{
 			c[a] = m_ca[a];
@@ -132,17 +129,11 @@ internal class J_String
 	}
 	public sbyte[] getBytes()
 	{
-		sbyte[] a = m_ca;
-		return a;
+		return m_ca;
 	}
 	public unsafe int indexOf(sbyte* str, int fromIndex)
 	{
-		J_String a = null;
-		a = new J_String(str);
-		int b;
-		J_String c = new J_String(a);
-		b = indexOf(c, fromIndex);
-		return b;
+		return indexOf(new J_String(str), fromIndex);
 	}
 	public int indexOf(J_String str, int fromIndex)
 	{
@@ -161,15 +152,11 @@ internal class J_String
 	}
 	public unsafe int indexOf(sbyte* str)
 	{
-		int a = indexOf(str, 0);
-		return a;
+		return indexOf(str, 0);
 	}
 	public int indexOf(J_String str)
 	{
-		int a;
-		J_String b = new J_String(str);
-		a = indexOf(b, 0);
-		return a;
+		return indexOf(str, 0);
 	}
 	public int lastIndexOf(int ch)
 	{
@@ -199,8 +186,7 @@ internal class J_String
 			}
 			b = b + 1;
 		}
-		int c = b;
-		return c;
+		return b;
 	}
 	public byte startsWith(J_String prefix, int toffset)
 	{
@@ -216,25 +202,18 @@ internal class J_String
 	}
 	public byte startsWith(J_String prefix)
 	{
-		byte a;
-		J_String b = new J_String(prefix);
-		a = startsWith(b, 0);
-		return a;
+		return startsWith(prefix, 0);
 	}
 	public void substring(ref J_String a, int beginIndex, int endIndex)
 	{
-		J_String b = null;
 		beginIndex = _toIndex(beginIndex);
 		endIndex = _toIndex(endIndex);
-		b = new J_String(m_ca, beginIndex, endIndex - beginIndex);
-		a = new J_String(b);
+		a = new J_String(m_ca, beginIndex, endIndex - beginIndex);
 	}
 	public void substring(ref J_String a, int beginIndex)
 	{
-		J_String b = null;
 		beginIndex = _toIndex(beginIndex);
-		b = new J_String(m_ca, beginIndex, 65535);
-		a = new J_String(b);
+		a = new J_String(m_ca, beginIndex, 65535);
 	}
 	public void trim(ref J_String a)
 	{
@@ -243,7 +222,6 @@ internal class J_String
 	public int _toIndex(int n)
 	{
 		int a = 0;
-		int b;
 		while (true)
 		{
 			int d = n;
@@ -252,26 +230,22 @@ internal class J_String
 			{
 				break;
 			}
-			int c = a;
-			int f = _isZenB(c);
+			int f = _isZenB(a);
 			a = a + 1;
 			if (f != 0)
 			{
 				a = a + 1;
 			}
 		}
-		b = a;
-		return b;
+		return a;
 	}
 	public int _isZenB(int nb)
 	{
-		int a = _isZen(m_ca[nb]);
-		return a;
+		return _isZen(m_ca[nb]);
 	}
 	public int _isZenC(int n)
 	{
-		int a = _isZen(m_ca[_toIndex(n)]);
-		return a;
+		return _isZen(m_ca[_toIndex(n)]);
 	}
 	public int _isZen(sbyte c)
 	{

@@ -23,8 +23,7 @@ internal class TUL
 	public static ushort swapHighLow(short v)
 	{
 		ushort a = (ushort)v;
-		ushort b = (ushort)((uint)(a >> 8) | (a & 255u) << 8);
-		return b;
+		return (ushort)((uint)(a >> 8) | (a & 255u) << 8);
 	}
 	public static int isZen(sbyte c)
 	{
