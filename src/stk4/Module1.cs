@@ -800,18 +800,15 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsSafeForManagedCode()
 	{
-		byte b = (byte)((__native_dllmain_reason != uint.MaxValue) ? 1u : 0u);
-		if (b == 0)
+		if (__native_dllmain_reason == uint.MaxValue)
 		{
 			return true;
 		}
-		byte b2 = (byte)((__native_vcclrit_reason != uint.MaxValue) ? 1u : 0u);
-		if (b2 != 0)
+		if (__native_vcclrit_reason != uint.MaxValue)
 		{
 			return true;
 		}
-		byte b3 = (byte)((__native_dllmain_reason != 1 && __native_dllmain_reason != 0) ? 1u : 0u);
-		return b3 != 0;
+		return __native_dllmain_reason != 1 && __native_dllmain_reason != 0;
 	}
 
 	internal unsafe static int DoNothing(void* cookie)
@@ -823,8 +820,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool NeedsInitialization()
 	{
-		byte b = (byte)(((HasPerProcess() && !InitializedPerProcess) || (HasNative() && !InitializedNative && __native_startup_state == __enative_startup_state.__uninitialized)) ? 1u : 0u);
-		return b != 0;
+		return (HasPerProcess() && !InitializedPerProcess) || (HasNative() && !InitializedNative && __native_startup_state == __enative_startup_state.__uninitialized);
 	}
 
 	internal static void ResetDomainInitialized()
@@ -901,9 +897,9 @@ internal partial class Module1
 		if (DomainInitialized != 0 && Interlocked.Exchange(ref DomainUninitialized, 1) == 0)
 		{
 			int num = Interlocked.Decrement(ref AppDomainCount);
-			bool p = (byte)((num == 0) ? 1u : 0u) != 0;
+			bool p = num == 0;
 			_app_exit_callback();
-			if ((byte)(p ? 1u : 0u) != 0)
+			if (p)
 			{
 				UninitializeDefaultDomain();
 			}
@@ -917,7 +913,7 @@ internal partial class Module1
 		try
 		{
 			int num = Interlocked.Decrement(ref AppDomainCount);
-			bool flag = (byte)((num == 0) ? 1u : 0u) != 0;
+			bool flag = num == 0;
 			UninitializeAppDomain();
 			if (flag)
 			{
@@ -1011,7 +1007,7 @@ internal partial class Module1
 	internal unsafe static string GetStringGCRoot(StringGCRoot* pEHContext)
 	{
 		nint value = new IntPtr((void*)(*(int*)pEHContext));
-		return (string)(object)((GCHandle)value).Target;
+		return (string)((GCHandle)value).Target;
 	}
 
 	[DebuggerStepThrough]
@@ -1029,8 +1025,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsAtExitLockInitialized()
 	{
-		byte b = (byte)((GetAtExitLock() != null) ? 1u : 0u);
-		return b != 0;
+		return GetAtExitLock() != null;
 	}
 
 	[DebuggerStepThrough]
@@ -1094,7 +1089,7 @@ internal partial class Module1
 	internal unsafe static int _initatexit_m()
 	{
 		int num = 0;
-		if (AllocAtExitLock() == true)
+		if (AllocAtExitLock())
 		{
 			IntPtr intPtr = Marshal.AllocHGlobal(128);
 			__onexitbegin_m = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
@@ -1108,7 +1103,7 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static int _initatexit_app_domain()
 	{
-		if (AllocAtExitLock() == true)
+		if (AllocAtExitLock())
 		{
 			IntPtr intPtr = Marshal.AllocHGlobal(128);
 			__onexitbegin_app_domain = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
