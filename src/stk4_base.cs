@@ -1086,8 +1086,6 @@ internal partial class HttpConnection
 
     public unsafe HttpConnection(sbyte* url)
     {
-        this.m_dos = new DataOutputStream();
-        this.m_dis = new DataInputStream();
         J_String s = new J_String(url);
 
         if (this.init(s) == 0)
