@@ -1,7 +1,7 @@
 using System;
 using Xunit;
 
-// The rules the jobs rest on, through the first commit's own classes.
+// The rules the jobs rest on, through the game's own classes.
 public class RulesTests
 {
     [Fact]
